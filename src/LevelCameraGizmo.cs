@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LevelCameraGizmo : MonoBehaviour {
+	
+	void OnDrawGizmos () {
+	}
+}
