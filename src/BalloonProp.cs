@@ -44,7 +44,7 @@ public class BalloonProp : MonoBehaviour
 	{
 		// A cutter only pops the balloon while the blade is moving; a still blade passing through
 		// does nothing.
-		if(Equip.WeaponType == WEAPON_TYPE.CUTTER && Trail_Maker.deltas[Equip.WeaponSlots[0]].sqrMagnitude <= 0)
+		if(Equip.WeaponType == Touch_Type.SWIPE && Trail_Maker.deltas[Equip.WeaponSlots[0]].sqrMagnitude <= 0)
 		{
 			return;
 		}

@@ -316,7 +316,7 @@ public class Boss_SM : StateMachine {
 	
 	void Death_StateTimer() { 
 		bo._gameObject.SetActiveRecursively(false);
-		WaveSpawner_SC.instance.Change_State((byte)WaveSpawner_SC.STATES.PLAYING);
+		WaveSpawner_SC.instance.Change_State((byte)WaveSpawner_SM.STATES.CHANGE_LEVEL);
 	}
 	
 	void MultipleSpawn(int n, float time) {

@@ -33,7 +33,7 @@ public class MenuBar_SM
 
     protected override void Setup_States()
     {
-        Set_Event((byte)EVENTS.INIT, First_Boot);
+        Set_Event((byte)SM_EVENT.INITIALIZE, First_Boot);
 
         Edit_State((byte)MenuBar_SM.STATES.SHOW);
         Set_State_Event(SM_STATE_EVENT.ENTER, Show_StateEnter);
@@ -344,7 +344,7 @@ public class MenuBar_SM
             }
 
             // Assumes Report_SC.instance exists whenever a wave spawner does.
-            if (Report_SC.instance.report_mode == Report_SC.SHOW_MODE.WAVE_DEFEATED)
+            if (Report_SC.instance.report_mode == REPORT_MODE.LEVEL_COMPLETE)
                 post = FacebookPostParams.BuildPost(FacebookPostType.Score, trophyTag, world, lives);
             else
                 post = FacebookPostParams.BuildPost(FacebookPostType.Level, trophyTag, world, lives);

@@ -30,8 +30,8 @@ public class MenuManager_SM : StateMachine
 	}
 	protected override void Setup_States()
 	{
-		Set_Event((byte)EVENT.FIRSTBOOT, FirstBoot);
-		Set_Event((byte)EVENT.UPDATE_EXTERNAL, External_Update);
+		Set_Event((byte)SM_EVENT.INITIALIZE, FirstBoot);
+		Set_Event((byte)SM_EVENT.EXTERNAL_UPDATE, External_Update);
 		
 		Edit_State((byte)STATES.INIT);
 		Set_State_Event(SM_STATE_EVENT.ENTER, Init_StateEnter);

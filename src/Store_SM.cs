@@ -27,8 +27,8 @@ public class Store_SM : StateMachine
 	{
 		// FIRST_BOOT runs once to fetch sprites and card objects; every state handler below
 		// assumes st has been set here.
-		Set_Event((byte) SMEvents.FIRST_BOOT, First_Boot);
-		Set_Event((byte) SMEvents.EXTERNAL_UPDATE, External_Update);
+		Set_Event((byte) SM_EVENT.INITIALIZE, First_Boot);
+		Set_Event((byte) SM_EVENT.EXTERNAL_UPDATE, External_Update);
 	
 	////////////
 	//Sleeping//

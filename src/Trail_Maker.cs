@@ -270,7 +270,7 @@ public class Trail_Maker : MonoBehaviour
                         // Once 10 traps are alive, droppable traps can no longer be picked up.
                         if (WaveSpawner_SC.AliveTraps.Count >= 10 && WaveSpawner_SC.instance.IsDroppableTrap(Equip.TrapSlots[i]))
                             continue;
-                        if (WaveSpawner_SC.CurrentFX == GAMESTATES.MENU && DrakkarInput.GetTouchDown() && DrakkarInput.IsInside(WaveSpawner_SC.instance.s_TrapSlots[i], 1.5f))
+                        if (WaveSpawner_SC.CurrentFX == GAMEFX.NONE && DrakkarInput.GetTouchDown() && DrakkarInput.IsInside(WaveSpawner_SC.instance.s_TrapSlots[i], 1.5f))
                         {
                             foreach (Drakkar.Sprite b in WaveSpawner_SC.instance.s_TrapSlots)
                             {
@@ -374,7 +374,7 @@ public class Trail_Maker : MonoBehaviour
         }
     }
 
-    Camera orthoCamera;
+    internal Camera orthoCamera;
     Transform orthoCameraTransform;
 
     /// <summary>
@@ -809,7 +809,7 @@ public class Trail_Maker : MonoBehaviour
                 break;
         }
     }
-    GameObject CurrentlySelectedWeapon;
+    internal GameObject CurrentlySelectedWeapon;
     GameObject currentWeaponIcon;
     public void ChangeWeaponIcon()
     {

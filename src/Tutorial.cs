@@ -34,9 +34,9 @@ public class Tutorial
 			return;
 		}
 
-		if(WaveSpawner_SC.instance.current_state != (byte)WaveSpawner_SC.STATES.PLAYING
-				&& WaveSpawner_SC.instance.current_state != (byte)WaveSpawner_SC.STATES.PAUSE
-				&& WaveSpawner_SC.instance.current_state != (byte)WaveSpawner_SC.STATES.ALERT) return;
+		if(WaveSpawner_SC.instance.current_state != (byte)WaveSpawner_SM.STATES.WAIT_TO_SPAWN
+				&& WaveSpawner_SC.instance.current_state != (byte)WaveSpawner_SM.STATES.SPAWN
+				&& WaveSpawner_SC.instance.current_state != (byte)WaveSpawner_SM.STATES.BOSS_LEVEL) return;
 	
 		// Only one hint is open at a time; later ones wait in the queue, and their flag stays
 		// unset until they are shown.

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Drakkar;
 
-public enum GAMEMODES { SINGLE, BOSS }
-public enum GAMEFX { NONE, FREEZE, AIR_STRIKE, NUKE, SUPERDAMAGE }
 
 public class WaveSpawner_SC : State_Controller
 {

@@ -69,7 +69,7 @@ public class WaveSpawner_SM : StateMachine
 
         Register_Msg((byte) sm_messaggi.update_score, Msg_UpdateScore);
 
-        Set_Event((byte) SM_EVENT.UPDATE, External_Update);
+        Set_Event((byte) SM_EVENT.EXTERNAL_UPDATE, External_Update);
 
         Register_Msg("Exit",  MSG_Yes_Exit);
         Register_Msg("Retry", MSG_Yes_Retry);
@@ -77,22 +77,22 @@ public class WaveSpawner_SM : StateMachine
 
         //	INIT
         Edit_State((byte) STATES.INIT);
-        Set_State_Event(SM_STATE_EVENT.INIT, Init_StateEnter);
-        Set_State_Event(SM_STATE_EVENT.CLEAR, Init_StateExit);
+        Set_State_Event(SM_STATE_EVENT.ENTER, Init_StateEnter);
+        Set_State_Event(SM_STATE_EVENT.EXIT, Init_StateExit);
 
         // NEW LEVEL 
         Edit_State((byte) STATES.NEW_LEVEL);
-        Set_State_Event(SM_STATE_EVENT.INIT, NewLevel_StateEnter);
+        Set_State_Event(SM_STATE_EVENT.ENTER, NewLevel_StateEnter);
 
         // CHANGE LEVEL 
         Edit_State((byte) STATES.CHANGE_LEVEL);
-        Set_State_Event(SM_STATE_EVENT.INIT, ChangeLevel_StateEnter);
+        Set_State_Event(SM_STATE_EVENT.ENTER, ChangeLevel_StateEnter);
         Set_State_Event(SM_STATE_EVENT.TIMER, ChangeLevel_StateTimer);
-        Set_State_Event(SM_STATE_EVENT.CLEAR, ChangeLevel_StateExit);
+        Set_State_Event(SM_STATE_EVENT.EXIT, ChangeLevel_StateExit);
 
         // WAIT TO SPAWN
         Edit_State((byte) STATES.WAIT_TO_SPAWN);
-        Set_State_Event(SM_STATE_EVENT.INIT, Wait_StateEnter);
+        Set_State_Event(SM_STATE_EVENT.ENTER, Wait_StateEnter);
         Set_State_Event(SM_STATE_EVENT.UPDATE, Wait_StateUpdate);
         // Answers to the automatic-weapon prompt are only handled while waiting or spawning.
         Register_State_Msg("YesChoice", SetWeaponChange);
@@ -100,27 +100,27 @@ public class WaveSpawner_SM : StateMachine
 
         // SPAWN MUNNY 
         Edit_State((byte) STATES.SPAWN);
-        Set_State_Event(SM_STATE_EVENT.INIT, Spawn_StateEnter);
+        Set_State_Event(SM_STATE_EVENT.ENTER, Spawn_StateEnter);
         Set_State_Event(SM_STATE_EVENT.UPDATE, Spawn_StateUpdate);
         Register_State_Msg("YesChoice", SetWeaponChange);
         Register_State_Msg("NO", ResumeChoice);
 
         // END GAME
         Edit_State((byte) STATES.END_GAME);
-        Set_State_Event(SM_STATE_EVENT.INIT, EndGame_StateEnter);
+        Set_State_Event(SM_STATE_EVENT.ENTER, EndGame_StateEnter);
         Set_State_Event(SM_STATE_EVENT.UPDATE, EndGame_StateUpdate);
 
         // PRE ENDSTAGE
         Edit_State((byte) STATES.PRE_ENDSTAGE);
-        Set_State_Event(SM_STATE_EVENT.INIT, Pre_EndStage_StateEnter);
+        Set_State_Event(SM_STATE_EVENT.ENTER, Pre_EndStage_StateEnter);
 
         // END STAGE 
         Edit_State((byte) STATES.ENDSTAGE);
-        Set_State_Event(SM_STATE_EVENT.INIT, EndStage_StateEnter);
+        Set_State_Event(SM_STATE_EVENT.ENTER, EndStage_StateEnter);
 
         // BOSS LEVEL 
         Edit_State((byte) STATES.BOSS_LEVEL);
-        Set_State_Event(SM_STATE_EVENT.INIT, BossLevel_StateEnter);
+        Set_State_Event(SM_STATE_EVENT.ENTER, BossLevel_StateEnter);
         Set_State_Event(SM_STATE_EVENT.UPDATE, BossLevel_StateUpdate);
     }
     #endregion FSM Set-Up
@@ -426,7 +426,7 @@ public class WaveSpawner_SM : StateMachine
         D_DrakkarGUI.FadeIn("GUI_Loading",0.9f);
 
         // The reached level is recorded only when the report is a level report.
-        if( ((Report_SC.ReportMode) Report_SC.instance.report_mode) == Report_SC.ReportMode.LEVEL )
+        if( Report_SC.instance.report_mode == REPORT_MODE.LEVEL_COMPLETE )
         {
             Equip.MaxLevel = Mathf.Max( WaveSpawner_SC.Livello,Equip.MaxLevel );
         }
@@ -1121,7 +1121,7 @@ public class WaveSpawner_SM : StateMachine
         // otherwise it is dropped into the scene.
         if( WaveSpawner_SC.DraggingTraps )
         {
-            if( !Drakkar.DrakkarInput.GetTouch() )
+            if( !DrakkarInput.GetTouch() )
             {
                 WaveSpawner_SC.DraggingTraps = false;
 

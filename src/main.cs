@@ -58,7 +58,7 @@ public enum TUTORIALS
 	TUT_BOSS1, TUT_BOSS2
 }
 
-public enum Touch_Type { SWIPE, TAP, TAPHOLD, DOUBLE, TOOL, COIN }
+public enum Touch_Type { SWIPE, TAP, TAPHOLD, DOUBLE, TOOL, COIN, NONE }
 
 public enum UIModalTransitionStyle { CoverVertical , FlipHorizontal , CrossDissolve , PartialCurl }    
 	

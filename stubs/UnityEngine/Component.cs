@@ -1,0 +1,168 @@
+// Stand-in for the Unity engine: Component, Behaviour, MonoBehaviour and coroutines.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject _go;
+
+		public GameObject gameObject => _go;
+		public Transform transform => _go?.transform;
+
+		public override string name
+		{
+			get => _go?.name;
+			set => _go.name = value;
+		}
+
+		public string tag
+		{
+			get => _go.tag;
+			set => _go.tag = value;
+		}
+
+		/// Lets a component copy private collections after Instantiate memberwise-cloned it.
+		internal virtual void OnCloned(Func<Object, Object> remap)
+		{
+		}
+
+		public Component GetComponent(Type type) => _go.GetComponent(type);
+		public T GetComponent<T>() where T : Component => _go.GetComponent<T>();
+		public Component GetComponent(string type) => _go.GetComponent(type);
+		public Component[] GetComponents(Type type) => _go.GetComponents(type);
+		public T[] GetComponents<T>() where T : Component => _go.GetComponents<T>();
+		public Component GetComponentInChildren(Type type) => _go.GetComponentInChildren(type);
+		public T GetComponentInChildren<T>() where T : Component => _go.GetComponentInChildren<T>();
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _go.GetComponentsInChildren(type, includeInactive);
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => _go.GetComponentsInChildren<T>(includeInactive);
+
+		public void SendMessage(string methodName) => _go.SendMessage(methodName);
+		public void SendMessage(string methodName, object value) => _go.SendMessage(methodName, value);
+		public void SendMessage(string methodName, SendMessageOptions options) => _go.SendMessage(methodName, options);
+		public void SendMessage(string methodName, object value, SendMessageOptions options) => _go.SendMessage(methodName, value, options);
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => _go.BroadcastMessage(methodName, value, options);
+
+		public Renderer renderer => _go.renderer;
+		public Camera camera => _go.camera;
+		public AudioSource audio => _go.audio;
+		public Animation animation => _go.animation;
+		public Rigidbody rigidbody => _go.rigidbody;
+		public Collider collider => _go.collider;
+		public ParticleEmitter particleEmitter => _go.particleEmitter;
+		public Light light => _go.light;
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool _enabled = true;
+
+		public bool enabled
+		{
+			get => _enabled;
+			set
+			{
+				if (value == _enabled)
+					return;
+				_enabled = value;
+				if (this is MonoBehaviour mb)
+					Engine.EnabledChanged(mb);
+			}
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal Engine.Life life;
+		internal bool awoken, started, onEnabled, pendingWake;
+		internal List<Coroutine> routines;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (_go == null || !_go.Live)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			var c = new Coroutine { e = routine, owner = this };
+			routines ??= new List<Coroutine>();
+			if (routines.Count > 16)
+				routines.RemoveAll(r => r.done);
+			routines.Add(c);
+			Engine.coroutines.Add(c);
+			c.Step();
+			return c;
+		}
+
+		public void StopAllCoroutines()
+		{
+			if (routines == null)
+				return;
+			foreach (var c in routines)
+				c.done = true;
+			routines.Clear();
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null)
+				routine.done = true;
+		}
+	}
+
+	public class YieldInstruction
+	{
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+
+		public WaitForSeconds(float seconds)
+		{
+			this.seconds = seconds;
+		}
+	}
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal IEnumerator e;
+		internal MonoBehaviour owner;
+		internal bool done;
+		internal object wait;
+		internal double resumeAt;
+		internal int frame;
+
+		internal bool Ready => wait switch
+		{
+			WaitForSeconds _ => Time.t >= resumeAt - 1e-6,
+			Coroutine c => c.done,
+			WWW w => w.isDone,
+			_ => Time.frameCount > frame
+		};
+
+		internal void Step()
+		{
+			frame = Time.frameCount;
+			try
+			{
+				if (!e.MoveNext())
+				{
+					done = true;
+					return;
+				}
+			}
+			catch (Exception x)
+			{
+				done = true;
+				Engine.Report(x);
+				return;
+			}
+			wait = e.Current;
+			if (wait is WaitForSeconds w)
+				resumeAt = Time.t + w.seconds;
+		}
+	}
+}

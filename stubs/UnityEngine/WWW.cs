@@ -1,0 +1,68 @@
+// Stand-in for the Unity engine: WWW (file:// reads the file, http(s):// makes a real request through the environment's proxy).
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWW : IDisposable
+	{
+		static readonly HttpClient client = new HttpClient();
+		volatile bool done;
+		byte[] data = new byte[0];
+		AssetBundle bundle;
+
+		public string url { get; }
+		public string error { get; private set; }
+		public bool isDone => done;
+		public float progress => done ? 1f : 0f;
+		public byte[] bytes => data;
+		public string text => Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
+
+		public AssetBundle assetBundle => error != null || !done ? null : bundle ??= new AssetBundle { url = url, data = data, name = Path.GetFileNameWithoutExtension(url) };
+
+		public WWW(string url)
+		{
+			this.url = url;
+			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+			{
+				var path = Uri.UnescapeDataString(url.Substring(7));
+				if (File.Exists(path))
+					data = File.ReadAllBytes(path);
+				else
+					error = "Couldn't open file " + path;
+				done = true;
+			}
+			else
+				Task.Run(Fetch);
+		}
+
+		async Task Fetch()
+		{
+			try
+			{
+				using (var r = await client.GetAsync(url))
+				{
+					var body = await r.Content.ReadAsByteArrayAsync();
+					if (r.IsSuccessStatusCode)
+						data = body;
+					else
+						error = (int)r.StatusCode + " " + r.ReasonPhrase;
+				}
+			}
+			catch (Exception e)
+			{
+				error = e.InnerException?.Message ?? e.Message;
+			}
+			done = true;
+		}
+
+		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
+
+		public void Dispose()
+		{
+		}
+	}
+}
