@@ -1,11 +1,41 @@
 using System;
+using System.Linq;
+using Drakkar;
 using UnityEngine;
 
-/// <summary>What the `show` command prints.</summary>
+/// <summary>
+/// What the `show` command prints: each visible GUI's enabled sprites with the point to tap
+/// (origin bottom-left, as touches), each live creature's screen point, each state machine's
+/// current state, then gold, score and level.
+/// </summary>
 public static class Show
 {
 	public static void Print()
 	{
-		Console.WriteLine("no scene is built yet");
+		foreach (var g in D_DrakkarGUI.Table.Values.Where(g => g && g.gameObject.active).OrderBy(g => g.name))
+		{
+			Console.WriteLine("GUI " + g.name + (g.Focus ? "" : " (no focus)"));
+			foreach (var s in g.Sprites.Where(s => s.enable))
+			{
+				Vector2 p = s.GetPixelPosition();
+				Console.WriteLine("  " + s.name + (s.text != "" ? " \"" + s.text.Replace("\n", "|") + "\"" : "")
+					+ (s.frame != 0 ? " frame " + s.frame : "") + (s.state != 0 ? " state " + s.state : "")
+					+ (s.IsButton ? " button" : "") + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(Screen.height - p.y));
+			}
+		}
+		Camera cam = Camera.main;
+		if (cam != null)
+			foreach (Cuttable c in UnityEngine.Object.FindObjectsOfType(typeof(Cuttable)))
+			{
+				Vector3 p = cam.WorldToScreenPoint(c.transform.position);
+				if (p.z > 0)
+					Console.WriteLine("creature " + c.name + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
+			}
+		foreach (StateMachine m in UnityEngine.Object.FindObjectsOfType(typeof(StateMachine)))
+		{
+			Type e = m.GetType().GetNestedType("STATES");
+			Console.WriteLine("state " + m.GetType().Name + " " + (e != null ? Enum.ToObject(e, m.current_state).ToString() : m.current_state.ToString()));
+		}
+		Console.WriteLine("gold " + Equip.Gold + " score " + WaveSpawner_SC.PunteggioLocal + " level " + WaveSpawner_SC.Livello + " world " + WaveSpawner_SC.World);
 	}
 }
