@@ -64,7 +64,7 @@ public class AchieView : MonoBehaviour
 
 	private static int i;
 
-	void Start()
+	void Awake()
     {
         instance = this;
 		Audio = new AudioManager(gameObject, 1);

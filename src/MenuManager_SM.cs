@@ -783,11 +783,11 @@ public class MenuManager_SM : StateMachine
 	
 	void NotifyWorld_CloseNotify()
 	{
+		D_DrakkarGUI.Table["GUI_LevelSelect"].Hide();
 		Change_State((byte)STATES.LEVEL_SELECT);
 		// The unlock is saved only when the notice is closed, after the state change back to level
 		// select.
 		Equip.Save_Player();
-		D_DrakkarGUI.Table["GUI_LevelSelect"].Hide();
 	}
 	
 	//------------------------------------------------

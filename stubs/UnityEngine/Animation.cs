@@ -101,7 +101,7 @@ namespace UnityEngine
 	// A MonoBehaviour so the engine runs its Update (states advance by Time.deltaTime * speed) like a script's.
 	public class Animation : MonoBehaviour, IEnumerable
 	{
-		List<AnimationState> states = new List<AnimationState>();
+		[SerializeField] List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip;
 		public bool playAutomatically = true, animatePhysics;
 		public WrapMode wrapMode;

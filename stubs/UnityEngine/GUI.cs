@@ -103,8 +103,13 @@ namespace UnityEngine
 			set => _skin = value;
 		}
 
+		static string label;
+
+		/// Prints a label's text when it changes, as a person would see it.
 		public static void Label(Rect position, string text)
 		{
+			if (text != label)
+				System.Console.WriteLine("[label] " + (label = text));
 		}
 
 		public static void Label(Rect position, string text, GUIStyle style)

@@ -78,6 +78,10 @@ namespace UnityEngine
 		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = -1;
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static readonly bool[] ignored = new bool[32 * 32];
+
+		// The layer collision matrix (project settings): ignored pairs get no trigger messages.
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) => ignored[layer1 * 32 + layer2] = ignored[layer2 * 32 + layer1] = ignore;
 
 		static List<Collider> Live()
 		{
@@ -102,7 +106,7 @@ namespace UnityEngine
 				{
 					Collider a = cols[i], b = cols[j];
 					Rigidbody ra = bodies[i], rb = bodies[j];
-					if (!a.isTrigger && !b.isTrigger || a.gameObject == b.gameObject || ra == null && rb == null || ra == rb)
+					if (!a.isTrigger && !b.isTrigger || a.gameObject == b.gameObject || ra == null && rb == null || ra == rb || ignored[a.gameObject.layer * 32 + b.gameObject.layer])
 						continue;
 					if (ra != null && !ra.detectCollisions || rb != null && !rb.detectCollisions)
 						continue;

@@ -1,0 +1,360 @@
+using System;
+using StringWriter = System.IO.StringWriter;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+using Drakkar;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class OtherTests
+{
+	/// The machine's proxy setting for the whole run (set before any request fixes the engine's
+	/// HttpClient): a loopback port that a test serves when it needs the network, refused otherwise.
+	[ModuleInitializer]
+	internal static void SetProxy() => Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + FreePort());
+
+	static int ProxyPort => new Uri(Environment.GetEnvironmentVariable("HTTP_PROXY")).Port;
+
+	static int FreePort()
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int p = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return p;
+	}
+
+	static string Tmp() => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "other-" + Guid.NewGuid().ToString("N"));
+
+	/// Runs f with the console captured; returns what was printed.
+	static string Out(Action f)
+	{
+		var w = new StringWriter();
+		var o = Console.Out;
+		Console.SetOut(w);
+		try
+		{
+			f();
+		}
+		finally
+		{
+			Console.SetOut(o);
+		}
+		return w.ToString();
+	}
+
+	/// Game time left running by an earlier test.
+	static void Fresh()
+	{
+		DrakkarTime.SetPause(false);
+		DrakkarTime.TimeScale = 1f;
+	}
+
+	/// The smallest scene for a helper that no game scene of this host holds.
+	static void Scene(Action build)
+	{
+		Fresh();
+		Engine.Reset();
+		Application.persistentDataPath = Tmp();
+		Scenes.Register();
+		Engine.Scenes["Test"] = build;
+		Engine.LoadScene("Test");
+		Engine.Frame();
+	}
+
+	static T Add<T>(string name, Vector3 pos = default(Vector3)) where T : Component => Scenes.Go(name, null, pos).AddComponent<T>();
+
+	[Fact]
+	public void LevelLoaderFetchesItsPackOverHttpThenMakesTheMenu()
+	{
+		// The proxy: answers the one request it gets with the pack, which names its MainMenu object.
+		var proxy = new TcpListener(IPAddress.Loopback, ProxyPort);
+		proxy.Start();
+		string asked = null;
+		proxy.AcceptTcpClientAsync().ContinueWith(t =>
+		{
+			using var c = t.Result;
+			var r = new System.IO.StreamReader(c.GetStream());
+			asked = r.ReadLine();
+			while (r.ReadLine() != "")
+			{
+			}
+			var b = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 9\r\nConnection: close\r\n\r\nMainMenu\n");
+			c.GetStream().Write(b, 0, b.Length);
+		});
+		string log = Out(() =>
+		{
+			Program.Start("LevelLoader", Tmp(), 1);
+			for (int i = 0; i < 300 && GameObject.Find("MainMenu(Clone)") == null; i++)
+			{
+				Thread.Sleep(10);
+				Program.Command("frames 1");
+			}
+			Program.Command("show");
+		});
+		proxy.Stop();
+		Assert.Equal("GET http://assets.example/unitytest/TEST2.unity3d HTTP/1.1", asked);
+		Assert.Contains("[label] Progress: 0", log);
+		Assert.Contains("GUI GUI_PackMenu\n  Title \"MAIN MENU\"", log.Replace("\r", ""));
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
+	public void DemoCreditsFadeInThenLeaveOnATouchOrWhenTheirTimeRunsOut()
+	{
+		Fresh();
+		foreach (bool touch in new[] { true, false })
+		{
+			string log = Out(() =>
+			{
+				Program.Start("DemoCredits", Tmp(), 1);
+				Engine.Scenes["MainMenu"] = () => Scenes.Go("Menu");
+				Program.Command("frames 35");
+			});
+			Assert.Contains("FADEIN", log);
+			Assert.True(DrakkarFade.Fading);
+			Assert.True(D_DrakkarGUI.Table["GUI_DemoCredits"].gameObject.active);
+			Program.Command(touch ? "tap 640 360" : "frames 290");
+			Program.Command("frames 10");
+			Assert.Equal("DemoCredits", Application.loadedLevelName);
+			Program.Command("frames " + (touch ? 10 : 30));
+			Assert.Equal("MainMenu", Application.loadedLevelName);
+			Assert.Null(Engine.LastError);
+		}
+	}
+
+	[Fact]
+	public void GameCenterMessagesShowTheAlertAndMergeTheAchievementLists()
+	{
+		Scene(() => Scenes.BuildGameCenter(null));
+		Equip.Achievements.Reset();
+		Equip.Achievements[(int)ACHIEVEMENTS.kill2] = true;
+		try
+		{
+			var gc = GameObject.Find("GameCenterManager");
+			string log = Out(() => gc.SendMessage("playerAuthenticationFailed", "Player not signed in"));
+			Assert.Contains("[alert] Game Center: Player not signed in", log);
+			gc.SendMessage("receiveAchievementSuccessful", "[{\"identifier\":\"com.example.game.gca.kill1\",\"percentComplete\":100,\"hidden\":0},"
+				+ "{\"identifier\":\"com.example.game.gca.kill2\",\"percentComplete\":0,\"hidden\":0},{\"identifier\":\"com.example.game.gca.kill3\",\"percentComplete\":50,\"hidden\":1}]");
+			Assert.Equal(3, gc.GetComponent<GameCenterManager>().achievementList.Count);
+			Assert.True(Equip.Achievements[(int)ACHIEVEMENTS.kill1]);
+			Assert.True(Equip.Achievements[(int)ACHIEVEMENTS.kill2]);
+			Assert.False(Equip.Achievements[(int)ACHIEVEMENTS.kill3]);
+			Assert.Null(Engine.LastError);
+		}
+		finally
+		{
+			Equip.Achievements.Reset();
+		}
+	}
+
+	[Fact]
+	public void AchievementThresholds()
+	{
+		Statistics local = WaveSpawner_SC.LocalStats, game = WaveSpawner_SC.GameStats;
+		WaveSpawner_SC.LocalStats = new Statistics();
+		WaveSpawner_SC.GameStats = new Statistics();
+		WaveSpawner_SC.LocalStats.Init();
+		WaveSpawner_SC.GameStats.Init();
+		Equip.Achievements.Reset();
+		Equip.show_achievements = false;
+		bool A(ACHIEVEMENTS a) => Equip.Achievements[(int)a];
+		try
+		{
+			WaveSpawner_SC.GameStats.Kills = 199;
+			Equip.Achi_CheckKills();
+			Assert.True(A(ACHIEVEMENTS.kill1) && !A(ACHIEVEMENTS.kill2));
+			WaveSpawner_SC.LocalStats.Kills = 1;
+			Equip.Achi_CheckKills();
+			Assert.True(A(ACHIEVEMENTS.kill2) && !A(ACHIEVEMENTS.kill3));
+			WaveSpawner_SC.LocalStats.MaxMultiplier = 5;
+			Equip.CheckMultiplier();
+			Assert.False(A(ACHIEVEMENTS.multiplier1));
+			WaveSpawner_SC.LocalStats.MaxMultiplier = 11;
+			Equip.CheckMultiplier();
+			Assert.True(A(ACHIEVEMENTS.multiplier1) && A(ACHIEVEMENTS.multiplier2) && !A(ACHIEVEMENTS.multiplier3));
+			WaveSpawner_SC.GameStats.FreedBalloons = 9;
+			WaveSpawner_SC.LocalStats.BlownBalloons = 99;
+			Equip.Achi_CheckBalloons();
+			Assert.False(A(ACHIEVEMENTS.balloons1) || A(ACHIEVEMENTS.blownballons));
+			WaveSpawner_SC.LocalStats.FreedBalloons = WaveSpawner_SC.GameStats.BlownBalloons = 1;
+			Equip.Achi_CheckBalloons();
+			Assert.True(A(ACHIEVEMENTS.balloons1) && A(ACHIEVEMENTS.blownballons));
+			Equip.Gold = 49990;
+			WaveSpawner_SC.LocalGold = 9;
+			Equip.Achi_CheckMoney();
+			Assert.False(A(ACHIEVEMENTS.gold));
+			WaveSpawner_SC.LocalGold = 10;
+			Equip.Achi_CheckMoney();
+			Assert.True(A(ACHIEVEMENTS.gold));
+			WaveSpawner_SC.GameStats.Partite = 10;
+			Equip.CheckNumOfPlay();
+			Assert.True(A(ACHIEVEMENTS.played2) && !A(ACHIEVEMENTS.played1) && !A(ACHIEVEMENTS.played3));
+		}
+		finally
+		{
+			Equip.Achievements.Reset();
+			Equip.show_achievements = true;
+			Equip.Gold = WaveSpawner_SC.LocalGold = 0;
+			WaveSpawner_SC.LocalStats = local;
+			WaveSpawner_SC.GameStats = game;
+		}
+	}
+
+	[Fact]
+	public void PulserRotatorAndParenterMoveTheirTransforms()
+	{
+		Pulser p = null;
+		Rotator spin = null, once = null;
+		Parenter pa = null;
+		Scene(() =>
+		{
+			p = Add<Pulser>("Coin");
+			p.Speed = 3f;
+			spin = Add<Rotator>("Fan");
+			spin.Rotation = new Vector3(0, 90, 0);
+			once = Add<Rotator>("Rock");
+			once.Rotation = new Vector3(0, 0, 180);
+			once.RandomOnEnable = true;
+			pa = Add<Parenter>("Lamp");
+			pa.Parent = Scenes.Go("Rig").transform;
+		});
+		Quaternion r = once.transform.rotation;
+		float y = spin.transform.eulerAngles.y;
+		Program.Command("frames 30");
+		Assert.Equal(1f + 0.1f * Mathf.Sin(Time.time * 3f), p.transform.localScale.x, 4);
+		Assert.Equal(90f, spin.transform.eulerAngles.y - y, 1);
+		Assert.Equal(r, once.transform.rotation);
+		Assert.Equal(pa.Parent, pa.transform.parent);
+		Assert.False(pa.enabled);
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
+	public void EmitterLifeStopsEmittingAndParticleClearerEmptiesOnDisable()
+	{
+		ParticleEmitter pe = null;
+		Scene(() =>
+		{
+			pe = Add<ParticleEmitter>("Sparks");
+			pe.gameObject.AddComponent<EmitterLife>().emitterLife = 0.5f;
+			pe.gameObject.AddComponent<ParticleClearer>();
+		});
+		Program.Command("frames 10");
+		Assert.True(pe.emit && pe.particleCount > 0);
+		Program.Command("frames 10");
+		Assert.False(pe.emit);
+		Assert.True(pe.particleCount > 0);
+		pe.gameObject.SetActiveRecursively(false);
+		Assert.Equal(0, pe.particleCount);
+		pe.gameObject.SetActiveRecursively(true);
+		Assert.True(pe.emit);
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
+	public void PostProcessTintsTheFrameAndTextSizeChangerShrinksTextOn4By3()
+	{
+		PostProcess pp = null;
+		TextMesh wide = null, narrow = null;
+		Scene(() =>
+		{
+			pp = Add<Camera>("Main Camera").gameObject.AddComponent<PostProcess>();
+			pp.material = new Material(Shader.Find("Tint"));
+			pp.ColorParameter = new Color(0.2f, 0.4f, 1f, 1f);
+			wide = Add<TextMesh>("Wide");
+			wide.gameObject.AddComponent<TextSize_Changer>();
+		});
+		Program.Command("frames 1");
+		Assert.Equal(pp.ColorParameter, pp.material.GetColor("_Color"));
+		Assert.Equal(1f, wide.characterSize);
+		Screen.width = 960;
+		try
+		{
+			Scene(() =>
+			{
+				narrow = Add<TextMesh>("Narrow");
+				narrow.gameObject.AddComponent<TextSize_Changer>();
+			});
+		}
+		finally
+		{
+			Screen.width = 1280;
+		}
+		Assert.Equal(0.02f, narrow.characterSize);
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
+	public void ScrollHorizontalViewportFollowsTheDragWithinItsLimit()
+	{
+		Transform scroller = null;
+		Scene(() =>
+		{
+			var cam = Add<Camera>("scroll_camera");
+			cam.orthographic = true;
+			cam.orthographicSize = 1;
+			var s = cam.gameObject.AddComponent<ScrollHorizontalViewport>();
+			s.Viewport_GUI = Scenes.Gui("GUI_DemoBack", null, false);
+			s.ViewportSprite = "Background";
+			s.Scroller = scroller = Scenes.Go("scroller", cam.transform).transform;
+			s.Limit = Scenes.Go("Limit", scroller, new Vector3(5, 0, 0)).transform;
+		});
+		Program.Command("swipe 1000 360 360 360");
+		float step = -640f / 1280f * 2f * 16f / 9f;
+		Assert.Equal(step, scroller.localPosition.x, 3);
+		Program.Command("swipe 1000 360 360 360");
+		Program.Command("swipe 1000 360 360 360");
+		Assert.Equal(16f / 9f - 5f, scroller.localPosition.x, 3);
+		Program.Command("swipe 360 360 1000 360");
+		Assert.Equal(16f / 9f - 5f - step, scroller.localPosition.x, 3);
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
+	public void ActivationAndSwitchPathTriggersActOnTheRigPassingThrough()
+	{
+		RootMotion rig = null;
+		Path b = null;
+		GameObject room1 = null, room2 = null, room3 = null, act = null;
+		Scene(() =>
+		{
+			Path P(string n, params Vector3[] nodes)
+			{
+				var p = Add<Path>(n);
+				p.Nodes = Array.ConvertAll(nodes, v => Scenes.Go("node", p.transform, v).transform);
+				return p;
+			}
+			rig = Add<RootMotion>("CameraRig");
+			rig.gameObject.layer = 13;
+			rig.gameObject.AddComponent<BoxCollider>();
+			rig.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+			rig.PathObject = P("PathA", Vector3.zero, new Vector3(10, 0, 0));
+			rig.Speed = 5;
+			b = P("PathB", new Vector3(5, 0, 5), new Vector3(5, 0, 10));
+			var sw = Add<Switch_Path_Trigger>("Switch", new Vector3(5, 0, 0));
+			sw.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+			sw.NewPath = b;
+			var a = Add<Activation>("Activation", new Vector3(2, 0, 0));
+			act = a.gameObject;
+			act.AddComponent<BoxCollider>().isTrigger = true;
+			a.DeactivateExit = room1 = Scenes.Go("Room1");
+			a.ActivateEnter = room2 = Scenes.Go("Room2");
+			room2.active = false;
+			a.MasterDeactivate = room3 = Scenes.Go("Room3");
+		});
+		Assert.False(room3.active);
+		Program.Command("frames 12");
+		Assert.True(room2.active && room1.active && act.active);
+		Program.Command("frames 60");
+		Assert.False(room1.active || act.active);
+		Assert.True(room2.active);
+		Assert.Equal(b, rig.PathObject);
+		Assert.True(rig.transform.position.z > 2);
+		Assert.Null(Engine.LastError);
+	}
+}

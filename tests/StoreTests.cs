@@ -1,0 +1,179 @@
+using System;
+using System.Reflection;
+using Drakkar;
+using UnityEngine;
+using UnityEngine.AndroidPlugins;
+using Xunit;
+
+[Collection("engine")]
+public class StoreTests
+{
+	static string Tmp() => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "store-" + Guid.NewGuid().ToString("N"));
+	static void Run(params string[] lines) { foreach (var l in lines) Program.Command(l); }
+	static Drakkar.Sprite S(string gui, string name) => D_DrakkarGUI.GetSprite(gui, name);
+	static Store_SM.STATES State => (Store_SM.STATES)Store_SC.instance.current_state;
+
+	/// Types a tap on a sprite of a GUI, then lets some frames run.
+	static void Tap(string gui, string name, int frames = 3)
+	{
+		Vector2 p = S(gui, name).GetPixelPosition();
+		Run("tap " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(Screen.height - p.y), "frames " + frames);
+	}
+
+	/// A fresh game in the main menu, through the title and level select into the store.
+	static void OpenStore(string save)
+	{
+		Equip.online = false;
+		MenuManager_SC.AlternateMenu = 0;
+		MenuManager_SC.NewWorld = false;
+		WaveSpawner_SC.World = WaveSpawner_SC.Livello = 0;
+		typeof(MenuManager_SM).GetField("_firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		foreach (var f in typeof(StoreKitManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+			f.SetValue(null, null);
+		Program.Start("MainMenu", save, 1);
+		Run("frames 30", "tap 640 360", "frames 100");
+		Tap("GUI_Title", "ButtonPlay", 30);
+		Tap("GUI_LevelSelect", "Store");
+		Assert.Equal(Store_SM.STATES.WORKING, State);
+	}
+
+	[Fact]
+	public void BuyEquipAndSlotThroughTheStoreThenBackSaves()
+	{
+		string save = Tmp();
+		OpenStore(save);
+		// As levels would have left them: gold, two items unlocked, the katana owned, a tool with ammo.
+		Equip.Gold = 7000;
+		Equip.GunWeapons[2].unlocked = Equip.CutWeapons[3].unlocked = Equip.Tools[0].unlocked = true;
+		Equip.CutWeapons[2].unlocked = Equip.CutWeapons[2].owned = true;
+		Equip.Tools[0].ammo = 3;
+
+		Tap("GUI_Store2", "Tab2");
+		Assert.Equal("Old Pistol", S("GUI_Store1", "Desc Name").text);
+		Tap("GUI_Store1", "Buy");
+		Assert.Equal("Buy this item?", S("GUI_Confirm", "Dialog").text);
+		Tap("GUI_Confirm", "Yes", 15);
+		Assert.True(Equip.GunWeapons[2].owned);
+		Assert.Equal(new[] { 2, 40, 5000 }, new[] { Equip.WeaponSlots[2], (int)Equip.GunWeapons[2].ammo, Equip.Gold });
+		Assert.Equal(Touch_Type.TAPHOLD, Equip.WeaponType);
+
+		Run("swipe 640 460 362 460", "frames 20");
+		Assert.Equal("Ammo for Pistol", S("GUI_Store1", "Desc Name").text);
+		Tap("GUI_Store1", "Buy");
+		Tap("GUI_Confirm", "Yes", 15);
+		Assert.Equal(new[] { 80, 4700 }, new[] { (int)Equip.GunWeapons[2].ammo, Equip.Gold });
+
+		Tap("GUI_Store2", "Tab1");
+		Run("swipe 1100 460 544 460", "frames 20");
+		Assert.Equal("Roaring Chainsaw", S("GUI_Store1", "Desc Name").text);
+		Tap("GUI_Store1", "Buy");
+		Assert.Equal("Not enough gold! Get more coins?", S("GUI_Confirm", "Dialog").text);
+		Tap("GUI_Confirm", "Yes", 15);
+		Assert.Equal((int)Store_Tabs.COINS, S("GUI_Store2", "Tabs").frame);
+		Assert.Equal("$0.99", S("GUI_Store1", "Costo").text);
+		Tap("GUI_Store1", "Buy");
+		Assert.Equal(Store_SM.STATES.STOREKIT_PROCESSING, State);
+		Assert.Equal("The purchase failed.", S("GUI_Confirm", "Dialog").text);
+		Tap("GUI_Confirm", "Yes", 15);
+		Assert.Equal(Store_SM.STATES.WORKING, State);
+		Assert.Equal(4700, Equip.Gold);
+
+		Tap("GUI_Store2", "Tab1");
+		Run("swipe 640 460 918 460", "frames 20");
+		Assert.Equal("Ancient Katana", S("GUI_Store1", "Desc Name").text);
+		Tap("GUI_Store1", "Equip");
+		Assert.Equal(new[] { 2, (int)Touch_Type.SWIPE }, new[] { Equip.WeaponSlots[0], (int)Equip.WeaponType });
+
+		Tap("GUI_Store2", "Tab4");
+		Tap("GUI_Store1", "Equip");
+		Assert.Equal(Store_SM.STATES.EQUIP_TOOLS, State);
+		Tap("GUI_Store4", "T2");
+		Assert.Equal(new[] { 0, 1, 0 }, Equip.TrapSlots);
+		Assert.Equal("3", S("GUI_Store4", "Slot2").text);
+
+		Tap("GUI_Store1", "Back");
+		Assert.False(D_DrakkarGUI.Table["GUI_Store1"].gameObject.active);
+		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, (MenuManager_SM.STATES)((StateMachine)UnityEngine.Object.FindObjectOfType(typeof(MenuManager_SM))).current_state);
+		Assert.Null(Engine.LastError);
+
+		OpenStore(save);
+		Assert.Equal(4700, Equip.Gold);
+		Assert.True(Equip.GunWeapons[2].owned && Equip.CutWeapons[2].owned);
+		Assert.Equal(80, (int)Equip.GunWeapons[2].ammo);
+		Assert.Equal(new[] { 2, 0, 1, 0 }, new[] { Equip.WeaponSlots[0], Equip.TrapSlots[0], Equip.TrapSlots[1], Equip.TrapSlots[2] });
+	}
+
+	[Theory]
+	[InlineData(2000, Store_SM.STATES.BUY, "Buy this item?")]
+	[InlineData(1999, Store_SM.STATES.BUY_COINS, "Not enough gold! Get more coins?")]
+	public void GoldShortOffersCoinsEnoughAsksToBuy(int gold, Store_SM.STATES state, string ask)
+	{
+		OpenStore(Tmp());
+		Equip.Gold = gold;
+		Equip.GunWeapons[2].unlocked = true;
+		Tap("GUI_Store2", "Tab2");
+		Tap("GUI_Store1", "Buy");
+		Assert.Equal(state, State);
+		Assert.Equal(ask, S("GUI_Confirm", "Dialog").text);
+		Tap("GUI_Confirm", "No", 15);
+		Assert.Equal(Store_SM.STATES.WORKING, State);
+		Assert.Equal(gold, Equip.Gold);
+	}
+
+	[Fact]
+	public void AmmoAddsToItsWeaponWhileAWeaponIsOwnedEquippedAndReloaded()
+	{
+		OpenStore(Tmp());
+		Equip.Gold = 10000;
+		Equip.GunWeapons[2].owned = Equip.GunWeapons[3].unlocked = true;
+		Equip.GunWeapons[2].ammo = Equip.GunWeapons[3].ammo = 5;
+		Tap("GUI_Store2", "Tab2");
+		Run("swipe 640 460 362 460", "frames 20");
+		Tap("GUI_Store1", "Buy");
+		Tap("GUI_Confirm", "Yes", 15);
+		Assert.Equal(new[] { 45, -1, (int)Touch_Type.SWIPE, 9700 }, new[] { (int)Equip.GunWeapons[2].ammo, Equip.WeaponSlots[2], (int)Equip.WeaponType, Equip.Gold });
+		Run("swipe 1100 460 544 460", "frames 20");
+		Assert.Equal("Double Shotgun", S("GUI_Store1", "Desc Name").text);
+		Tap("GUI_Store1", "Buy");
+		Tap("GUI_Confirm", "Yes", 15);
+		Assert.True(Equip.GunWeapons[3].owned);
+		Assert.Equal(new[] { 24, 3, (int)Touch_Type.TAPHOLD, 5200 }, new[] { (int)Equip.GunWeapons[3].ammo, Equip.WeaponSlots[2], (int)Equip.WeaponType, Equip.Gold });
+	}
+
+	[Fact]
+	public void AToolSlotHoldsTheToolIndexPlusOne()
+	{
+		OpenStore(Tmp());
+		Equip.Tools[1].unlocked = true;
+		Equip.Tools[1].ammo = 3;
+		Tap("GUI_Store2", "Tab4");
+		Run("swipe 1100 460 266 460", "frames 20");
+		Assert.Equal("Circular Saw", S("GUI_Store1", "Desc Name").text);
+		Tap("GUI_Store1", "Equip");
+		Tap("GUI_Store4", "T3");
+		Assert.Equal(new[] { 0, 0, 2 }, Equip.TrapSlots);
+		Assert.Equal(1, S("GUI_Store4", "Slot3").frame);
+		Assert.False(S("GUI_Store4", "Slot1").enable || S("GUI_Store1", "Equip").enable);
+	}
+
+	[Fact]
+	public void APaidCoinPackAddsItsCoins()
+	{
+		OpenStore(Tmp());
+		StoreKitBinding.PaidForTests = true;
+		try
+		{
+			Tap("GUI_Store2", "Tab5");
+			Run("swipe 640 460 362 460", "frames 20");
+			Tap("GUI_Store1", "Buy");
+		}
+		finally
+		{
+			StoreKitBinding.PaidForTests = false;
+		}
+		Assert.Equal(5000, Equip.Gold);
+		Assert.Equal("Thank you! Your coins have arrived.", S("GUI_Confirm", "Dialog").text);
+		Tap("GUI_Confirm", "Yes", 15);
+		Assert.Equal(Store_SM.STATES.WORKING, State);
+	}
+}
