@@ -56,6 +56,7 @@ namespace Drakkar
 
 		/*
 		 Layout table: src/Resources/GUI/<GUI GameObject name>.txt (Resources.Load("GUI/<name>")),
+		 or GUI/<scene>/<name>.txt first, for a scene whose GUI shares its name with another scene's,
 		 tab-separated, read with D_TextFiles.BuildStringTable. The first line holds the tags,
 		 each further line is one sprite, in the order of Sprites:
 		   <name>	<x>	<y>	<w>	<h>	<text>	<enabled>	<button>	<driver>
@@ -79,7 +80,7 @@ namespace Drakkar
 			cam = GetComponent<Camera>();
 			if (cam == null)
 				cam = gameObject.AddComponent<Camera>();
-			TextAsset ta = Resources.Load("GUI/" + gameObject.name) as TextAsset;
+			TextAsset ta = (Resources.Load("GUI/" + Application.loadedLevelName + "/" + gameObject.name) ?? Resources.Load("GUI/" + gameObject.name)) as TextAsset;
 			if (ta == null)
 				return;
 			float kx = Screen.width / 1280f, ky = Screen.height / 720f;

@@ -26,7 +26,12 @@ namespace Drakkar
 				Template.SetActiveRecursively(false);
 				pool = new GameObject[Amount];
 				for (int i = 0; i < Amount; i++)
+				{
+					// Each clone wakes once at creation (Awake, OnEnable), as an instantiated prefab does, then waits inactive.
 					pool[i] = (GameObject)Object.Instantiate(Template);
+					pool[i].SetActiveRecursively(true);
+					pool[i].SetActiveRecursively(false);
+				}
 				next = 0;
 			}
 

@@ -7,7 +7,8 @@ using UnityEngine;
 /// The first scene (BundleLoader), MainMenu, _Loader and the menu's prefabs (StoreKitManager, AchiRow).
 /// Shared builders for other scenes' GUIs: BuildConfirm(parent) (Confirm_SC/SM on GUI_Confirm),
 /// BuildMenuBar(parent) (MenuBar_SC/SM with GUI_MenuBar and GUI_MenuBoard),
-/// BuildAchievements(parent) (AchieView on GUI_Achievements and Achi_Show on GUI_AchiShow).
+/// BuildAchievements(parent) (AchieView on GUI_Achievements and Achi_Show on GUI_AchiShow);
+/// Ui(name, parent, hidden, depth, scripts) makes a GUI whose scripts wake before it hides.
 /// </summary>
 public static partial class Scenes
 {
@@ -39,6 +40,7 @@ public static partial class Scenes
 		cfg.StoreKitData = Text("StoreKitData");
 		UnityEngine.Object.Instantiate(Resources.Load("StoreKitManager"));
 		Go("FacebookManager").AddComponent<FacebookManager>();
+		BuildGameCenter(null);
 
 		var root = Go("Menu").transform;
 		Gui("GUI_Loading", root, true, 50);

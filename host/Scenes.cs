@@ -17,12 +17,14 @@ public static partial class Scenes
 		StoreParts();
 		WorldScenes();
 		OtherScenes();
+		EndScenes();
 	}
 
 	static partial void MenuScenes();
 	static partial void StoreParts();
 	static partial void WorldScenes();
 	static partial void OtherScenes();
+	static partial void EndScenes();
 
 	/// <summary>A new object under a parent (or at the root).</summary>
 	public static GameObject Go(string name, Transform parent = null, Vector3 localPosition = default(Vector3))

@@ -23,6 +23,8 @@ public static class Show
 					+ (s.IsButton ? " button" : "") + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(Screen.height - p.y));
 			}
 		}
+		if (AchieView.Open && AchieView.items != null)
+			Console.WriteLine("achievements unlocked: " + string.Join(", ", AchieView.items.Where(i => i.transform.Find("icon").renderer.enabled).Select(i => i.transform.Find("title").GetComponent<TextMesh>().text)));
 		Camera cam = Camera.main;
 		if (cam != null)
 			foreach (Cuttable c in UnityEngine.Object.FindObjectsOfType(typeof(Cuttable)))

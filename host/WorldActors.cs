@@ -17,7 +17,9 @@ public static partial class Scenes
 		var go = WObj(name, parent, Vector3.zero, 9);
 		go.AddComponent<Munny_SM>();
 		go.AddComponent<Munny_SC>();
-		var r = WRend(go, new Vector3(0.45f, 0.55f, 0.4f), name, true);
+		// The skinned bounds reach up over the balloon hooks, so a creature counts as seen with its balloon.
+		var r = WRend(go, new Vector3(0.45f, 1.1f, 0.4f), name, true);
+		r.localBounds = new Bounds(new Vector3(0, 0.2f, 0), new Vector3(0.45f, 1.1f, 0.4f));
 		var skin = go.AddComponent<Skin_Manager>();
 		skin.Skins = new[] { Skin("Normal", name), Skin("White", "White"), Skin("Freeze", "Ice") };
 		skin.Renderers = new[] { r };
@@ -86,7 +88,7 @@ public static partial class Scenes
 		if (type == OBJECT_TYPE.BONUS)
 		{
 			c.CustomMovement = true;
-			c.CustomDirection = new Vector3(0, 0.45f, 0);
+			c.CustomDirection = new Vector3(0, 0.6f, 0);
 			c.NoRotation = true;
 		}
 		return c;
@@ -160,7 +162,8 @@ public static partial class Scenes
 		var jack = Munny(null, "Jack", null, 0);
 		jack.Thief = true;
 		jack.Health = 150;
-		jack.BonusPoints = 30;
+		jack.BonusPoints = 60;
+		jack.BonusCoins = 1;
 		jack.MinBounces = 3;
 		jack.CutPiecesIndex = new int[0];
 		Add(jack.gameObject, 1);
@@ -169,6 +172,7 @@ public static partial class Scenes
 		var bp = balloon.AddComponent<BalloonProp>();
 		bp.root = balloon;
 		bp._renderer = WRend(balloon, new Vector3(0.3f, 0.4f, 0.3f), "Balloon");
+		bp._renderer.localBounds = new Bounds(new Vector3(0, 0.25f, 0), new Vector3(0.3f, 0.4f, 0.3f));
 		WBody(balloon);
 		WBox(balloon, new Vector3(0.3f, 0.4f, 0.4f), false).center = new Vector3(0, 0.25f, 0);
 		bp.Blown = new[] { Fx("Balloon Pop") };

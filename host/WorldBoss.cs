@@ -19,10 +19,14 @@ public static partial class Scenes
 		var r = WRend(body, new Vector3(1.4f, 0.6f, 0.8f), "Boss", true);
 		skin.Skins = new[] { Skin("Normal", "Boss"), Skin("Hit", "White"), Skin("HitFreeze", "IceWhite"), Skin("Freeze", "Ice") };
 		skin.Renderers = new[] { r };
+		// The ufo's own material is its normal skin's, so the shield's tint shows after any skin reset.
+		bo.UfoMaterial = r.sharedMaterial = skin.Skins[0].Materials[0];
 		var skin2 = body.AddComponent<Skin_Manager>();
 		skin2.Skins = skin.Skins;
 		skin2.Renderers = skin.Renderers;
-		go.AddComponent<AudioSource>().clip = new AudioClip("Boss Engine", 10);
+		var engine = go.AddComponent<AudioSource>();
+		engine.clip = new AudioClip("Boss Engine", 10);
+		engine.loop = true;
 		WBody(go);
 		Transform T(string n, Transform p, float x, float y) => Go(n, p, new Vector3(x, y, 0)).transform;
 		bo.Rotore = T("Rotore", go.transform, 0, 0.3f);
@@ -33,6 +37,8 @@ public static partial class Scenes
 		bo.Foot2 = T("Foot2", go.transform, -0.17f, -0.35f);
 		bo.Foot3 = T("Foot3", go.transform, 0.17f, -0.35f);
 		bo.Foot4 = T("Foot4", go.transform, 0.5f, -0.35f);
+		foreach (var f in new[] { bo.Foot1, bo.Foot2, bo.Foot3, bo.Foot4 })
+			WRend(f.gameObject, new Vector3(0.08f, 0.3f, 0.08f), "Boss Leg");
 		var cannon = WObj("Cannone", go.transform, new Vector3(0, -0.3f, -0.2f), 16);
 		bo.Cannone = cannon.transform;
 		bo.CannonTip = T("CannonTip", bo.Cannone, 0, -0.2f);
@@ -52,14 +58,17 @@ public static partial class Scenes
 		bo.Speed = 1f + 0.2f * world;
 		bo.Shield = WObj("Shield", go.transform, Vector3.zero, 16);
 		WRend(bo.Shield, new Vector3(1.8f, 1f, 1f), "Shield");
-		bo.UfoMaterial = r.sharedMaterial;
 		bo.ShieldMaterial = bo.Shield.GetComponent<Renderer>().sharedMaterial;
 		bo.ShieldedColor = new Color(0.5f, 0.7f, 1f);
+		// Smoke where each leg was (Effects[0] Foot1, [1] Foot2, [2] Foot3), kept on the ufo, not on the lost leg.
 		bo.Effects = new GameObject[3];
 		for (int i = 0; i < 3; i++)
-			bo.Effects[i] = Effect("Smoke " + (i + 1), 100);
-		foreach (var e in bo.Effects)
-			e.transform.parent = go.transform;
+		{
+			bo.Effects[i] = Go("Smoke " + (i + 1), go.transform, new[] { bo.Foot1, bo.Foot2, bo.Foot3 }[i].localPosition);
+			var pe = bo.Effects[i].AddComponent<ParticleEmitter>();
+			pe.minEmission = pe.maxEmission = 15;
+			pe.minEnergy = pe.maxEnergy = 1;
+		}
 		bo.EscapeSound = new AudioClip("Boss Escape", 2);
 		bo.AttackSound = Fx("Boss Attack");
 		bo.CannonSound = Fx("Boss Cannon");

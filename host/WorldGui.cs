@@ -24,6 +24,7 @@ public static partial class Scenes
 		var report = Ui("GUI_Report", root, false, 20, typeof(Report_SC), typeof(Report_SM));
 		report.GetComponent<Report_SC>().Cash = Fx("Cash");
 		report.GetComponent<Report_SM>().InitialState = Report_SM.STATES.INIT;
+		BuildItemCamera(report);
 		Ui("GUI_TutorialSketch", root, true, 21, typeof(TutorialSketchLoader));
 		BuildConfirm(root);
 		BuildMenuBar(root);

@@ -24,10 +24,10 @@ public static partial class Scenes
 		new[] { "Goblin", "Troll", "Orc", "Wizard", "Fairy" }
 	};
 
-	// Items a level unlocks when completed: level index, kind, item, initial ammo.
+	// Items a level unlocks when completed (each a store card: not cut 1, guns 0 and 1): level index, kind, item, initial ammo.
 	static readonly (int lv, Touch_Type t, int item, int ammo)[][] unlocks =
 	{
-		new[] { (1, Touch_Type.SWIPE, 1, 0), (3, Touch_Type.TAPHOLD, 0, 30), (5, Touch_Type.TOOL, 0, 3), (7, Touch_Type.TAPHOLD, 1, 25), (9, Touch_Type.TOOL, 1, 3), (11, Touch_Type.DOUBLE, 0, 300), (13, Touch_Type.TOOL, 2, 3), (15, Touch_Type.TOOL, 4, 2), (17, Touch_Type.SWIPE, 2, 0) },
+		new[] { (1, Touch_Type.TOOL, 0, 3), (9, Touch_Type.TOOL, 1, 3), (11, Touch_Type.DOUBLE, 0, 300), (13, Touch_Type.TOOL, 2, 3), (15, Touch_Type.TOOL, 4, 2), (17, Touch_Type.SWIPE, 2, 0) },
 		new[] { (1, Touch_Type.TAPHOLD, 2, 40), (3, Touch_Type.TOOL, 3, 3), (5, Touch_Type.DOUBLE, 1, 400), (7, Touch_Type.TOOL, 5, 2), (9, Touch_Type.SWIPE, 3, 0), (11, Touch_Type.TAPHOLD, 3, 24), (13, Touch_Type.TOOL, 6, 2), (15, Touch_Type.TAPHOLD, 4, 150) },
 		new[] { (1, Touch_Type.DOUBLE, 2, 500), (3, Touch_Type.TOOL, 7, 3), (5, Touch_Type.SWIPE, 4, 0), (7, Touch_Type.TAPHOLD, 5, 8), (9, Touch_Type.DOUBLE, 3, 600), (11, Touch_Type.TOOL, 8, 1), (13, Touch_Type.SWIPE, 5, 0) }
 	};
@@ -170,7 +170,7 @@ public static partial class Scenes
 			bool shooter = k >= 3;
 			var c = Munny(chars.transform, kinds[k], marker, 2 * k);
 			c.Health = (shooter ? 10 * (k - 2) : 10 * (k + 1)) + 5 * world;
-			c.BonusPoints = shooter ? 10 + 10 * (k - 2) : 10 + 5 * k;
+			c.BonusPoints = new[] { 25, 35, 50, 40, 60 }[k];
 			c.Shooter = shooter;
 			c.AttackNumber = shooter ? k - 2 : 0;
 			c.MalusSalute = shooter ? 5 + 5 * (k - 2) : 0;
@@ -221,12 +221,12 @@ public static partial class Scenes
 			maxSpawnPoints = i == 0 ? 6 : i % 4 == 3 ? 11 : i % 2 == 1 ? 8 : 4,
 			Quantita = i < 3 ? new[] { 1, 1, 2, 1, 2 } : i < 10 ? new[] { 1, 2, 2, 3, 2 } : new[] { 2, 3, 3, 4, 2, 5 },
 			MaxShootersPerWave = 1 + i / 10,
-			PunteggioTarget = boss ? 500 * (w + 1) : (100 + 50 * i) * (w + 2) / 2,
+			PunteggioTarget = boss ? 1000 * (w + 1) : (500 + 100 * i) * (w + 2) / 2,
 			Jack_Robbery = i % 3 == 0 ? 1 : i > 10 && i % 3 == 1 ? 2 : 0,
 			FrequenzaSpawn = 0.6f - 0.015f * i,
 			AttesaSpawn = 1.5f - 0.03f * i,
 			Velocita = 0.8f + 0.01f * i + 0.05f * w,
-			Tempo = 90 - 1.5f * i,
+			Tempo = 60 + 2 * i,
 			weaponSpawnRate = (WeaponSpawnRate)(2 - i % 3),
 			CameraSettings = new LevelCameraSettings
 			{

@@ -462,6 +462,7 @@ public class Store_SM : StateMachine
 		// consistent.
 		Equip.Save_Equip();
 		Equip.Save_Player();
+		Equip.Save_Achievements();
 		
 		Change_State((byte) STATES.WORKING);
 	}

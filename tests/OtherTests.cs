@@ -130,7 +130,8 @@ public class OtherTests
 	[Fact]
 	public void GameCenterMessagesShowTheAlertAndMergeTheAchievementLists()
 	{
-		Scene(() => Scenes.BuildGameCenter(null));
+		Fresh();
+		Program.Start("MainMenu", Tmp(), 1);
 		Equip.Achievements.Reset();
 		Equip.Achievements[(int)ACHIEVEMENTS.kill2] = true;
 		try

@@ -1,0 +1,196 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Drakkar;
+using UnityEngine;
+using Xunit;
+using Path = System.IO.Path;
+
+[Collection("engine")]
+public class ReportTests
+{
+	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+	static string Tmp() => Path.Combine(Path.GetTempPath(), "report-" + Guid.NewGuid().ToString("N"));
+	static void Run(params string[] lines) { foreach (var l in lines) Program.Command(l); }
+	static Drakkar.Sprite S(string gui, string name) => D_DrakkarGUI.GetSprite(gui, name);
+	static WaveSpawner_SC Ws => WaveSpawner_SC.instance;
+	static Report_SM.STATES Report => (Report_SM.STATES)Report_SC.instance.current_state;
+	static REPORT_MODE Mode => (REPORT_MODE)F(Report_SC.instance, "report_mode");
+	static object F(object o, string n) => o.GetType().GetField(n, All).GetValue(o);
+	static T Machine<T>() where T : StateMachine => (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+
+	/// A world scene as level select enters it after a fresh start of the app.
+	static void StartWorld(string save, int level = 0, bool tutorials = false, string scene = "Transylvania")
+	{
+		Equip.online = false;
+		WaveSpawner_SC.World = 0;
+		WaveSpawner_SC.Livello = level;
+		WaveSpawner_SC.CurrentFX = GAMEFX.NONE;
+		WaveSpawner_SC.PowerMultiplier = 1;
+		WaveSpawner_SC.LocalStats = null;
+		Array.Clear(WaveSpawner_SC.LinearRails, 0, 5);
+		Tutorial.TutorialOn = tutorials;
+		Tutorial.TutorialOpen = false;
+		Tutorial.Coda.Clear();
+		MenuManager_SC.AlternateMenu = 0;
+		MenuManager_SC.NewWorld = false;
+		typeof(MenuManager_SM).GetField("_firstRun", All).SetValue(null, false);
+		DrakkarTime.SetPause(false);
+		DrakkarTime.TimeScale = 1;
+		Program.Start(scene, save, 1);
+	}
+
+	/// A tap on the point `show` prints for the sprite.
+	static void Tap(string gui, string name)
+	{
+		Vector2 p = S(gui, name).GetPixelPosition();
+		Run(FormattableString.Invariant($"tap {p.x:0} {Screen.height - p.y:0}"), "frames 2");
+	}
+
+	/// The game's debug key (100 points a press) up to the level's target, then frames until the report shows.
+	static void ReachTarget()
+	{
+		while (WaveSpawner_SC.PunteggioLocal < Ws.GetTargetScore())
+			Run("key Space");
+		for (int i = 0; i < 600 && !Report_SC.Open; i++)
+			Run("frames 1");
+	}
+
+	[Fact]
+	public void PauseOpensTheReportNextResumesRetryReloadsAndExitAsksFirst()
+	{
+		StartWorld(Tmp());
+		Run("frames 60");
+		Tap("!GUI_Main", "Pause");
+		Run("frames 70");
+		Assert.True(DrakkarTime.Pause);
+		Assert.Equal(REPORT_MODE.PAUSE, Mode);
+		Assert.Equal("Paused", S("GUI_Report", "Paused").text);
+		Assert.Equal("Level 1", S("GUI_Report", "Title").text);
+		Tap("GUI_Report", "Next");
+		Assert.False(DrakkarTime.Pause);
+		Assert.False(Report_SC.Open);
+
+		Tap("!GUI_Main", "Pause");
+		Run("frames 70");
+		Tap("GUI_Report", "Retry");
+		Assert.Equal("Restart this level?", S("GUI_Confirm", "Dialog").text);
+		Tap("GUI_Confirm", "No");
+		Assert.Equal(Report_SM.STATES.SHOW, Report);
+		Tap("GUI_Report", "Retry");
+		var before = Ws;
+		Tap("GUI_Confirm", "Yes");
+		Run("frames 60");
+		Assert.Equal("Transylvania", Loader.MapToLoad);
+		Assert.NotSame(before, Ws);
+		Assert.Equal(0, WaveSpawner_SC.Livello);
+
+		// Exit from a pause keeps the reached level as it was.
+		Run("frames 60");
+		Tap("!GUI_Main", "Pause");
+		Run("frames 70");
+		Tap("GUI_Report", "Exit");
+		Tap("GUI_Confirm", "Yes");
+		Run("frames 90");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, (MenuManager_SM.STATES)Machine<MenuManager_SM>().current_state);
+		Assert.Equal(0, Equip.MaxLevel);
+	}
+	[Fact]
+	public void HealthAtZeroOpensTheGameOverReportWithNextOffAndTheStoreWorking()
+	{
+		StartWorld(Tmp());
+		Run("frames 90");
+		Ws.GetType().GetField("Life", All).SetValue(Ws, 1f);
+		for (int i = 0; i < 3000 && !Report_SC.Open; i++)
+			Run("frames 1");
+		Run("frames 70");
+		Assert.Equal(REPORT_MODE.GAME_OVER, Mode);
+		Assert.Equal("Game Over", S("GUI_Report", "Paused").text);
+		Assert.Equal(3, S("GUI_Report", "Stickers").frame);
+		Assert.False(S("GUI_Report", "Next").IsButton);
+		Assert.True(S("GUI_Report", "Retry").IsButton && S("GUI_Report", "Exit").IsButton);
+		Tap("GUI_Report", "Store");
+		Assert.Equal(Report_SM.STATES.SHOW_STORE, Report);
+		Run("frames 30");
+		Tap("GUI_Store1", "Back");
+		Run("frames 30");
+		Assert.Equal(Report_SM.STATES.SHOW, Report);
+		Tap("GUI_Report", "Retry");
+		Tap("GUI_Confirm", "Yes");
+		Run("frames 60");
+		Assert.Equal("Transylvania", Loader.MapToLoad);
+	}
+	[Fact]
+	public void LevelCompletePaysOnceAsksForTheUnlockShowsItInTheStoreAndCarriesTheWeaponIntoPlay()
+	{
+		StartWorld(Tmp(), 1);
+		Run("frames 90");
+		Equip.GunWeapons[2].unlocked = Equip.GunWeapons[2].owned = true;
+		Equip.WeaponSlots[2] = 2;
+		int gold = Equip.Gold + WaveSpawner_SC.LocalGold;
+		ReachTarget();
+		Assert.Equal(REPORT_MODE.LEVEL_COMPLETE, Mode);
+		Assert.Equal(Report_SM.STATES.UNLOCK_CONFIRM, Report);
+		Assert.True(S("GUI_Report", "+Coins!").enable);
+		Assert.Equal("+" + (Equip.Gold - gold), S("GUI_Report", "+Coins!").text);
+		Run("frames 70");
+		Assert.Equal("Level 2 Complete!", S("GUI_Report", "Title").text);
+		Assert.True(S("GUI_Report", "Polaroid").enable && Equip.Tools[0].unlocked);
+		Assert.Equal("You unlocked a new item! See it in the store.", S("GUI_Confirm", "Dialog").text);
+		gold = Equip.Gold;
+		Assert.Equal(gold.ToString(), S("GUI_Report", "Coin").text);
+
+		Tap("GUI_Confirm", "Yes");
+		Assert.Equal(Report_SM.STATES.SHOW_STORE, Report);
+		Assert.Equal(Store_Tabs.TOOLS, (Store_Tabs)F(Store_SC.instance, "currentTab"));
+		Assert.Equal("WeaponPoint", Trail_Maker.Traps3dIcons[0].transform.parent.name);
+		Assert.True(Trail_Maker.Traps3dIcons[0].active);
+		Run("frames 30");
+		Tap("GUI_Store3", "Gun_W");
+		Tap("GUI_Store1", "Back");
+		Run("frames 30");
+		Assert.Equal(Report_SM.STATES.SHOW, Report);
+		Assert.Equal(gold, Equip.Gold);
+		Assert.Equal(Touch_Type.TAPHOLD, F(Ws, "newTouchType"));
+		Assert.Equal(Equip.GunWeaponsConfig[2].reload, Equip.GunWeapons[2].ammo);
+
+		Tap("GUI_Report", "Next");
+		Run("frames 120", "tap 640 400", "frames 5");
+		Assert.Equal(2, WaveSpawner_SC.Livello);
+		Assert.Equal(Equip.GunWeaponsConfig[2].reload - 1, Equip.GunWeapons[2].ammo);
+	}
+	[Fact]
+	public void ExitAfterACompletedLevelSavesTheNextLevelAndTheTrophyIsKeptOnlyWhenBetter()
+	{
+		string save = Tmp();
+		StartWorld(save);
+		Run("frames 90");
+		Equip.Levels[0].Trophy = TROPHY.BRONZE;
+		ReachTarget();
+		Assert.Equal(0, S("GUI_Report", "Rosette").frame);
+		Assert.Equal(TROPHY.GOLD, Equip.Levels[0].Trophy);
+
+		Run("frames 70");
+		Tap("GUI_Report", "Retry");
+		Tap("GUI_Confirm", "Yes");
+		Run("frames 150");
+		Ws.GetType().GetField("Tempo", All).SetValue(Ws, 0f);
+		Ws.GetType().GetField("Life", All).SetValue(Ws, 1f);
+		ReachTarget();
+		Assert.Equal(2, S("GUI_Report", "Rosette").frame);
+		Assert.Equal(TROPHY.GOLD, Equip.Levels[0].Trophy);
+
+		Run("frames 70");
+		Tap("GUI_Report", "Exit");
+		Tap("GUI_Confirm", "Yes");
+		Run("frames 90");
+		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, (MenuManager_SM.STATES)Machine<MenuManager_SM>().current_state);
+		Assert.Equal(1, Equip.MaxLevel);
+		Equip.online = false;
+		Equip.MaxLevel = 0;
+		Program.Start("MainMenu", save, 1);
+		Assert.Equal(1, Equip.MaxLevel);
+		Assert.Equal(TROPHY.GOLD, Equip.Levels[0].Trophy);
+	}
+}
