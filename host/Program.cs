@@ -41,7 +41,8 @@ public static class Program
 		Engine.Frame();
 	}
 
-	static Vector2 finger;
+	static Vector2 finger, finger2;
+	static bool second;
 
 	/// <summary>Runs one typed command; returns what it printed through the console.</summary>
 	public static void Command(string line)
@@ -62,6 +63,17 @@ public static class Program
 				break;
 			case "release":
 				Touch(TouchPhase.Ended, finger);
+				break;
+			case "touch2":
+				finger2 = P(w, 1);
+				Input.SetTouch(1, finger2, second ? TouchPhase.Moved : TouchPhase.Began);
+				second = true;
+				Frames(1);
+				break;
+			case "release2":
+				Input.SetTouch(1, finger2, TouchPhase.Ended);
+				second = false;
+				Frames(1);
 				break;
 			case "tap":
 				Touch(TouchPhase.Began, P(w, 1));
@@ -86,7 +98,7 @@ public static class Program
 				Engine.QuitRequested = true;
 				break;
 			default:
-				Console.WriteLine("? frames N | touch X Y | move X Y | release | tap X Y | swipe X1 Y1 X2 Y2 [N] | key NAME | show | quit");
+				Console.WriteLine("? frames N | touch X Y | move X Y | release | touch2 X Y | release2 | tap X Y | swipe X1 Y1 X2 Y2 [N] | key NAME | show | quit");
 				break;
 		}
 	}

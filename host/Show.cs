@@ -33,6 +33,19 @@ public static class Show
 				if (p.z > 0)
 					Console.WriteLine("creature " + c.name + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
 			}
+		if (cam != null)
+			foreach (LevelBonus l in UnityEngine.Object.FindObjectsOfType(typeof(LevelBonus)))
+				if (l._collider.enabled)
+				{
+					Vector3 p = cam.WorldToScreenPoint(l.MovingBonus.position);
+					Console.WriteLine("level bonus at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
+				}
+		Boss_SC b = WaveSpawner_SC.instance != null ? WaveSpawner_SC.instance.Boss : null;
+		if (cam != null && b != null && b.gameObject.active)
+		{
+			Vector3 e = cam.WorldToScreenPoint(b.Occhio.position), c = cam.WorldToScreenPoint(b.Cannone.position);
+			Console.WriteLine("boss eye at " + Mathf.RoundToInt(e.x) + " " + Mathf.RoundToInt(e.y) + " cannon at " + Mathf.RoundToInt(c.x) + " " + Mathf.RoundToInt(c.y) + (b.Shield.active ? " shielded" : ""));
+		}
 		foreach (StateMachine m in UnityEngine.Object.FindObjectsOfType(typeof(StateMachine)))
 		{
 			Type e = m.GetType().GetNestedType("STATES");

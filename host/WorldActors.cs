@@ -32,7 +32,7 @@ public static partial class Scenes
 		c._renderer = r;
 		c.MainCollider = WBox(go, new Vector3(0.45f, 0.55f, 0.4f), false);
 		var head = WObj("Head", go.transform, new Vector3(0, 0.17f, 0), 12);
-		c.headShot = WBox(head, new Vector3(0.28f, 0.22f, 0.4f), false);
+		c.headShot = WBox(head, new Vector3(0.28f, 0.3f, 0.4f), false);
 		head.AddComponent<HeadShot>().Munny = c;
 		c.HeadBone = head.transform;
 		c.HeadShotPoint = Go("HeadShotPoint", head.transform, new Vector3(0, 0.05f, -0.1f)).transform;

@@ -9,7 +9,7 @@ public static partial class Scenes
 {
 	static Boss_SC BuildBoss(Transform parent, int world)
 	{
-		var go = WObj("Boss", parent, new Vector3(0, 3.2f, 0.5f), 16);
+		var go = WObj("Boss", parent, new Vector3(0, 3.2f, -0.5f), 16);
 		var sm = go.AddComponent<Boss_SM>();
 		sm.InitialState = Boss_SM.STATES.INIT;
 		var bo = go.AddComponent<Boss_SC>();

@@ -15,7 +15,9 @@ using MiniSpawner = Drakkar.D_MainSpawner.MiniSpawner;
 public static partial class Scenes
 {
 	public static readonly string[] WorldSceneNames = { "Transylvania", "Far East", "Fantasy" };
-	const float OrthoSize = 1.5f, CamZ = -0.5961771f;
+	// The rig looks down -z from z 4 (its cameras), so a touch 1 unit in front of the ortho camera is
+	// at z 3, where Trail_Maker keeps its weapons; creatures play 10.6 units in front, around z -6.6.
+	const float OrthoSize = 1.5f, CamZ = -0.5961771f, RigZ = 4 + CamZ;
 
 	static readonly string[][] munnyKinds =
 	{
@@ -61,9 +63,10 @@ public static partial class Scenes
 		var bonuses = new LevelBonus[20][];
 		for (int i = 0; i < 20; i++)
 		{
-			var lv = Go("Level " + (i + 1), levelsRoot, new Vector3(6f * (i % 5), 0.4f * (i / 5 % 2), -10)).transform;
+			var lv = Go("Level " + (i + 1), levelsRoot, new Vector3(6f * (i % 5), 0.4f * (i / 5 % 2), RigZ)).transform;
 			targets[i] = Go("Camera", lv).transform;
 			bonuses[i] = new[] { MakeLevelBonus(lv, "LevelBonus A", new Vector3(-1.6f, 0.95f, 10)), MakeLevelBonus(lv, "LevelBonus B", new Vector3(1.6f, 0.95f, 10)) };
+			lv.rotation = Quaternion.Euler(0, 180, 0);
 		}
 
 		// The camera rig: Trail_Maker moves it to each level's spot.
@@ -156,8 +159,8 @@ public static partial class Scenes
 		ws.BossPositions = new Transform[4];
 		float[] bx = { 0, -1.4f, 1.4f, 0 }, by = { 0.7f, 0.5f, 0.5f, 0.2f };
 		for (int i = 0; i < 4; i++)
-			ws.BossPositions[i] = Go("BossPosition " + i, wt, new Vector3(bx[i], by[i], 0.5f)).transform;
-		ws.BossOut = Go("BossOut", wt, new Vector3(0, 3.2f, 0.5f)).transform;
+			ws.BossPositions[i] = Go("BossPosition " + i, wt, new Vector3(bx[i], by[i], -0.5f)).transform;
+		ws.BossOut = Go("BossOut", wt, new Vector3(0, 3.2f, -0.5f)).transform;
 		ws.Boss = BuildBoss(wt, world);
 
 		// The creature templates the spawner pools (inactive; never in play themselves).
@@ -169,7 +172,7 @@ public static partial class Scenes
 		{
 			bool shooter = k >= 3;
 			var c = Munny(chars.transform, kinds[k], marker, 2 * k);
-			c.Health = (shooter ? 10 * (k - 2) : 10 * (k + 1)) + 5 * world;
+			c.Health = shooter ? 10 * (k - 2) : 10 * (k + 1);
 			c.BonusPoints = new[] { 25, 35, 50, 40, 60 }[k];
 			c.Shooter = shooter;
 			c.AttackNumber = shooter ? k - 2 : 0;
@@ -189,6 +192,8 @@ public static partial class Scenes
 		ws.Levels = new LevelDetails[20];
 		for (int i = 0; i < 20; i++)
 			ws.Levels[i] = LevelData(world, i, targets[i], bonuses[i]);
+
+		rig.transform.rotation = targets[0].rotation;
 
 		// Scenery helpers.
 		var sky = WObj("Skybox", null, Vector3.zero, 0);

@@ -428,7 +428,7 @@ public class WaveSpawner_SM : StateMachine
         // The reached level is recorded only when the report is a level report.
         if( Report_SC.instance.report_mode == REPORT_MODE.LEVEL_COMPLETE )
         {
-            Equip.MaxLevel = Mathf.Max( WaveSpawner_SC.Livello,Equip.MaxLevel );
+            Equip.MaxLevel = Mathf.Max( WaveSpawner_SC.Livello+1,Equip.MaxLevel );
         }
 
         Tweener.LerpCallGUI(ws, FadeOutMusic, ReloadLevel, 1);
@@ -1637,18 +1637,18 @@ public class WaveSpawner_SM : StateMachine
             return p;
         }
 
-        // Points above 7 index LinearRails[p - 8]. An occupied rail is redirected to a free one
+        // Points above 7 index LinearRails[p - 6]. An occupied rail is redirected to a free one
         // according to the checks below; p is left unchanged when none of them applies.
-        if( p > 7 && WaveSpawner_SC.LinearRails[p - 8] )
+        if( p > 7 && WaveSpawner_SC.LinearRails[p - 6] )
         {
             switch( p - 8 )
             {
                 case 0:
-                    if( ! WaveSpawner_SC.LinearRails[2] )
+                    if( ! WaveSpawner_SC.LinearRails[4] )
                     {
                         p = 10;
                     }
-                    else if( ! WaveSpawner_SC.LinearRails[1] )
+                    else if( ! WaveSpawner_SC.LinearRails[3] )
                     {
                         p = 9;
                     }
@@ -1663,11 +1663,11 @@ public class WaveSpawner_SM : StateMachine
                     break;
 
                 case 1:
-                    if( ! WaveSpawner_SC.LinearRails[0] )
+                    if( ! WaveSpawner_SC.LinearRails[2] )
                     {
                         p = 8;
                     }
-                    else if( ! WaveSpawner_SC.LinearRails[2] )
+                    else if( ! WaveSpawner_SC.LinearRails[4] )
                     {
                         p = 10;
                     }
@@ -1682,11 +1682,11 @@ public class WaveSpawner_SM : StateMachine
                     break;
 
                 case 2:
-                    if( ! WaveSpawner_SC.LinearRails[0] )
+                    if( ! WaveSpawner_SC.LinearRails[2] )
                     {
                         p = 8;
                     }
-                    else if( ! WaveSpawner_SC.LinearRails[1] )
+                    else if( ! WaveSpawner_SC.LinearRails[3] )
                     {
                         p = 9;
                     }

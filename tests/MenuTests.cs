@@ -12,13 +12,6 @@ using Xunit;
 [Collection("engine")]
 public class MenuTests
 {
-	[ModuleInitializer]
-	internal static void Proxy()
-	{
-		if (Environment.GetEnvironmentVariable("HTTP_PROXY") == null)
-			Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + new System.Random().Next(20000, 60000));
-	}
-
 	static string Tmp() => Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N"));
 	static void Run(params string[] lines) { foreach (var l in lines) Program.Command(l); }
 	static Drakkar.Sprite S(string gui, string name) => D_DrakkarGUI.GetSprite(gui, name);
@@ -95,18 +88,7 @@ public class MenuTests
 	[Fact]
 	public void MainMenuNoticeIntroTitleInstallAndQuit()
 	{
-		using var http = new HttpListener();
-		http.Prefixes.Add("http://+:" + new Uri(Environment.GetEnvironmentVariable("HTTP_PROXY")).Port + "/");
-		http.Start();
-		int asked = 0;
-		void Serve() => http.GetContextAsync().ContinueWith(t =>
-		{
-			if (t.Result.Request.RawUrl.Contains("tracker.example/mtx.php"))
-				Interlocked.Increment(ref asked);
-			t.Result.Response.Close();
-			Serve();
-		});
-		Serve();
+		using var proxy = new LoopbackProxy(line => "");
 		string save = Tmp();
 		StartMenu(save);
 		for (int i = 0; i < 40 && PlayerPrefs.GetInt("Mop_Install") != 12345; i++)
@@ -140,7 +122,7 @@ public class MenuTests
 		Run("frames 20");
 		Assert.Equal(MenuManager_SM.STATES.INTRO, Menu);
 		Thread.Sleep(200);
-		Assert.Equal(1, asked);
+		Assert.Single(proxy.Asked, l => l.Contains("tracker.example/mtx.php"));
 		Assert.Null(Engine.LastError);
 	}
 

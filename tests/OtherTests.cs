@@ -12,21 +12,6 @@ using Xunit;
 [Collection("engine")]
 public class OtherTests
 {
-	/// The machine's proxy setting for the whole run (set before any request fixes the engine's
-	/// HttpClient): a loopback port that a test serves when it needs the network, refused otherwise.
-	[ModuleInitializer]
-	internal static void SetProxy() => Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + FreePort());
-
-	static int ProxyPort => new Uri(Environment.GetEnvironmentVariable("HTTP_PROXY")).Port;
-
-	static int FreePort()
-	{
-		var l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int p = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return p;
-	}
 
 	static string Tmp() => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "other-" + Guid.NewGuid().ToString("N"));
 
@@ -71,21 +56,7 @@ public class OtherTests
 	[Fact]
 	public void LevelLoaderFetchesItsPackOverHttpThenMakesTheMenu()
 	{
-		// The proxy: answers the one request it gets with the pack, which names its MainMenu object.
-		var proxy = new TcpListener(IPAddress.Loopback, ProxyPort);
-		proxy.Start();
-		string asked = null;
-		proxy.AcceptTcpClientAsync().ContinueWith(t =>
-		{
-			using var c = t.Result;
-			var r = new System.IO.StreamReader(c.GetStream());
-			asked = r.ReadLine();
-			while (r.ReadLine() != "")
-			{
-			}
-			var b = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 9\r\nConnection: close\r\n\r\nMainMenu\n");
-			c.GetStream().Write(b, 0, b.Length);
-		});
+		using var proxy = new LoopbackProxy(line => "MainMenu\n");
 		string log = Out(() =>
 		{
 			Program.Start("LevelLoader", Tmp(), 1);
@@ -96,8 +67,7 @@ public class OtherTests
 			}
 			Program.Command("show");
 		});
-		proxy.Stop();
-		Assert.Equal("GET http://assets.example/unitytest/TEST2.unity3d HTTP/1.1", asked);
+		Assert.Contains("GET http://assets.example/unitytest/TEST2.unity3d HTTP/1.1", proxy.Asked);
 		Assert.Contains("[label] Progress: 0", log);
 		Assert.Contains("GUI GUI_PackMenu\n  Title \"MAIN MENU\"", log.Replace("\r", ""));
 		Assert.Null(Engine.LastError);

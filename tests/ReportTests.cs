@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using Drakkar;
 using UnityEngine;
@@ -17,7 +16,8 @@ public class ReportTests
 	static Report_SM.STATES Report => (Report_SM.STATES)Report_SC.instance.current_state;
 	static REPORT_MODE Mode => (REPORT_MODE)F(Report_SC.instance, "report_mode");
 	static object F(object o, string n) => o.GetType().GetField(n, All).GetValue(o);
-	static T Machine<T>() where T : StateMachine => (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+	static void Set(object o, string n, object v) => o.GetType().GetField(n, All).SetValue(o, v);
+	static MenuManager_SM.STATES Menu => (MenuManager_SM.STATES)((StateMachine)UnityEngine.Object.FindObjectOfType(typeof(MenuManager_SM))).current_state;
 
 	/// A world scene as level select enters it after a fresh start of the app.
 	static void StartWorld(string save, int level = 0, bool tutorials = false, string scene = "Transylvania")
@@ -47,13 +47,18 @@ public class ReportTests
 		Run(FormattableString.Invariant($"tap {p.x:0} {Screen.height - p.y:0}"), "frames 2");
 	}
 
+	static void WaitReport(int frames = 600)
+	{
+		for (int i = 0; i < frames && !Report_SC.Open; i++)
+			Run("frames 1");
+	}
+
 	/// The game's debug key (100 points a press) up to the level's target, then frames until the report shows.
 	static void ReachTarget()
 	{
 		while (WaveSpawner_SC.PunteggioLocal < Ws.GetTargetScore())
 			Run("key Space");
-		for (int i = 0; i < 600 && !Report_SC.Open; i++)
-			Run("frames 1");
+		WaitReport();
 	}
 
 	[Fact]
@@ -93,17 +98,18 @@ public class ReportTests
 		Tap("GUI_Confirm", "Yes");
 		Run("frames 90");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
-		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, (MenuManager_SM.STATES)Machine<MenuManager_SM>().current_state);
+		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, Menu);
 		Assert.Equal(0, Equip.MaxLevel);
+		Assert.Null(Engine.LastError);
 	}
+
 	[Fact]
 	public void HealthAtZeroOpensTheGameOverReportWithNextOffAndTheStoreWorking()
 	{
 		StartWorld(Tmp());
 		Run("frames 90");
-		Ws.GetType().GetField("Life", All).SetValue(Ws, 1f);
-		for (int i = 0; i < 3000 && !Report_SC.Open; i++)
-			Run("frames 1");
+		Set(Ws, "Life", 1f);
+		WaitReport(3000);
 		Run("frames 70");
 		Assert.Equal(REPORT_MODE.GAME_OVER, Mode);
 		Assert.Equal("Game Over", S("GUI_Report", "Paused").text);
@@ -120,7 +126,9 @@ public class ReportTests
 		Tap("GUI_Confirm", "Yes");
 		Run("frames 60");
 		Assert.Equal("Transylvania", Loader.MapToLoad);
+		Assert.Null(Engine.LastError);
 	}
+
 	[Fact]
 	public void LevelCompletePaysOnceAsksForTheUnlockShowsItInTheStoreAndCarriesTheWeaponIntoPlay()
 	{
@@ -159,7 +167,9 @@ public class ReportTests
 		Run("frames 120", "tap 640 400", "frames 5");
 		Assert.Equal(2, WaveSpawner_SC.Livello);
 		Assert.Equal(Equip.GunWeaponsConfig[2].reload - 1, Equip.GunWeapons[2].ammo);
+		Assert.Null(Engine.LastError);
 	}
+
 	[Fact]
 	public void ExitAfterACompletedLevelSavesTheNextLevelAndTheTrophyIsKeptOnlyWhenBetter()
 	{
@@ -175,8 +185,8 @@ public class ReportTests
 		Tap("GUI_Report", "Retry");
 		Tap("GUI_Confirm", "Yes");
 		Run("frames 150");
-		Ws.GetType().GetField("Tempo", All).SetValue(Ws, 0f);
-		Ws.GetType().GetField("Life", All).SetValue(Ws, 1f);
+		Set(Ws, "Tempo", 0f);
+		Set(Ws, "Life", 1f);
 		ReachTarget();
 		Assert.Equal(2, S("GUI_Report", "Rosette").frame);
 		Assert.Equal(TROPHY.GOLD, Equip.Levels[0].Trophy);
@@ -185,12 +195,103 @@ public class ReportTests
 		Tap("GUI_Report", "Exit");
 		Tap("GUI_Confirm", "Yes");
 		Run("frames 90");
-		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, (MenuManager_SM.STATES)Machine<MenuManager_SM>().current_state);
+		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, Menu);
 		Assert.Equal(1, Equip.MaxLevel);
 		Equip.online = false;
 		Equip.MaxLevel = 0;
 		Program.Start("MainMenu", save, 1);
 		Assert.Equal(1, Equip.MaxLevel);
 		Assert.Equal(TROPHY.GOLD, Equip.Levels[0].Trophy);
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
+	public void TutorialsShowOnceWithTheirSketchQueueWhileOneIsOpenAndTurnOffMarkingThemSeen()
+	{
+		StartWorld(Tmp(), tutorials: true);
+		WaitReport();
+		Run("frames 70");
+		Assert.Equal(REPORT_MODE.TUTORIAL, Mode);
+		Assert.True(DrakkarTime.Pause);
+		var row = DrakkarText.Tables["Tutorials"][Tutorial.currentTutorial];
+		Assert.Equal(row["<title>"], S("GUI_Report", "Title").text);
+		Assert.Equal(row["<desc>"], S("GUI_Report", "Post-it").text);
+		var sketch = D_DrakkarGUI.Table["GUI_TutorialSketch"];
+		Assert.True(sketch.gameObject.active);
+		Assert.Equal(Tutorial.Name, sketch.Texture.name);
+
+		Tutorial.ShowTutorial(TUTORIALS.TUT_COMBO);
+		Tutorial.ShowTutorial(TUTORIALS.TUT_JACK);
+		Assert.False(Tutorial.Tutorials[(int)TUTORIALS.TUT_COMBO]);
+		var next = (TUTORIALS)Tutorial.Coda.Peek();
+		Tap("GUI_Report", "Next");
+		Run("frames 90");
+		Assert.Equal(next.ToString(), Tutorial.Name);
+		Assert.Equal(DrakkarText.Tables["Tutorials"][(int)next]["<title>"], S("GUI_Report", "Title").text);
+		Assert.Equal(next.ToString(), sketch.Texture.name);
+
+		Tap("GUI_Report", "Show Tutorial");
+		Assert.False(Tutorial.TutorialOn);
+		Tap("GUI_Report", "Next");
+		Run("frames 60");
+		Assert.False(Report_SC.Open);
+		Assert.True(Tutorial.Tutorials[(int)TUTORIALS.TUT_JACK] && Tutorial.Tutorials[(int)TUTORIALS.TUT_COMBO]);
+		Assert.Empty(Tutorial.Coda);
+
+		Tap("!GUI_Main", "Pause");
+		Run("frames 70");
+		Tap("GUI_MenuBar", "Options");
+		Tap("GUI_MenuBoard", "Tutorials");
+		Assert.True(Tutorial.TutorialOn);
+		Tap("GUI_MenuBoard", "Back");
+		Tap("GUI_Report", "Next");
+		Tutorial.ShowTutorial(TUTORIALS.TUT_JACK);
+		Run("frames 30");
+		Assert.False(Report_SC.Open);
+		Assert.Null(Engine.LastError);
+	}
+
+	/// The boss level of a world, its boss beaten (a blow past its health), up to its report.
+	static void BeatBoss(string save, int world)
+	{
+		StartWorld(save, 20 * world + 19, scene: Scenes.WorldSceneNames[world]);
+		Equip.MaxLevel = 20 * world + 19;
+		Run("frames 150");
+		Ws.Boss.GetHit(Ws.Boss.BossHealth, true);
+		WaitReport(900);
+		Run("frames 70");
+		Assert.Equal(REPORT_MODE.LEVEL_COMPLETE, Mode);
+		Assert.True(MenuManager_SC.NewWorld);
+		Tap("GUI_Report", "Next");
+		Run("frames 90");
+	}
+
+	[Fact]
+	public void NextAfterAWorldsLastLevelAnnouncesTheNextWorldInTheMenu()
+	{
+		BeatBoss(Tmp(), 0);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT_NOTIFY_WORLD, Menu);
+		Assert.Equal(1, WaveSpawner_SC.World);
+		Assert.Equal(20, Equip.MaxLevel);
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
+	public void AfterWorldTwoTheFinaleShowsItsTextsAndBackFadesTheMusicToTheMenu()
+	{
+		BeatBoss(Tmp(), 2);
+		Assert.Equal("_EndOfGame", Application.loadedLevelName);
+		Assert.Equal("You have prevented the invasion!", S("GUI_Main", "You have...").text);
+		Assert.Equal("They will come back...", S("GUI_Main", "They will...").text);
+		var music = UnityEngine.Object.FindObjectOfType(typeof(Finale_Manager)) as Finale_Manager;
+		Assert.True(music.audio.isPlaying);
+		Tap("GUI_Main", "Back");
+		Run("frames 15");
+		Assert.InRange(music.audio.volume, 0.1f, 0.9f);
+		Run("frames 60");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal(0, MenuManager_SC.AlternateMenu);
+		Assert.Null(Engine.LastError);
 	}
 }

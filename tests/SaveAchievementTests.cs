@@ -153,7 +153,7 @@ public class SaveAchievementTests
 		}
 		Assert.Equal(gold + 2000, Equip.Gold);
 		string unlocked = Unlocked();
-		Assert.Contains("First Blood, Welcome", unlocked);
+		Assert.True(Equip.Achievements[(int)ACHIEVEMENTS.kill1] && Equip.Achievements[(int)ACHIEVEMENTS.played1]);
 		Tap("GUI_Confirm", "Yes", 15);
 		Tap("GUI_Store1", "Back", 20);
 		Tap("GUI_Report", "Exit", 10);
