@@ -1,56 +1,19 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using Path = System.IO.Path;
 using System.Threading;
 using Drakkar;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 [Collection("engine")]
 public class MenuTests
 {
-	static string Tmp() => Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N"));
-	static void Run(params string[] lines) { foreach (var l in lines) Program.Command(l); }
-	static Drakkar.Sprite S(string gui, string name) => D_DrakkarGUI.GetSprite(gui, name);
-	static bool Visible(string gui) => D_DrakkarGUI.Table[gui].gameObject.active;
-	static MenuManager_SM.STATES Menu => (MenuManager_SM.STATES)((StateMachine)UnityEngine.Object.FindObjectOfType(typeof(MenuManager_SM))).current_state;
-
-	/// The menu from a fresh start of the app: statics as a new process has them.
-	static void StartMenu(string save)
-	{
-		Equip.online = false;
-		Equip.MusicLoud = Tutorial.TutorialOn = true;
-		FacebookManager.authenticated = false;
-		MenuManager_SC.AlternateMenu = 0;
-		MenuManager_SC.NewWorld = false;
-		WaveSpawner_SC.World = WaveSpawner_SC.Livello = 0;
-		typeof(MenuManager_SM).GetField("_firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		Program.Start("MainMenu", save, 1);
-	}
-
-	static string Out(params string[] lines)
-	{
-		var log = new StringWriter();
-		var o = Console.Out;
-		Console.SetOut(log);
-		try
-		{
-			Run(lines);
-		}
-		finally
-		{
-			Console.SetOut(o);
-		}
-		return log.ToString();
-	}
-
 	[Fact]
 	public void PacksLoadWithTheBarMovingThenTheMenuOpens()
 	{
-		Program.Start("BundleLoader", Tmp(), 1);
+		Program.Start("BundleLoader", Tmp("menu"), 1);
 		var seen = "";
 		for (int i = 0; i < 10 && Application.loadedLevelName == "BundleLoader"; i++)
 		{
@@ -62,17 +25,17 @@ public class MenuTests
 		Assert.NotNull(BundleLoader.Bundle5);
 		Assert.Null(Engine.LastError);
 
-		Program.Start("BundleLoader", Tmp(), 1);
+		Program.Start("BundleLoader", Tmp("menu"), 1);
 		Run("tap 1180 70");
 		Assert.True(Engine.QuitRequested);
 
-		string res = Engine.ResourcesPath, dir = Tmp();
+		string res = Engine.ResourcesPath, dir = Tmp("menu");
 		Directory.CreateDirectory(Path.Combine(dir, "GUI"));
 		File.Copy(Path.Combine(res, "GUI", "GUI_Main.txt"), Path.Combine(dir, "GUI", "GUI_Main.txt"));
 		Engine.ResourcesPath = dir;
 		try
 		{
-			Program.Start("BundleLoader", Tmp(), 1);
+			Program.Start("BundleLoader", Tmp("menu"), 1);
 			Run("frames 8990");
 			Assert.Equal("Download Error!", S("GUI_Main", "Percentage").text);
 			Assert.False(Engine.QuitRequested);
@@ -89,8 +52,10 @@ public class MenuTests
 	public void MainMenuNoticeIntroTitleInstallAndQuit()
 	{
 		using var proxy = new LoopbackProxy(line => "");
-		string save = Tmp();
-		StartMenu(save);
+		string save = Tmp("menu");
+		Start(save);
+		// The install ping's first request of a run sets up the web client: that takes wall time, not frames.
+		SpinWait.SpinUntil(() => !proxy.Asked.IsEmpty, 10000);
 		for (int i = 0; i < 40 && PlayerPrefs.GetInt("Mop_Install") != 12345; i++)
 		{
 			Thread.Sleep(30);
@@ -116,7 +81,7 @@ public class MenuTests
 		Run("key Escape", "frames 10", "tap 500 260");
 		Assert.True(Engine.QuitRequested);
 
-		StartMenu(save);
+		Start(save);
 		Run("frames 80");
 		Assert.Equal(MenuManager_SM.STATES.NOTICE, Menu);
 		Run("frames 20");
@@ -129,7 +94,7 @@ public class MenuTests
 	[Fact]
 	public void ExtrasIntroMovieCreditsAndBack()
 	{
-		StartMenu(Tmp());
+		Start(Tmp("menu"));
 		Run("frames 30", "tap 640 360", "frames 100", "tap 640 280", "frames 12");
 		Assert.Equal(MenuManager_SM.STATES.EXTRAS, Menu);
 		Assert.Contains("[movie] Intro.mp4", Out("tap 640 420"));
@@ -147,12 +112,10 @@ public class MenuTests
 		Assert.Null(Engine.LastError);
 	}
 
-	static void ToTitle() => Run("frames 30", "tap 640 360", "frames 100");
-
 	[Fact]
 	public void LevelSelectWorldsLocksTrophiesAndLoad()
 	{
-		StartMenu(Tmp());
+		Start(Tmp("menu"));
 		Engine.Scenes["Transylvania"] = () => Scenes.Go("World");
 		ToTitle();
 		Equip.MaxLevel = 2;
@@ -179,9 +142,9 @@ public class MenuTests
 	[Fact]
 	public void NewWorldIsAnnouncedUnlockedAndSaved()
 	{
-		string save = Tmp();
-		StartMenu(save);
-		typeof(MenuManager_SM).GetField("_firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		string save = Tmp("menu");
+		Start(save);
+		Set(typeof(MenuManager_SM), "_firstRun", false);
 		MenuManager_SC.AlternateMenu = 1;
 		MenuManager_SC.NewWorld = true;
 		Program.Start("MainMenu", save, 1);
@@ -193,7 +156,7 @@ public class MenuTests
 		Assert.True(Visible("GUI_LevelSelect"));
 		Assert.Equal("Far East", S("GUI_LevelSelect", "Level Title").text);
 		Assert.Equal(1, S("GUI_LevelSelect", "Level0").frame);
-		StartMenu(save);
+		Start(save);
 		Run("frames 2");
 		Assert.Equal(20, Equip.MaxLevel);
 		Assert.Null(Engine.LastError);
@@ -202,7 +165,7 @@ public class MenuTests
 	[Fact]
 	public void MenuBarOptionsToggleAndResetWithConfirm()
 	{
-		StartMenu(Tmp());
+		Start(Tmp("menu"));
 		ToTitle();
 		Equip.Gold = 500;
 		Run("tap 700 50", "frames 10");
@@ -229,7 +192,7 @@ public class MenuTests
 	[Fact]
 	public void MenuBarStatisticsAchievementsPagesAndPost()
 	{
-		StartMenu(Tmp());
+		Start(Tmp("menu"));
 		ToTitle();
 		WaveSpawner_SC.Punteggio = 1234;
 		WaveSpawner_SC.GameStats.Kills = 7;

@@ -1,50 +1,19 @@
 using System;
-using StringWriter = System.IO.StringWriter;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
-using System.Text;
 using System.Threading;
 using Drakkar;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 [Collection("engine")]
 public class OtherTests
 {
-
-	static string Tmp() => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "other-" + Guid.NewGuid().ToString("N"));
-
-	/// Runs f with the console captured; returns what was printed.
-	static string Out(Action f)
-	{
-		var w = new StringWriter();
-		var o = Console.Out;
-		Console.SetOut(w);
-		try
-		{
-			f();
-		}
-		finally
-		{
-			Console.SetOut(o);
-		}
-		return w.ToString();
-	}
-
-	/// Game time left running by an earlier test.
-	static void Fresh()
-	{
-		DrakkarTime.SetPause(false);
-		DrakkarTime.TimeScale = 1f;
-	}
-
 	/// The smallest scene for a helper that no game scene of this host holds.
 	static void Scene(Action build)
 	{
 		Fresh();
 		Engine.Reset();
-		Application.persistentDataPath = Tmp();
+		Application.persistentDataPath = Tmp("other");
 		Scenes.Register();
 		Engine.Scenes["Test"] = build;
 		Engine.LoadScene("Test");
@@ -59,7 +28,7 @@ public class OtherTests
 		using var proxy = new LoopbackProxy(line => "MainMenu\n");
 		string log = Out(() =>
 		{
-			Program.Start("LevelLoader", Tmp(), 1);
+			Program.Start("LevelLoader", Tmp("other"), 1);
 			for (int i = 0; i < 300 && GameObject.Find("MainMenu(Clone)") == null; i++)
 			{
 				Thread.Sleep(10);
@@ -81,7 +50,7 @@ public class OtherTests
 		{
 			string log = Out(() =>
 			{
-				Program.Start("DemoCredits", Tmp(), 1);
+				Program.Start("DemoCredits", Tmp("other"), 1);
 				Engine.Scenes["MainMenu"] = () => Scenes.Go("Menu");
 				Program.Command("frames 35");
 			});
@@ -100,8 +69,7 @@ public class OtherTests
 	[Fact]
 	public void GameCenterMessagesShowTheAlertAndMergeTheAchievementLists()
 	{
-		Fresh();
-		Program.Start("MainMenu", Tmp(), 1);
+		Start(Tmp("other"));
 		Equip.Achievements.Reset();
 		Equip.Achievements[(int)ACHIEVEMENTS.kill2] = true;
 		try

@@ -3,49 +3,17 @@ using System.Reflection;
 using Drakkar;
 using UnityEngine;
 using Xunit;
-using Path = System.IO.Path;
+using static TestSupport;
 
 [Collection("engine")]
 public class ReportTests
 {
-	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-	static string Tmp() => Path.Combine(Path.GetTempPath(), "report-" + Guid.NewGuid().ToString("N"));
-	static void Run(params string[] lines) { foreach (var l in lines) Program.Command(l); }
-	static Drakkar.Sprite S(string gui, string name) => D_DrakkarGUI.GetSprite(gui, name);
-	static WaveSpawner_SC Ws => WaveSpawner_SC.instance;
-	static Report_SM.STATES Report => (Report_SM.STATES)Report_SC.instance.current_state;
-	static REPORT_MODE Mode => (REPORT_MODE)F(Report_SC.instance, "report_mode");
-	static object F(object o, string n) => o.GetType().GetField(n, All).GetValue(o);
-	static void Set(object o, string n, object v) => o.GetType().GetField(n, All).SetValue(o, v);
-	static MenuManager_SM.STATES Menu => (MenuManager_SM.STATES)((StateMachine)UnityEngine.Object.FindObjectOfType(typeof(MenuManager_SM))).current_state;
+	static REPORT_MODE Mode => Get<REPORT_MODE>(Report_SC.instance, "report_mode");
 
 	/// A world scene as level select enters it after a fresh start of the app.
-	static void StartWorld(string save, int level = 0, bool tutorials = false, string scene = "Transylvania")
-	{
-		Equip.online = false;
-		WaveSpawner_SC.World = 0;
-		WaveSpawner_SC.Livello = level;
-		WaveSpawner_SC.CurrentFX = GAMEFX.NONE;
-		WaveSpawner_SC.PowerMultiplier = 1;
-		WaveSpawner_SC.LocalStats = null;
-		Array.Clear(WaveSpawner_SC.LinearRails, 0, 5);
-		Tutorial.TutorialOn = tutorials;
-		Tutorial.TutorialOpen = false;
-		Tutorial.Coda.Clear();
-		MenuManager_SC.AlternateMenu = 0;
-		MenuManager_SC.NewWorld = false;
-		typeof(MenuManager_SM).GetField("_firstRun", All).SetValue(null, false);
-		DrakkarTime.SetPause(false);
-		DrakkarTime.TimeScale = 1;
-		Program.Start(scene, save, 1);
-	}
+	static void StartWorld(string save, int level = 0, bool tutorials = false, string scene = "Transylvania") => Start(save, scene, level, tutorials);
 
-	/// A tap on the point `show` prints for the sprite.
-	static void Tap(string gui, string name)
-	{
-		Vector2 p = S(gui, name).GetPixelPosition();
-		Run(FormattableString.Invariant($"tap {p.x:0} {Screen.height - p.y:0}"), "frames 2");
-	}
+	static void Tap(string gui, string name) => TestSupport.Tap(gui, name, 2);
 
 	static void WaitReport(int frames = 600)
 	{
@@ -64,7 +32,7 @@ public class ReportTests
 	[Fact]
 	public void PauseOpensTheReportNextResumesRetryReloadsAndExitAsksFirst()
 	{
-		StartWorld(Tmp());
+		StartWorld(Tmp("report"));
 		Run("frames 60");
 		Tap("!GUI_Main", "Pause");
 		Run("frames 70");
@@ -106,7 +74,7 @@ public class ReportTests
 	[Fact]
 	public void HealthAtZeroOpensTheGameOverReportWithNextOffAndTheStoreWorking()
 	{
-		StartWorld(Tmp());
+		StartWorld(Tmp("report"));
 		Run("frames 90");
 		Set(Ws, "Life", 1f);
 		WaitReport(3000);
@@ -132,7 +100,7 @@ public class ReportTests
 	[Fact]
 	public void LevelCompletePaysOnceAsksForTheUnlockShowsItInTheStoreAndCarriesTheWeaponIntoPlay()
 	{
-		StartWorld(Tmp(), 1);
+		StartWorld(Tmp("report"), 1);
 		Run("frames 90");
 		Equip.GunWeapons[2].unlocked = Equip.GunWeapons[2].owned = true;
 		Equip.WeaponSlots[2] = 2;
@@ -151,7 +119,7 @@ public class ReportTests
 
 		Tap("GUI_Confirm", "Yes");
 		Assert.Equal(Report_SM.STATES.SHOW_STORE, Report);
-		Assert.Equal(Store_Tabs.TOOLS, (Store_Tabs)F(Store_SC.instance, "currentTab"));
+		Assert.Equal(Store_Tabs.TOOLS, Get<Store_Tabs>(Store_SC.instance, "currentTab"));
 		Assert.Equal("WeaponPoint", Trail_Maker.Traps3dIcons[0].transform.parent.name);
 		Assert.True(Trail_Maker.Traps3dIcons[0].active);
 		Run("frames 30");
@@ -160,7 +128,7 @@ public class ReportTests
 		Run("frames 30");
 		Assert.Equal(Report_SM.STATES.SHOW, Report);
 		Assert.Equal(gold, Equip.Gold);
-		Assert.Equal(Touch_Type.TAPHOLD, F(Ws, "newTouchType"));
+		Assert.Equal(Touch_Type.TAPHOLD, Get<Touch_Type>(Ws, "newTouchType"));
 		Assert.Equal(Equip.GunWeaponsConfig[2].reload, Equip.GunWeapons[2].ammo);
 
 		Tap("GUI_Report", "Next");
@@ -173,7 +141,7 @@ public class ReportTests
 	[Fact]
 	public void ExitAfterACompletedLevelSavesTheNextLevelAndTheTrophyIsKeptOnlyWhenBetter()
 	{
-		string save = Tmp();
+		string save = Tmp("report");
 		StartWorld(save);
 		Run("frames 90");
 		Equip.Levels[0].Trophy = TROPHY.BRONZE;
@@ -208,7 +176,7 @@ public class ReportTests
 	[Fact]
 	public void TutorialsShowOnceWithTheirSketchQueueWhileOneIsOpenAndTurnOffMarkingThemSeen()
 	{
-		StartWorld(Tmp(), tutorials: true);
+		StartWorld(Tmp("report"), tutorials: true);
 		WaitReport();
 		Run("frames 70");
 		Assert.Equal(REPORT_MODE.TUTORIAL, Mode);
@@ -269,7 +237,7 @@ public class ReportTests
 	[Fact]
 	public void NextAfterAWorldsLastLevelAnnouncesTheNextWorldInTheMenu()
 	{
-		BeatBoss(Tmp(), 0);
+		BeatBoss(Tmp("report"), 0);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT_NOTIFY_WORLD, Menu);
 		Assert.Equal(1, WaveSpawner_SC.World);
@@ -280,7 +248,7 @@ public class ReportTests
 	[Fact]
 	public void AfterWorldTwoTheFinaleShowsItsTextsAndBackFadesTheMusicToTheMenu()
 	{
-		BeatBoss(Tmp(), 2);
+		BeatBoss(Tmp("report"), 2);
 		Assert.Equal("_EndOfGame", Application.loadedLevelName);
 		Assert.Equal("You have prevented the invasion!", S("GUI_Main", "You have...").text);
 		Assert.Equal("They will come back...", S("GUI_Main", "They will...").text);

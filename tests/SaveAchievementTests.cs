@@ -1,63 +1,21 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Drakkar;
 using UnityEngine;
 using UnityEngine.AndroidPlugins;
 using Xunit;
+using static TestSupport;
 using Path = System.IO.Path;
 
 [Collection("engine")]
 public class SaveAchievementTests
 {
-	static string Tmp() => Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid().ToString("N"));
-	static void Run(params string[] lines) { foreach (var l in lines) Program.Command(l); }
-	static Drakkar.Sprite S(string gui, string name) => D_DrakkarGUI.GetSprite(gui, name);
-	static Report_SM.STATES Report => (Report_SM.STATES)Report_SC.instance.current_state;
-
-	/// What the typed lines print.
-	static string Out(params string[] lines)
-	{
-		var w = new StringWriter();
-		var o = Console.Out;
-		Console.SetOut(w);
-		try
-		{
-			Run(lines);
-		}
-		finally
-		{
-			Console.SetOut(o);
-		}
-		return w.ToString().Replace("\r", "");
-	}
-
 	/// A new start of the host on a save folder, at the menu's title: statics as a new process has them.
-	static void Start(string save)
+	static void StartAtTitle(string save)
 	{
-		Equip.online = false;
-		Equip.show_achievements = Tutorial.TutorialOn = true;
-		Tutorial.TutorialOpen = false;
-		Tutorial.Coda.Clear();
-		Achi_Show.Coda.Clear();
-		MenuManager_SC.AlternateMenu = 0;
-		MenuManager_SC.NewWorld = false;
-		WaveSpawner_SC.World = WaveSpawner_SC.Livello = 0;
-		WaveSpawner_SC.LocalStats = null;
-		DrakkarTime.SetPause(false);
-		DrakkarTime.TimeScale = 1;
-		typeof(MenuManager_SM).GetField("_firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		foreach (var f in typeof(StoreKitManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-			f.SetValue(null, null);
-		Program.Start("MainMenu", save, 1);
-		Run("frames 30", "tap 640 360", "frames 100");
-	}
-
-	static void Tap(string gui, string name, int frames = 3)
-	{
-		Vector2 p = S(gui, name).GetPixelPosition();
-		Run("tap " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(Screen.height - p.y), "frames " + frames);
+		Start(save);
+		ToTitle();
 	}
 
 	/// Play, level 1, then cut creatures (tutorial pages turned with Next) until done() or the level
@@ -103,8 +61,8 @@ public class SaveAchievementTests
 	[Fact]
 	public void AchievementsUnlockedInPlayAndInTheStorePopUpAreSavedAndClearedByReset()
 	{
-		string save = Tmp();
-		Start(save);
+		string save = Tmp("save");
+		StartAtTitle(save);
 		Assert.Equal("First Blood;", Play(() => Equip.Achievements[(int)ACHIEVEMENTS.kill1] && S("!GUI_Main", "Pause").enable));
 		Tap("!GUI_Main", "Pause", 70);
 		Tap("GUI_Report", "Exit", 10);
@@ -120,11 +78,11 @@ public class SaveAchievementTests
 		Assert.True(D_DrakkarGUI.Table["GUI_AchiShow"].gameObject.active);
 		Run("quit");
 
-		Start(save);
+		StartAtTitle(save);
 		Assert.Equal("achievements unlocked: Shopper, First Blood", Listed());
 		Run("tap 100 60", "frames 10", "tap 700 50", "frames 10", "tap 640 240", "frames 10", "tap 500 260", "frames 10", "tap 640 80", "frames 10");
 		Assert.Equal("achievements unlocked: ", Listed());
-		Start(save);
+		StartAtTitle(save);
 		Assert.Equal("achievements unlocked: ", Listed());
 		Assert.Null(Engine.LastError);
 	}
@@ -132,8 +90,8 @@ public class SaveAchievementTests
 	[Fact]
 	public void ProgressComesBackAtTheNextStartAndADamagedSaveStartsAfresh()
 	{
-		string save = Tmp();
-		Start(save);
+		string save = Tmp("save");
+		StartAtTitle(save);
 		Play(() => false);
 		Assert.Equal("Level 1 Complete!", S("GUI_Report", "Title").text);
 		int gold = Equip.Gold;
@@ -160,7 +118,7 @@ public class SaveAchievementTests
 		Tap("GUI_Confirm", "Yes", 60);
 		Run("quit");
 
-		Start(save);
+		StartAtTitle(save);
 		Assert.Equal(gold + 2000, Equip.Gold);
 		Assert.Equal(1, Equip.MaxLevel);
 		Assert.Equal(trophy, Equip.Levels[0].Trophy);
@@ -169,7 +127,7 @@ public class SaveAchievementTests
 		Run("quit");
 
 		File.WriteAllText(Path.Combine(save, "eq.txt"), "damaged");
-		Start(save);
+		StartAtTitle(save);
 		Assert.Equal(new[] { 0, 0 }, new[] { Equip.Gold, Equip.MaxLevel });
 		Assert.Equal(TROPHY.NONE, Equip.Levels[0].Trophy);
 		Assert.False(Tutorial.Tutorials[(int)TUTORIALS.TUT_SWIPE]);
@@ -180,7 +138,7 @@ public class SaveAchievementTests
 	[Fact]
 	public void QueuedPopUpsComeOneAfterAnotherEachOnceAndNoneWhenSwitchedOff()
 	{
-		Start(Tmp());
+		StartAtTitle(Tmp("save"));
 		Achi_Show.Set(ACHIEVEMENTS.kill2);
 		Achi_Show.Set(ACHIEVEMENTS.market);
 		Achi_Show.Set(ACHIEVEMENTS.kill2);

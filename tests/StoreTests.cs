@@ -1,37 +1,20 @@
 using System;
-using System.Reflection;
 using Drakkar;
 using UnityEngine;
 using UnityEngine.AndroidPlugins;
 using Xunit;
+using static TestSupport;
 
 [Collection("engine")]
 public class StoreTests
 {
-	static string Tmp() => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "store-" + Guid.NewGuid().ToString("N"));
-	static void Run(params string[] lines) { foreach (var l in lines) Program.Command(l); }
-	static Drakkar.Sprite S(string gui, string name) => D_DrakkarGUI.GetSprite(gui, name);
 	static Store_SM.STATES State => (Store_SM.STATES)Store_SC.instance.current_state;
-
-	/// Types a tap on a sprite of a GUI, then lets some frames run.
-	static void Tap(string gui, string name, int frames = 3)
-	{
-		Vector2 p = S(gui, name).GetPixelPosition();
-		Run("tap " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(Screen.height - p.y), "frames " + frames);
-	}
 
 	/// A fresh game in the main menu, through the title and level select into the store.
 	static void OpenStore(string save)
 	{
-		Equip.online = false;
-		MenuManager_SC.AlternateMenu = 0;
-		MenuManager_SC.NewWorld = false;
-		WaveSpawner_SC.World = WaveSpawner_SC.Livello = 0;
-		typeof(MenuManager_SM).GetField("_firstRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		foreach (var f in typeof(StoreKitManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-			f.SetValue(null, null);
-		Program.Start("MainMenu", save, 1);
-		Run("frames 30", "tap 640 360", "frames 100");
+		Start(save);
+		ToTitle();
 		Tap("GUI_Title", "ButtonPlay", 30);
 		Tap("GUI_LevelSelect", "Store");
 		Assert.Equal(Store_SM.STATES.WORKING, State);
@@ -40,7 +23,7 @@ public class StoreTests
 	[Fact]
 	public void BuyEquipAndSlotThroughTheStoreThenBackSaves()
 	{
-		string save = Tmp();
+		string save = Tmp("store");
 		OpenStore(save);
 		// As levels would have left them: gold, two items unlocked, the katana owned, a tool with ammo.
 		Equip.Gold = 7000;
@@ -93,7 +76,7 @@ public class StoreTests
 
 		Tap("GUI_Store1", "Back");
 		Assert.False(D_DrakkarGUI.Table["GUI_Store1"].gameObject.active);
-		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, (MenuManager_SM.STATES)((StateMachine)UnityEngine.Object.FindObjectOfType(typeof(MenuManager_SM))).current_state);
+		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, Menu);
 		Assert.Null(Engine.LastError);
 
 		OpenStore(save);
@@ -108,7 +91,7 @@ public class StoreTests
 	[InlineData(1999, Store_SM.STATES.BUY_COINS, "Not enough gold! Get more coins?")]
 	public void GoldShortOffersCoinsEnoughAsksToBuy(int gold, Store_SM.STATES state, string ask)
 	{
-		OpenStore(Tmp());
+		OpenStore(Tmp("store"));
 		Equip.Gold = gold;
 		Equip.GunWeapons[2].unlocked = true;
 		Tap("GUI_Store2", "Tab2");
@@ -123,7 +106,7 @@ public class StoreTests
 	[Fact]
 	public void AmmoAddsToItsWeaponWhileAWeaponIsOwnedEquippedAndReloaded()
 	{
-		OpenStore(Tmp());
+		OpenStore(Tmp("store"));
 		Equip.Gold = 10000;
 		Equip.GunWeapons[2].owned = Equip.GunWeapons[3].unlocked = true;
 		Equip.GunWeapons[2].ammo = Equip.GunWeapons[3].ammo = 5;
@@ -143,7 +126,7 @@ public class StoreTests
 	[Fact]
 	public void AToolSlotHoldsTheToolIndexPlusOne()
 	{
-		OpenStore(Tmp());
+		OpenStore(Tmp("store"));
 		Equip.Tools[1].unlocked = true;
 		Equip.Tools[1].ammo = 3;
 		Tap("GUI_Store2", "Tab4");
@@ -159,7 +142,7 @@ public class StoreTests
 	[Fact]
 	public void APaidCoinPackAddsItsCoins()
 	{
-		OpenStore(Tmp());
+		OpenStore(Tmp("store"));
 		StoreKitBinding.PaidForTests = true;
 		try
 		{

@@ -1,24 +1,17 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Drakkar;
 using UnityEngine;
 using Xunit;
-using Path = System.IO.Path;
+using static TestSupport;
 
 [Collection("engine")]
 public class TrapBossTests
 {
-	static void Run(params string[] lines) { foreach (var l in lines) Program.Command(l); }
-	static WaveSpawner_SC Ws => WaveSpawner_SC.instance;
 	static Boss_SC Boss => Ws.Boss;
 	static Boss_SM.STATES BossState => (Boss_SM.STATES)Boss.current_state;
-	static T F<T>(object o, string n) => (T)o.GetType().GetField(n, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-	static void Set(object o, string n, object v) => o.GetType().GetField(n, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, v);
 	static int Ammo(int slot) => (int)Equip.Tools[Equip.TrapSlots[slot] - 1].ammo;
-	static Drakkar.Sprite Slot(int i) => D_DrakkarGUI.GetSprite("GUI_Traps", "Slot_" + (i + 1));
-	static bool Shown(string gui) => D_DrakkarGUI.Table[gui].gameObject.active;
-	static Vector3 At(Component c) => Camera.main.WorldToScreenPoint(c.transform.position);
+	static Drakkar.Sprite Slot(int i) => S("GUI_Traps", "Slot_" + (i + 1));
 	static string Pt(Vector3 p) => FormattableString.Invariant($"{p.x:0} {p.y:0}");
 	static Trap[] Live() => UnityEngine.Object.FindObjectsOfType(typeof(Trap)).Cast<Trap>().ToArray();
 
@@ -42,32 +35,11 @@ public class TrapBossTests
 		Assert.True(done());
 	}
 
-	static void Fresh(int level)
-	{
-		Equip.online = false;
-		WaveSpawner_SC.World = 0;
-		WaveSpawner_SC.Livello = level;
-		WaveSpawner_SC.CurrentFX = GAMEFX.NONE;
-		WaveSpawner_SC.CurrentFXTime = 0;
-		WaveSpawner_SC.PowerMultiplier = 1;
-		WaveSpawner_SC.LocalStats = null;
-		WaveSpawner_SC.DraggingTraps = false;
-		WaveSpawner_SC.DraggedTrap = null;
-		WaveSpawner_SC.stopCoroutines = null;
-		Array.Clear(WaveSpawner_SC.LinearRails, 0, 5);
-		Tutorial.TutorialOn = Tutorial.TutorialOpen = false;
-		Tutorial.Coda.Clear();
-		Trail_Maker.Online = true;
-		DrakkarTime.SetPause(false);
-		DrakkarTime.TimeScale = 1;
-	}
-
 	/// A world scene at a level, the tools in the store's slots and the cut weapon given through the game's own save.
 	static void StartWorld(int level, int cut, params (int slot, int tool, int ammo)[] tools)
 	{
-		string save = Path.Combine(Path.GetTempPath(), "trapboss-" + Guid.NewGuid().ToString("N"));
-		Fresh(0);
-		Program.Start("Transylvania", save, 1);
+		string save = Tmp("trapboss");
+		Start(save, "Transylvania", 0, false);
 		foreach (var t in tools)
 		{
 			var w = Equip.Tools[t.tool - 1];
@@ -79,8 +51,7 @@ public class TrapBossTests
 		Equip.WeaponSlots[0] = cut;
 		Equip.Save_Equip();
 		Equip.Save_Player();
-		Fresh(level);
-		Program.Start("Transylvania", save, 1);
+		Start(save, "Transylvania", level, false);
 	}
 
 	[Fact]
@@ -94,7 +65,7 @@ public class TrapBossTests
 		Touch(0);
 		Run("move 640 300", "move 640 30");
 		Assert.True(WaveSpawner_SC.DraggingTraps && !Slot(0).enable);
-		Assert.Equal(2, D_DrakkarGUI.GetSprite("GUI_Traps", "Release Bar").state);
+		Assert.Equal(2, S("GUI_Traps", "Release Bar").state);
 		Run("release", "frames 1");
 		Assert.Equal(5, Ammo(0));
 		Assert.Empty(Live());
@@ -118,7 +89,7 @@ public class TrapBossTests
 		Drag(1, new Vector3(640, 400));
 		Run("frames 2");
 		Assert.Equal(GAMEFX.FREEZE, WaveSpawner_SC.CurrentFX);
-		Assert.True(DrakkarTime.TimeScale == 0 && Shown("GUI_Freeze") && Ammo(1) == 1);
+		Assert.True(DrakkarTime.TimeScale == 0 && Visible("GUI_Freeze") && Ammo(1) == 1);
 		Assert.All(WaveSpawner_SC.AliveMunny.Cast<Cuttable>(), c => Assert.Equal("Freeze", c.GetComponent<Skin_Manager>().CurrentSkin.Name));
 		Until(() => WaveSpawner_SC.CurrentFX == GAMEFX.NONE, 5 * 30 * 2);
 		Assert.Equal(1f, DrakkarTime.TimeScale);
@@ -135,7 +106,7 @@ public class TrapBossTests
 		Set(m, "currentHealth", 1000);
 		Set(m, "gravityDriven", false);
 		Set(m, "InitialVelocity", Vector3.zero);
-		int Hp() => F<int>(m, "currentHealth");
+		int Hp() => Get<int>(m, "currentHealth");
 
 		// The leg-hold (SINGLE) hits once, though the creature stays on it, then shuts.
 		Drag(0, At(m));
@@ -190,7 +161,7 @@ public class TrapBossTests
 		Run("frames 20");
 		Drag(0, new Vector3(640, 400));
 		Assert.Equal((GAMEFX.SUPERDAMAGE, 2f), (WaveSpawner_SC.CurrentFX, WaveSpawner_SC.PowerMultiplier));
-		Assert.True(Shown("GUI_SuperDamage"));
+		Assert.True(Visible("GUI_SuperDamage"));
 
 		// While it runs the other slots are dimmed and do not start a drag.
 		Assert.Equal(WaveSpawner_SC.DimmedIcon, Slot(1).colour);
@@ -207,7 +178,7 @@ public class TrapBossTests
 		WaveSpawner_SC.CurrentFXTime = 1;
 		Run("release", "frames 1");
 		Assert.Equal((1, GAMEFX.FREEZE), (Ammo(2), WaveSpawner_SC.CurrentFX));
-		Assert.False(Shown("GUI_Dark"));
+		Assert.False(Visible("GUI_Dark"));
 		Until(() => WaveSpawner_SC.CurrentFX == GAMEFX.NONE, 60);
 	}
 
@@ -221,16 +192,16 @@ public class TrapBossTests
 		Assert.True(Vector3.Distance(Ws.BossPositions[0].position, Boss.transform.position) < 0.01f);
 
 		// The cannon fires when not shot down in time.
-		Until(() => F<bool>(Boss, "attacking"));
-		Until(() => !F<bool>(Boss, "attacking"));
-		Assert.Equal(100f - Boss.BossAttackDamage, F<float>(Ws, "Life"));
+		Until(() => Get<bool>(Boss, "attacking"));
+		Until(() => !Get<bool>(Boss, "attacking"));
+		Assert.Equal(100f - Boss.BossAttackDamage, Get<float>(Ws, "Life"));
 
 		// Shot down (two laser-sword cuts on the cannon), the attack ends without harm.
-		Until(() => F<bool>(Boss, "attacking") && DrakkarTime.TimeScale == 1);
+		Until(() => Get<bool>(Boss, "attacking") && DrakkarTime.TimeScale == 1);
 		for (int i = 0; i < 2; i++)
 			Run(FormattableString.Invariant($"swipe {At(Boss.Cannone).x - 110:0} {At(Boss.Cannone).y:0} {At(Boss.Cannone).x + 110:0} {At(Boss.Cannone).y:0} 2"));
-		Assert.False(F<bool>(Boss, "attacking"));
-		Assert.True(F<int>(Boss, "currentCannonHealth") <= 0);
+		Assert.False(Get<bool>(Boss, "attacking"));
+		Assert.True(Get<int>(Boss, "currentCannonHealth") <= 0);
 
 		// Freeze: the boss wears the freeze skin.
 		Drag(0, new Vector3(640, 300));
@@ -240,20 +211,20 @@ public class TrapBossTests
 
 		// The invasion: behind the shield the hatches launch shooters; hits do not reach the boss.
 		Until(() => BossState == Boss_SM.STATES.INVASION_SPAWN, 1500);
-		Assert.True(F<bool>(Boss, "shielded"));
+		Assert.True(Get<bool>(Boss, "shielded"));
 		Run("frames 60");
 		Assert.Contains(WaveSpawner_SC.AliveMunny.Cast<Cuttable>(), c => c.Shooter);
 
 		// Cut the eye until the boss falls: a leg at 66% and 33%, then death and the level report.
-		int hp = F<int>(Boss, "currentBossHealth");
-		Until(() => BossState == Boss_SM.STATES.NAVIGATION && !F<bool>(Boss, "shielded"));
-		Assert.Equal(hp, F<int>(Boss, "currentBossHealth"));
+		int hp = Get<int>(Boss, "currentBossHealth");
+		Until(() => BossState == Boss_SM.STATES.NAVIGATION && !Get<bool>(Boss, "shielded"));
+		Assert.Equal(hp, Get<int>(Boss, "currentBossHealth"));
 		int leg1 = -1, leg3 = -1;
-		for (int i = 0; i < 200 && F<int>(Boss, "currentBossHealth") > 0; i++)
+		for (int i = 0; i < 200 && Get<int>(Boss, "currentBossHealth") > 0; i++)
 		{
 			Vector3 e = At(Boss.Occhio);
 			Run(FormattableString.Invariant($"swipe {e.x - 110:0} {e.y:0} {e.x + 110:0} {e.y:0} 2"), "frames 3");
-			int h = F<int>(Boss, "currentBossHealth");
+			int h = Get<int>(Boss, "currentBossHealth");
 			leg1 = leg1 < 0 && !Boss.Foot1.gameObject.active ? h : leg1;
 			leg3 = leg3 < 0 && !Boss.Foot3.gameObject.active ? h : leg3;
 		}
@@ -261,8 +232,8 @@ public class TrapBossTests
 		Until(() => BossState == Boss_SM.STATES.DEATH);
 		Until(() => Report_SC.Open);
 		Run("frames 60");
-		Assert.Equal("Level 20 Complete!", D_DrakkarGUI.GetSprite("GUI_Report", "Title").text);
-		Assert.Equal("+" + WaveSpawner_SC.BOSS_GOLD, D_DrakkarGUI.GetSprite("GUI_Report", "+Coins!").text);
+		Assert.Equal("Level 20 Complete!", S("GUI_Report", "Title").text);
+		Assert.Equal("+" + WaveSpawner_SC.BOSS_GOLD, S("GUI_Report", "+Coins!").text);
 		Assert.False(Boss.gameObject.active);
 		Assert.Null(Engine.LastError);
 	}
@@ -274,18 +245,18 @@ public class TrapBossTests
 		Until(() => BossState == Boss_SM.STATES.NAVIGATION);
 		Drag(0, new Vector3(640, 300));
 		Run("frames 40");
-		Assert.Equal(600 - 198, F<int>(Boss, "currentBossHealth"));
+		Assert.Equal(600 - 198, Get<int>(Boss, "currentBossHealth"));
 		Assert.True(Boss.Foot1.gameObject.active);
 
 		Boss.GetHit(6, true);
-		Assert.Equal(396, F<int>(Boss, "currentBossHealth"));
+		Assert.Equal(396, Get<int>(Boss, "currentBossHealth"));
 		Assert.True(Boss.Foot1.gameObject.active);
 		Boss.GetHit(1, true);
-		Assert.Equal(396, F<int>(Boss, "currentBossHealth"));
+		Assert.Equal(396, Get<int>(Boss, "currentBossHealth"));
 		Assert.False(Boss.Foot1.gameObject.active);
 		Assert.True(Boss.Effects[0].active);
 		Boss.GetHit(300, true);
-		Assert.Equal(198, F<int>(Boss, "currentBossHealth"));
+		Assert.Equal(198, Get<int>(Boss, "currentBossHealth"));
 		Assert.False(Boss.Foot3.gameObject.active);
 		Assert.True(Boss.Foot2.gameObject.active);
 		Boss.GetHit(198, true);

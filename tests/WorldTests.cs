@@ -5,23 +5,14 @@ using Drakkar;
 using UnityEngine;
 using Xunit;
 using static System.FormattableString;
-using Path = System.IO.Path;
+using static TestSupport;
 
 [Collection("engine")]
-public class WorldTests : IDisposable
+public class WorldTests
 {
-	public void Dispose() => Tutorial.TutorialOn = true;
-
-	static void Run(params string[] lines) { foreach (var l in lines) Program.Command(l); }
-	static WaveSpawner_SC Ws => WaveSpawner_SC.instance;
 	static WaveSpawner_SM.STATES State => (WaveSpawner_SM.STATES)Ws.current_state;
-	static FieldInfo Field(object o, string f) => o.GetType().GetField(f, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-	static T Get<T>(object o, string f) => (T)Field(o, f).GetValue(o);
-	static void Set(object o, string f, object v) => Field(o, f).SetValue(o, v);
-	static Drakkar.Sprite S(string gui, string name) => D_DrakkarGUI.GetSprite(gui, name);
 	static float Life => Get<float>(Ws, "Life");
 	static int Score => WaveSpawner_SC.PunteggioLocal;
-	static Vector3 At(Component c) => Camera.main.WorldToScreenPoint(c.transform.position);
 	static bool OnScreen(Vector3 p) => p.x > 120 && p.x < 1100 && p.y > 60 && p.y < 600;
 	static void Swipe(Vector3 a, Vector3 b) => Run(Invariant($"swipe {a.x:0} {a.y:0} {b.x:0} {b.y:0} 2"));
 	static void SwipeAt(Vector3 p) => Swipe(p - Vector3.right * 220, p + Vector3.right * 220);
@@ -29,22 +20,7 @@ public class WorldTests : IDisposable
 	static bool Creature(Cuttable c) => c.Tipo == OBJECT_TYPE.CUTTABLE && !c.Shooter && !c.Thief;
 
 	/// A world scene entered as a fresh start of the app does, tutorials off (the game's option).
-	static void StartWorld(string scene = "Transylvania", int level = 0)
-	{
-		Equip.online = false;
-		WaveSpawner_SC.World = 0;
-		WaveSpawner_SC.Livello = level;
-		WaveSpawner_SC.CurrentFX = GAMEFX.NONE;
-		WaveSpawner_SC.PowerMultiplier = 1;
-		Array.Clear(WaveSpawner_SC.LinearRails, 0, 5);
-		Tutorial.TutorialOn = false;
-		Tutorial.TutorialOpen = false;
-		Tutorial.Coda.Clear();
-		Trail_Maker.Online = true;
-		DrakkarTime.SetPause(false);
-		DrakkarTime.TimeScale = 1;
-		Program.Start(scene, Path.Combine(Path.GetTempPath(), "world-" + Guid.NewGuid().ToString("N")), 1);
-	}
+	static void StartWorld(string scene = "Transylvania", int level = 0) => Start(Tmp("world"), scene, level, false);
 
 	static void Until(Func<bool> done, int frames = 3000)
 	{

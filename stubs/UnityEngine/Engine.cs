@@ -446,12 +446,9 @@ namespace UnityEngine
 				return original.ShallowCopy();
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			var pairs = new List<(Component s, Component d)>();
-			var saved = deferred;
-			var list = deferred = new List<MonoBehaviour>();
-			GameObject root;
-			try
+			RunDeferred(() =>
 			{
-				root = CloneTree(src, null, map, pairs);
+				var root = CloneTree(src, null, map, pairs);
 				root.name = src.name + "(Clone)";
 				var t = root.transform;
 				t.lp = position ?? src.transform.position;
@@ -461,15 +458,7 @@ namespace UnityEngine
 					cl.Fill(s, d);
 				foreach (var (s, d) in pairs)
 					d.OnCloned(cl.Remap);
-			}
-			finally
-			{
-				deferred = saved;
-			}
-			if (deferred != null)
-				deferred.AddRange(list);
-			else
-				WakeAll(list);
+			});
 			return map[original];
 		}
 
