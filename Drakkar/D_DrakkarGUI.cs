@@ -34,7 +34,12 @@ namespace Drakkar
 			if (n == "GUI_Main" || n == "!GUI_Main")
 				MainGUI = this;
 			Load();
-			if (StartHidden)
+		}
+
+		/// <summary>A GUI set to start hidden hides at its Start, once the scripts beside it have started, unless it was already shown or hidden.</summary>
+		void Start()
+		{
+			if (StartHidden && fade == 0)
 				gameObject.SetActiveRecursively(false);
 		}
 

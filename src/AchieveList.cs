@@ -64,7 +64,7 @@ public class AchieView : MonoBehaviour
 
 	private static int i;
 
-	void Awake()
+	void Start()
     {
         instance = this;
 		Audio = new AudioManager(gameObject, 1);
