@@ -29,15 +29,7 @@ public static partial class Scenes
 
 	static void BuildMainMenu()
 	{
-		var cfg = Go("ConfigReader").AddComponent<ConfigReader>();
-		cfg.CutConfig = Text("Config/CutConfig");
-		cfg.GunConfig = Text("Config/GunConfig");
-		cfg.BeamConfig = Text("Config/BeamConfig");
-		cfg.GunConsumablesConfig = Text("Config/GunConsumablesConfig");
-		cfg.BeamConsumablesConfig = Text("Config/BeamConsumablesConfig");
-		cfg.ToolConsumablesConfig = Text("Config/ToolConsumablesConfig");
-		cfg.CoinConfig = Text("Config/CoinConfig");
-		cfg.StoreKitData = Text("StoreKitData");
+		BuildConfigReader();
 		UnityEngine.Object.Instantiate(Resources.Load("StoreKitManager"));
 		Go("FacebookManager").AddComponent<FacebookManager>();
 		BuildGameCenter(null);

@@ -52,6 +52,21 @@ public static partial class Scenes
 		return gui;
 	}
 
+	/// <summary>The ConfigReader with its configs from Resources/Config and the store's product list.</summary>
+	public static ConfigReader BuildConfigReader()
+	{
+		var cfg = Go("ConfigReader").AddComponent<ConfigReader>();
+		cfg.CutConfig = Text("Config/CutConfig");
+		cfg.GunConfig = Text("Config/GunConfig");
+		cfg.BeamConfig = Text("Config/BeamConfig");
+		cfg.GunConsumablesConfig = Text("Config/GunConsumablesConfig");
+		cfg.BeamConsumablesConfig = Text("Config/BeamConsumablesConfig");
+		cfg.ToolConsumablesConfig = Text("Config/ToolConsumablesConfig");
+		cfg.CoinConfig = Text("Config/CoinConfig");
+		cfg.StoreKitData = Text("StoreKitData");
+		return cfg;
+	}
+
 	/// <summary>A text or data file of src/Resources as the engine loads it.</summary>
 	public static TextAsset Text(string path)
 	{

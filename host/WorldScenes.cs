@@ -52,10 +52,7 @@ public static partial class Scenes
 		Physics.IgnoreLayerCollision(13, 11);
 		Physics.IgnoreLayerCollision(13, 14);
 
-		var cfg = Go("ConfigReader").AddComponent<ConfigReader>();
-		foreach (var f in typeof(ConfigReader).GetFields())
-			if (f.FieldType == typeof(TextAsset))
-				f.SetValue(cfg, Text(f.Name == "StoreKitData" ? "StoreKitData" : "Config/" + f.Name));
+		BuildConfigReader();
 
 		// The level spots the camera rig moves to, and the bonuses that fly around each of them.
 		var levelsRoot = Go("Levels").transform;

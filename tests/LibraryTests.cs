@@ -59,10 +59,7 @@ public class LibraryTests
 		string dir = Directory.CreateTempSubdirectory().FullName;
 		Application.persistentDataPath = dir;
 		Engine.Reset();
-		var cr = new GameObject("ConfigReader").AddComponent<ConfigReader>();
-		foreach (var f in typeof(ConfigReader).GetFields())
-			if (f.FieldType == typeof(TextAsset))
-				f.SetValue(cr, Resources.Load(f.Name == "StoreKitData" ? "StoreKitData" : "Config/" + f.Name));
+		Scenes.BuildConfigReader();
 		try
 		{
 			ClearEquip();
