@@ -138,8 +138,10 @@ public static partial class Scenes
 		go.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(1.8f, 0.3f, 0)) };
 		go.AddComponent<MeshRenderer>();
 		Go("icon", go.transform, new Vector3(-0.75f, 0, 0)).AddComponent<MeshRenderer>();
-		Go("title", go.transform, new Vector3(-0.55f, 0.08f, 0)).AddComponent<TextMesh>();
-		Go("desc", go.transform, new Vector3(-0.55f, -0.05f, 0)).AddComponent<TextMesh>().font = new Font { name = "Arial" };
+		Go("title", go.transform, new Vector3(-0.55f, 0.08f, 0)).AddComponent<TextMesh>().gameObject.AddComponent<TextSize_Changer>();
+		var desc = Go("desc", go.transform, new Vector3(-0.55f, -0.05f, 0)).AddComponent<TextMesh>();
+		desc.font = new Font { name = "Arial" };
+		desc.gameObject.AddComponent<TextSize_Changer>();
 		go.AddComponent<AchiItem>();
 		return go;
 	}

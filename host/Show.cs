@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Drakkar;
 using UnityEngine;
@@ -19,7 +20,7 @@ public static class Show
 			{
 				Vector2 p = s.GetPixelPosition();
 				Console.WriteLine("  " + s.name + (s.text != "" ? " \"" + s.text.Replace("\n", "|") + "\"" : "")
-					+ (s.frame != 0 ? " frame " + s.frame : "") + (s.state != 0 ? " state " + s.state : "")
+					+ (s.frame != 0 ? " frame " + s.frame : "") + (s.scale.x != 1 ? " scale " + s.scale.x.ToString("0.00", CultureInfo.InvariantCulture) : "") + (s.state != 0 ? " state " + s.state : "")
 					+ (s.IsButton ? " button" : "") + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(Screen.height - p.y));
 			}
 		}
@@ -44,7 +45,8 @@ public static class Show
 		if (cam != null && b != null && b.gameObject.active)
 		{
 			Vector3 e = cam.WorldToScreenPoint(b.Occhio.position), c = cam.WorldToScreenPoint(b.Cannone.position);
-			Console.WriteLine("boss eye at " + Mathf.RoundToInt(e.x) + " " + Mathf.RoundToInt(e.y) + " cannon at " + Mathf.RoundToInt(c.x) + " " + Mathf.RoundToInt(c.y) + (b.Shield.active ? " shielded" : ""));
+			Console.WriteLine("boss eye at " + Mathf.RoundToInt(e.x) + " " + Mathf.RoundToInt(e.y) + " cannon at " + Mathf.RoundToInt(c.x) + " " + Mathf.RoundToInt(c.y) + (b.Shield.active ? " shielded" : "")
+				+ " legs " + new[] { b.Foot1, b.Foot2, b.Foot3, b.Foot4 }.Count(f => f.gameObject.active));
 		}
 		foreach (StateMachine m in UnityEngine.Object.FindObjectsOfType(typeof(StateMachine)))
 		{

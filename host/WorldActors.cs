@@ -105,6 +105,7 @@ public static partial class Scenes
 		pe.emit = false;
 		pe.minEmission = pe.maxEmission = 20;
 		pe.minEnergy = pe.maxEnergy = life * 0.8f;
+		go.AddComponent<ParticleClearer>();
 		return go;
 	}
 

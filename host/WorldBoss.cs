@@ -60,7 +60,8 @@ public static partial class Scenes
 		WRend(bo.Shield, new Vector3(1.8f, 1f, 1f), "Shield");
 		bo.ShieldMaterial = bo.Shield.GetComponent<Renderer>().sharedMaterial;
 		bo.ShieldedColor = new Color(0.5f, 0.7f, 1f);
-		// Smoke where each leg was (Effects[0] Foot1, [1] Foot2, [2] Foot3), kept on the ufo, not on the lost leg.
+		// Smoke where each leg was (Effects[0] Foot1, [1] Foot2, [2] Foot3), kept on the ufo, not on the lost leg;
+		// it puffs for 3 s after the leg goes and clears when the ufo hides.
 		bo.Effects = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
@@ -68,6 +69,8 @@ public static partial class Scenes
 			var pe = bo.Effects[i].AddComponent<ParticleEmitter>();
 			pe.minEmission = pe.maxEmission = 15;
 			pe.minEnergy = pe.maxEnergy = 1;
+			bo.Effects[i].AddComponent<EmitterLife>().emitterLife = 3;
+			bo.Effects[i].AddComponent<ParticleClearer>();
 		}
 		bo.EscapeSound = new AudioClip("Boss Escape", 2);
 		bo.AttackSound = Fx("Boss Attack");

@@ -53,6 +53,7 @@ public static partial class Scenes
 		Physics.IgnoreLayerCollision(13, 14);
 
 		BuildConfigReader();
+		Go("FacebookManager").AddComponent<FacebookManager>();
 
 		// The level spots the camera rig moves to, and the bonuses that fly around each of them.
 		var levelsRoot = Go("Levels").transform;
@@ -79,6 +80,9 @@ public static partial class Scenes
 		music.loop = true;
 		music.playOnAwake = false;
 		main.AddComponent<AudioListener>();
+		var grade = main.AddComponent<PostProcess>();
+		grade.material = new Material(Shader.Find("Tint"));
+		grade.ColorParameter = Color.white;
 		Cam(Go("Ortho_Camera", rig.transform, new Vector3(0, 0, CamZ)), OrthoSize, 1, 1 << 9 | 1 << 10 | 1 << 13 | 1 << 14 | 1 << 16);
 		var wcam = Go("Weapon Camera", rig.transform, new Vector3(60, 0, 0));
 		tm.WeaponCamera = Cam(wcam, 0.5f, 5, 1 << 15);

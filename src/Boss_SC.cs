@@ -121,16 +121,16 @@ public class Boss_SC : State_Controller {
 	
 	/// <summary>
 	/// With the DOUBLE weapon and no force, damage is scaled by frame time, so it drains per second
-	/// of contact. PowerMultiplier scales the whole remaining health, not just the damage.
+	/// of contact. PowerMultiplier scales the damage.
 	/// </summary>
 	public void GetHit(int damage, bool force) {
 
 		if(Equip.WeaponType == Touch_Type.DOUBLE && !force) {
 			
-			float d = damage*Time.deltaTime;
+			float d = damage*Time.deltaTime*WaveSpawner_SC.PowerMultiplier;
 			float h = currentBossHealth;
 			h -= d;
-			currentBossHealth = Mathf.FloorToInt(h*WaveSpawner_SC.PowerMultiplier);
+			currentBossHealth = Mathf.FloorToInt(h);
 					
 		} else {
 
@@ -239,10 +239,10 @@ public class Boss_SC : State_Controller {
 		
 		if(Equip.WeaponType == Touch_Type.DOUBLE) {
 			
-			float d = damage*Time.deltaTime;
+			float d = damage*Time.deltaTime*WaveSpawner_SC.PowerMultiplier;
 			float h = currentCannonHealth;
 			h -= d;
-			currentCannonHealth = Mathf.FloorToInt(h*WaveSpawner_SC.PowerMultiplier);
+			currentCannonHealth = Mathf.FloorToInt(h);
 					
 		} else {
 

@@ -154,7 +154,8 @@ public class Equip
 	public static void First_Time_Init()
 	{
 		Debug.Log("First Time Init");
-		Player_SaveGame = new Player_Save(); Equip_SaveGame = new Equip_Save();
+		Player_SaveGame = new Player_Save();
+		Equip_SaveGame = new Equip_Save();
 		
 		CutWeapons = CreateWeaponArray(12, Touch_Type.SWIPE);
 		GunWeapons = CreateWeaponArray(GunConsumablesNum, Touch_Type.TAPHOLD);

@@ -348,7 +348,8 @@ public class Store_SM : StateMachine
 		if(DrakkarInput.IsInside(st.s_Back, 1, 0) || DrakkarInput.GetBack())
 		{
 			// Equipment is saved before closing so choices persist even if nothing was bought.
-			Equip.Save_Equip(); Equip.Save_Player();
+			Equip.Save_Equip();
+			Equip.Save_Player();
 			
 			st.Store1.Hide();
 			st.Store2.Hide();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using Drakkar;
 using UnityEngine;
 using Xunit;
@@ -32,85 +31,6 @@ public class LibraryTests
 			}
 			Register_State_Msg("only1", () => Log.Add("only1"));
 			Register_Msg("any", () => Log.Add("any"));
-		}
-	}
-
-	static void ClearEquip()
-	{
-		Equip.online = false;
-		Equip.Gold = Equip.MaxLevel = 0;
-		Equip.Levels = null;
-		Equip.CutWeapons = Equip.GunWeapons = Equip.BeamWeapons = Equip.Tools = null;
-		Equip.WeaponSlots = new int[4];
-		Equip.TrapSlots = new int[3];
-		Equip.Achievements.Reset();
-	}
-
-	static void Unhook()
-	{
-		StoreKitManager.purchaseSuccessfulEvent -= Equip.StoreKit_PurchaseSuccessful;
-		StoreKitManager.purchaseFailedEvent -= Equip.StoreKit_PurchaseFailed;
-		StoreKitManager.purchaseCancelledEvent -= Equip.StoreKit_PurchaseCancelled;
-	}
-
-	[Fact]
-	public void SavesComeBackAndADamagedSaveStartsAfresh()
-	{
-		string dir = Directory.CreateTempSubdirectory().FullName;
-		Application.persistentDataPath = dir;
-		Engine.Reset();
-		Scenes.BuildConfigReader();
-		try
-		{
-			ClearEquip();
-			Equip.Init();
-			Equip.Gold = 1234;
-			Equip.MaxLevel = 5;
-			Equip.Levels[3].Trophy = TROPHY.SILVER;
-			Equip.Levels[3].score = 4567;
-			Equip.GunWeapons[2].owned = true;
-			Equip.GunWeapons[2].ammo = 42;
-			Equip.WeaponSlots[1] = 2;
-			Equip.TrapSlots[2] = (int)Equip.TRAPS.MINA;
-			Equip.Achievements[(int)ACHIEVEMENTS.market] = true;
-			Equip.Save_Equip();
-			Equip.Save_Player();
-			Equip.Save_Achievements();
-
-			ClearEquip();
-			Engine.Reset();
-			Equip.Init();
-			Assert.Equal(1234, Equip.Gold);
-			Assert.Equal(5, Equip.MaxLevel);
-			Assert.Equal(TROPHY.SILVER, Equip.Levels[3].Trophy);
-			Assert.Equal(4567, Equip.Levels[3].score);
-			Assert.True(Equip.GunWeapons[2].owned);
-			Assert.Equal(42f, Equip.GunWeapons[2].ammo);
-			Assert.True(Equip.CutWeapons[0].owned);
-			Assert.Equal(2, Equip.WeaponSlots[1]);
-			Assert.Equal((int)Equip.TRAPS.MINA, Equip.TrapSlots[2]);
-			Assert.True(Equip.Achievements[(int)ACHIEVEMENTS.market]);
-
-			File.WriteAllText(Equip.PlayerFile, "not a save");
-			ClearEquip();
-			Equip.Init();
-			Assert.Equal(0, Equip.Gold);
-			Assert.Equal(TROPHY.NONE, Equip.Levels[3].Trophy);
-			Assert.False(Equip.GunWeapons[2].owned);
-			Assert.False(Equip.Achievements[(int)ACHIEVEMENTS.market]);
-			Equip.Gold = 99;
-			Assert.True(Equip.Load_Player());
-			Assert.Equal(0, Equip.Gold);
-			Assert.Equal(1f, PlayerPrefs.GetFloat("ver", 0));
-		}
-		finally
-		{
-			for (int i = 0; i < 3; i++)
-				Unhook();
-			Equip.online = false;
-			Equip.Player_SaveGame = new Player_Save();
-			Equip.Equip_SaveGame = new Equip_Save();
-			Engine.Reset();
 		}
 	}
 

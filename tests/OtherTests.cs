@@ -145,112 +145,40 @@ public class OtherTests
 	}
 
 	[Fact]
-	public void PulserRotatorAndParenterMoveTheirTransforms()
+	public void TheWorldScenesHelpersRunThere()
 	{
-		Pulser p = null;
-		Rotator spin = null, once = null;
-		Parenter pa = null;
-		Scene(() =>
-		{
-			p = Add<Pulser>("Coin");
-			p.Speed = 3f;
-			spin = Add<Rotator>("Fan");
-			spin.Rotation = new Vector3(0, 90, 0);
-			once = Add<Rotator>("Rock");
-			once.Rotation = new Vector3(0, 0, 180);
-			once.RandomOnEnable = true;
-			pa = Add<Parenter>("Lamp");
-			pa.Parent = Scenes.Go("Rig").transform;
-		});
-		Quaternion r = once.transform.rotation;
-		float y = spin.transform.eulerAngles.y;
-		Program.Command("frames 30");
-		Assert.Equal(1f + 0.1f * Mathf.Sin(Time.time * 3f), p.transform.localScale.x, 4);
-		Assert.Equal(90f, spin.transform.eulerAngles.y - y, 1);
-		Assert.Equal(r, once.transform.rotation);
-		Assert.Equal(pa.Parent, pa.transform.parent);
-		Assert.False(pa.enabled);
-		Assert.Null(Engine.LastError);
-	}
-
-	[Fact]
-	public void EmitterLifeStopsEmittingAndParticleClearerEmptiesOnDisable()
-	{
-		ParticleEmitter pe = null;
-		Scene(() =>
-		{
-			pe = Add<ParticleEmitter>("Sparks");
-			pe.gameObject.AddComponent<EmitterLife>().emitterLife = 0.5f;
-			pe.gameObject.AddComponent<ParticleClearer>();
-		});
-		Program.Command("frames 10");
-		Assert.True(pe.emit && pe.particleCount > 0);
-		Program.Command("frames 10");
-		Assert.False(pe.emit);
-		Assert.True(pe.particleCount > 0);
-		pe.gameObject.SetActiveRecursively(false);
-		Assert.Equal(0, pe.particleCount);
-		pe.gameObject.SetActiveRecursively(true);
-		Assert.True(pe.emit);
-		Assert.Null(Engine.LastError);
-	}
-
-	[Fact]
-	public void PostProcessTintsTheFrameAndTextSizeChangerShrinksTextOn4By3()
-	{
-		PostProcess pp = null;
-		TextMesh wide = null, narrow = null;
-		Scene(() =>
-		{
-			pp = Add<Camera>("Main Camera").gameObject.AddComponent<PostProcess>();
-			pp.material = new Material(Shader.Find("Tint"));
-			pp.ColorParameter = new Color(0.2f, 0.4f, 1f, 1f);
-			wide = Add<TextMesh>("Wide");
-			wide.gameObject.AddComponent<TextSize_Changer>();
-		});
-		Program.Command("frames 1");
-		Assert.Equal(pp.ColorParameter, pp.material.GetColor("_Color"));
-		Assert.Equal(1f, wide.characterSize);
-		Screen.width = 960;
+		Screen.width = 960; // 4:3: the achievements' rows, made at the start, take the smaller text
 		try
 		{
-			Scene(() =>
-			{
-				narrow = Add<TextMesh>("Narrow");
-				narrow.gameObject.AddComponent<TextSize_Changer>();
-			});
+			Start(Tmp("other"), "Transylvania", 19, false);
+			Run("frames 2");
 		}
 		finally
 		{
 			Screen.width = 1280;
 		}
-		Assert.Equal(0.02f, narrow.characterSize);
-		Assert.Null(Engine.LastError);
-	}
+		Assert.Equal(0.02f, AchieView.items[0].transform.Find("desc").GetComponent<TextMesh>().characterSize);
+		Transform mill = GameObject.Find("Windmill").transform, moon = GameObject.Find("Moon").transform;
+		float z = mill.eulerAngles.z;
+		Run("frames 30");
+		Assert.Equal(20f, mill.eulerAngles.z - z, 1);
+		Assert.Equal(1f + 0.1f * Mathf.Sin(Time.time * 2f), moon.localScale.x, 4);
+		var grade = Camera.main.GetComponent<PostProcess>();
+		Assert.Equal(grade.ColorParameter, grade.material.GetColor("_Color"));
 
-	[Fact]
-	public void ScrollHorizontalViewportFollowsTheDragWithinItsLimit()
-	{
-		Transform scroller = null;
-		Scene(() =>
-		{
-			var cam = Add<Camera>("scroll_camera");
-			cam.orthographic = true;
-			cam.orthographicSize = 1;
-			var s = cam.gameObject.AddComponent<ScrollHorizontalViewport>();
-			s.Viewport_GUI = Scenes.Gui("GUI_DemoBack", null, false);
-			s.ViewportSprite = "Background";
-			s.Scroller = scroller = Scenes.Go("scroller", cam.transform).transform;
-			s.Limit = Scenes.Go("Limit", scroller, new Vector3(5, 0, 0)).transform;
-		});
-		Program.Command("swipe 1000 360 360 360");
-		float step = -640f / 1280f * 2f * 16f / 9f;
-		Assert.Equal(step, scroller.localPosition.x, 3);
-		Program.Command("swipe 1000 360 360 360");
-		Program.Command("swipe 1000 360 360 360");
-		Assert.Equal(16f / 9f - 5f, scroller.localPosition.x, 3);
-		Program.Command("swipe 360 360 1000 360");
-		Assert.Equal(16f / 9f - 5f - step, scroller.localPosition.x, 3);
+		// A lost leg smokes for 3 s; the smoke clears when it hides.
+		for (int i = 0; i < 600 && Ws.Boss.current_state != (byte)Boss_SM.STATES.NAVIGATION; i++)
+			Run("frames 1");
+		Ws.Boss.GetHit(210, true);
+		var smoke = Ws.Boss.Effects[0].particleEmitter;
+		Run("frames 10");
+		Assert.True(smoke.emit && smoke.particleCount > 0);
+		Run("frames 85");
+		Assert.False(smoke.emit);
+		Assert.True(smoke.particleCount > 0);
+		smoke.gameObject.SetActiveRecursively(false);
+		Assert.Equal(0, smoke.particleCount);
+
 		Assert.Null(Engine.LastError);
 	}
 

@@ -72,6 +72,23 @@ public class ReportTests
 	}
 
 	[Fact]
+	public void InALevelOptionsSignsInToFacebookAndSharePosts()
+	{
+		StartWorld(Tmp("report"));
+		Run("frames 60");
+		Tap("!GUI_Main", "Pause");
+		Run("frames 70");
+		Tap("GUI_MenuBar", "Options");
+		Run("frames 10");
+		Assert.Contains("Login complete", Out(() => Tap("GUI_MenuBoard", "Facebook")));
+		Assert.Equal(1, S("GUI_MenuBoard", "Facebook").frame);
+		Tap("GUI_MenuBoard", "Back");
+		Run("frames 10");
+		Assert.Contains("[facebook] post: link: http://www.studio.example/apps/Mop/, name: I am fighting in Transylvania!", Out(() => Tap("GUI_MenuBar", "Social")));
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
 	public void HealthAtZeroOpensTheGameOverReportWithNextOffAndTheStoreWorking()
 	{
 		StartWorld(Tmp("report"));

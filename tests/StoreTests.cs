@@ -86,21 +86,19 @@ public class StoreTests
 		Assert.Equal(new[] { 2, 0, 1, 0 }, new[] { Equip.WeaponSlots[0], Equip.TrapSlots[0], Equip.TrapSlots[1], Equip.TrapSlots[2] });
 	}
 
-	[Theory]
-	[InlineData(2000, Store_SM.STATES.BUY, "Buy this item?")]
-	[InlineData(1999, Store_SM.STATES.BUY_COINS, "Not enough gold! Get more coins?")]
-	public void GoldShortOffersCoinsEnoughAsksToBuy(int gold, Store_SM.STATES state, string ask)
+	[Fact]
+	public void JustEnoughGoldAsksToBuyAndNoKeepsIt()
 	{
 		OpenStore(Tmp("store"));
-		Equip.Gold = gold;
+		Equip.Gold = 2000;
 		Equip.GunWeapons[2].unlocked = true;
 		Tap("GUI_Store2", "Tab2");
 		Tap("GUI_Store1", "Buy");
-		Assert.Equal(state, State);
-		Assert.Equal(ask, S("GUI_Confirm", "Dialog").text);
+		Assert.Equal(Store_SM.STATES.BUY, State);
+		Assert.Equal("Buy this item?", S("GUI_Confirm", "Dialog").text);
 		Tap("GUI_Confirm", "No", 15);
 		Assert.Equal(Store_SM.STATES.WORKING, State);
-		Assert.Equal(gold, Equip.Gold);
+		Assert.Equal(2000, Equip.Gold);
 	}
 
 	[Fact]

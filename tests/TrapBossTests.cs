@@ -243,6 +243,17 @@ public class TrapBossTests
 	{
 		StartWorld(19, 0, (0, 9, 1));
 		Until(() => BossState == Boss_SM.STATES.NAVIGATION);
+		// The beam drains damage × frame time; super damage doubles the damage, not the health left.
+		Equip.WeaponType = Touch_Type.DOUBLE;
+		WaveSpawner_SC.PowerMultiplier = 2;
+		Set(Boss, "currentCannonHealth", 60);
+		Boss.GetCannonHit(66);
+		Boss.GetHit(66, false);
+		Assert.Equal((55, 595), (Get<int>(Boss, "currentCannonHealth"), Get<int>(Boss, "currentBossHealth")));
+		Equip.WeaponType = Touch_Type.SWIPE;
+		WaveSpawner_SC.PowerMultiplier = 1;
+		Set(Boss, "currentBossHealth", 600);
+
 		Drag(0, new Vector3(640, 300));
 		Run("frames 40");
 		Assert.Equal(600 - 198, Get<int>(Boss, "currentBossHealth"));

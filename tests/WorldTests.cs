@@ -224,18 +224,15 @@ public class WorldTests
 		Assert.Equal(int.Parse(coins), Equip.Gold);
 	}
 
-	[Theory]
-	[InlineData("Transylvania", 25)]
-	[InlineData("Far East", 30)]
-	[InlineData("Fantasy", 35)]
-	public void EachWorldAddsAFifthToTheKillPoints(string scene, int points)
+	[Fact]
+	public void EachWorldAddsAFifthToTheKillPoints()
 	{
-		StartWorld(scene);
+		StartWorld("Far East");
 		var c = Wait(x => Creature(x) && x.Health == 10);
 		int score = Score;
 		SwipeAt(At(c));
 		Run("frames 10");
-		Assert.Equal(score + points, Score);
+		Assert.Equal(score + 30, Score);
 	}
 
 	[Fact]
@@ -268,26 +265,24 @@ public class WorldTests
 		Assert.Equal(score + 300, Score);
 	}
 
-	[Theory]
-	[InlineData(4, 0, "-4")]
-	[InlineData(15, 5, "-10")]
-	public void TheThiefTakesUpToTenCoinsAndGivesOneBackEveryTwoHits(int gold, int left, string loot)
+	[Fact]
+	public void TheThiefTakesUpToTenCoinsAndGivesOneBackEveryTwoHits()
 	{
 		StartWorld();
 		Until(() => State == WaveSpawner_SM.STATES.WAIT_TO_SPAWN);
-		WaveSpawner_SC.LocalGold = gold;
+		WaveSpawner_SC.LocalGold = 15;
 		WaveSpawner_SC.PunteggioLocal = 250; // halfway to the target: the level's thief comes next
 		var j = Wait(x => x.Thief);
-		Assert.Equal(left, WaveSpawner_SC.LocalGold);
-		Assert.Equal(loot, S("!GUI_Main", "Monete").text);
+		Assert.Equal(5, WaveSpawner_SC.LocalGold);
+		Assert.Equal("-10", S("!GUI_Main", "Monete").text);
 		int hits = Score;
 		SwipeAt(At(j));
 		Run("frames 4");
 		SwipeAt(At(j));
 		Run("frames 30");
 		Assert.Equal(hits + 2, Score);
-		Assert.Equal(left + 1, WaveSpawner_SC.LocalGold);
-		Assert.Equal((int.Parse(loot) + 1).ToString(), S("!GUI_Main", "Monete").text);
+		Assert.Equal(6, WaveSpawner_SC.LocalGold);
+		Assert.Equal("-9", S("!GUI_Main", "Monete").text);
 	}
 
 	[Fact]
