@@ -159,9 +159,9 @@ public class OtherTests
 		}
 		Assert.Equal(0.02f, AchieView.items[0].transform.Find("desc").GetComponent<TextMesh>().characterSize);
 		Transform mill = GameObject.Find("Windmill").transform, moon = GameObject.Find("Moon").transform;
-		float z = mill.eulerAngles.z;
+		float z = mill.rotation.eulerAngles.z;
 		Run("frames 30");
-		Assert.Equal(20f, mill.eulerAngles.z - z, 1);
+		Assert.Equal(20f, mill.rotation.eulerAngles.z - z, 1);
 		Assert.Equal(1f + 0.1f * Mathf.Sin(Time.time * 2f), moon.localScale.x, 4);
 		var grade = Camera.main.GetComponent<PostProcess>();
 		Assert.Equal(grade.ColorParameter, grade.material.GetColor("_Color"));

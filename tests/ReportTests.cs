@@ -269,7 +269,7 @@ public class ReportTests
 		Assert.Equal("_EndOfGame", Application.loadedLevelName);
 		Assert.Equal("You have prevented the invasion!", S("GUI_Main", "You have...").text);
 		Assert.Equal("They will come back...", S("GUI_Main", "They will...").text);
-		var music = UnityEngine.Object.FindObjectOfType(typeof(Finale_Manager)) as Finale_Manager;
+		var music = UnityEngine.Object.FindObjectsOfType(typeof(Finale_Manager))[0] as Finale_Manager;
 		Assert.True(music.audio.isPlaying);
 		Tap("GUI_Main", "Back");
 		Run("frames 15");

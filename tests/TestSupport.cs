@@ -15,7 +15,7 @@ public static class TestSupport
 	public static bool Visible(string gui) => D_DrakkarGUI.Table[gui].gameObject.active;
 	public static WaveSpawner_SC Ws => WaveSpawner_SC.instance;
 	public static Vector3 At(Component c) => Camera.main.WorldToScreenPoint(c.transform.position);
-	public static MenuManager_SM.STATES Menu => (MenuManager_SM.STATES)((StateMachine)UnityEngine.Object.FindObjectOfType(typeof(MenuManager_SM))).current_state;
+	public static MenuManager_SM.STATES Menu => (MenuManager_SM.STATES)((StateMachine)UnityEngine.Object.FindObjectsOfType(typeof(MenuManager_SM))[0]).current_state;
 	public static Report_SM.STATES Report => (Report_SM.STATES)Report_SC.instance.current_state;
 	public static void ToTitle() => Run("frames 30", "tap 640 360", "frames 100");
 

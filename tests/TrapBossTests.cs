@@ -86,7 +86,7 @@ public class TrapBossTests
 
 		// Freeze: game time stops, the freeze GUI shows and creatures wear the freeze skin, for 5 s.
 		Until(() => WaveSpawner_SC.AliveMunny.Count > 0);
-		Drag(1, new Vector3(640, 400));
+		Drag(1, new Vector3(640, 400, 0));
 		Run("frames 2");
 		Assert.Equal(GAMEFX.FREEZE, WaveSpawner_SC.CurrentFX);
 		Assert.True(DrakkarTime.TimeScale == 0 && Visible("GUI_Freeze") && Ammo(1) == 1);
@@ -137,7 +137,7 @@ public class TrapBossTests
 		StartWorld(19, 0, (0, 1, 15), (1, 3, 2), (2, 5, 1));
 		Run("frames 60");
 		for (int i = 0; i < 10; i++)
-			Drag(0, new Vector3(150 + 100 * i, 120));
+			Drag(0, new Vector3(150 + 100 * i, 120, 0));
 		Assert.Equal(10, WaveSpawner_SC.AliveTraps.Count);
 		Assert.Equal(5, Ammo(0));
 		Assert.Equal(new[] { Color.black, Color.black }, new[] { Slot(0).colour, Slot(1).colour });
@@ -159,7 +159,7 @@ public class TrapBossTests
 	{
 		StartWorld(4, 0, (0, 7, 1), (1, 5, 1), (2, 9, 1));
 		Run("frames 20");
-		Drag(0, new Vector3(640, 400));
+		Drag(0, new Vector3(640, 400, 0));
 		Assert.Equal((GAMEFX.SUPERDAMAGE, 2f), (WaveSpawner_SC.CurrentFX, WaveSpawner_SC.PowerMultiplier));
 		Assert.True(Visible("GUI_SuperDamage"));
 
@@ -187,9 +187,9 @@ public class TrapBossTests
 	{
 		StartWorld(19, 5, (0, 5, 1));
 		Until(() => BossState == Boss_SM.STATES.INTRO);
-		Assert.True(Vector3.Distance(Ws.BossOut.position, Boss.transform.position) < 0.2f);
+		Assert.True((Ws.BossOut.position - Boss.transform.position).magnitude < 0.2f);
 		Until(() => BossState == Boss_SM.STATES.NAVIGATION);
-		Assert.True(Vector3.Distance(Ws.BossPositions[0].position, Boss.transform.position) < 0.01f);
+		Assert.True((Ws.BossPositions[0].position - Boss.transform.position).magnitude < 0.01f);
 
 		// The cannon fires when not shot down in time.
 		Until(() => Get<bool>(Boss, "attacking"));
@@ -204,7 +204,7 @@ public class TrapBossTests
 		Assert.True(Get<int>(Boss, "currentCannonHealth") <= 0);
 
 		// Freeze: the boss wears the freeze skin.
-		Drag(0, new Vector3(640, 300));
+		Drag(0, new Vector3(640, 300, 0));
 		Run("frames 2");
 		Assert.Equal("Freeze", Boss._skin.CurrentSkin.Name);
 		Until(() => WaveSpawner_SC.CurrentFX == GAMEFX.NONE, 400);
@@ -254,7 +254,7 @@ public class TrapBossTests
 		WaveSpawner_SC.PowerMultiplier = 1;
 		Set(Boss, "currentBossHealth", 600);
 
-		Drag(0, new Vector3(640, 300));
+		Drag(0, new Vector3(640, 300, 0));
 		Run("frames 40");
 		Assert.Equal(600 - 198, Get<int>(Boss, "currentBossHealth"));
 		Assert.True(Boss.Foot1.gameObject.active);

@@ -9,10 +9,5 @@ namespace UnityEngine.AndroidPlugins
 		{
 			Value = value;
 		}
-
-		public override string ToString()
-		{
-			return Value;
-		}
 	}
 }

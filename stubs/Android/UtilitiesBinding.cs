@@ -7,17 +7,13 @@ namespace UnityEngine.AndroidPlugins
 	{
 		const string Manager = "UtilitiesManager";
 
-		// The button the next alert with buttons answers with (set by the host or a test); null presses the first one.
-		public static string NextAlertAnswer;
-
 		public static void ShowAlert(string title, string message, string confirmButton, string dismissButton)
 		{
 			Console.WriteLine("[alert] " + title + ": " + message);
 			string first = confirmButton != string.Empty ? confirmButton : dismissButton;
 			if (first == string.Empty)
 				return;
-			Native.Send(Manager, "alertDialogReturnButton", NextAlertAnswer ?? first);
-			NextAlertAnswer = null;
+			Native.Send(Manager, "alertDialogReturnButton", first);
 		}
 
 		public static void ShowWebView(string title, string url)

@@ -10,27 +10,11 @@ namespace UnityEngine
 		StopAll = 4
 	}
 
-	public enum QueueMode
-	{
-		CompleteOthers = 0,
-		PlayNow = 2
-	}
-
-	public enum AnimationBlendMode
-	{
-		Blend = 0,
-		Additive = 1
-	}
-
 	public class AnimationClip : Object
 	{
 		public float length;
 		public float frameRate = 30f;
 		public WrapMode wrapMode;
-
-		public AnimationClip()
-		{
-		}
 
 		public AnimationClip(string name, float length, WrapMode wrapMode = WrapMode.Default)
 		{
@@ -52,7 +36,6 @@ namespace UnityEngine
 		public bool enabled;
 		public WrapMode wrapMode;
 		public int layer;
-		public AnimationBlendMode blendMode;
 
 		public float length => clip != null ? clip.length : 0f;
 
@@ -63,8 +46,6 @@ namespace UnityEngine
 		}
 
 		public void AddMixingTransform(Transform mix, bool recursive = true) => mixing.Add(mix);
-
-		public void RemoveMixingTransform(Transform mix) => mixing.Remove(mix);
 
 		public static implicit operator bool(AnimationState s) => s != null;
 
@@ -103,16 +84,12 @@ namespace UnityEngine
 	{
 		[SerializeField] List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip;
-		public bool playAutomatically = true, animatePhysics;
+		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
 		public AnimationState this[string name] => states.Find(s => s.name == name);
 
 		public IEnumerator GetEnumerator() => states.ToArray().GetEnumerator();
-
-		public int GetClipCount() => states.Count;
-
-		public bool isPlaying => states.Exists(s => s.enabled);
 
 		public bool IsPlaying(string name) => this[name] != null && this[name].enabled;
 
@@ -123,8 +100,6 @@ namespace UnityEngine
 		}
 
 		public void RemoveClip(string clipName) => states.RemoveAll(s => s.name == clipName);
-
-		public AnimationClip GetClip(string name) => this[name]?.clip;
 
 		AnimationState Default()
 		{
@@ -175,15 +150,6 @@ namespace UnityEngine
 			Fade(s, 1f, fadeLength);
 		}
 
-		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			AnimationState s = this[animation];
-			if (s == null)
-				return;
-			s.enabled = true;
-			Fade(s, targetWeight, fadeLength);
-		}
-
 		static void Fade(AnimationState s, float target, float length)
 		{
 			s.fading = true;
@@ -195,24 +161,6 @@ namespace UnityEngine
 		{
 			foreach (var s in states)
 				s.Halt();
-		}
-
-		public void Stop(string name) => this[name]?.Halt();
-
-		public void Rewind()
-		{
-			foreach (var s in states)
-				s.time = 0;
-		}
-
-		public void Rewind(string name)
-		{
-			if (this[name] != null)
-				this[name].time = 0;
-		}
-
-		public void Sample()
-		{
 		}
 
 		void OnEnable()

@@ -52,8 +52,6 @@ namespace UnityEngine
 		static string persistent = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isPlaying => true;
-		public static int targetFrameRate { get; set; } = 30;
 		public static string loadedLevelName { get; internal set; } = "";
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -73,8 +71,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name) => Engine.LoadScene(name);
 
 		public static void Quit() => Engine.QuitRequested = true;
-
-		public static void OpenURL(string url) => Console.Out.WriteLine("OpenURL: " + url);
 	}
 
 	public static class Screen
@@ -89,22 +85,7 @@ namespace UnityEngine
 		public static bool isDebugBuild { get; set; }
 
 		public static void Log(object message) => Console.Out.WriteLine(message ?? "Null");
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + (message ?? "Null"));
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Console.Out.WriteLine("Error: " + (message ?? "Null"));
-		public static void LogError(object message, Object context) => LogError(message);
-
-		public static void Break()
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f)
-		{
-		}
 	}
 }

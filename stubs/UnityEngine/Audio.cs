@@ -4,12 +4,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length;
-		public int frequency = 44100, channels = 2;
-		public bool isReadyToPlay = true;
-
-		public AudioClip()
-		{
-		}
 
 		public AudioClip(string name, float length)
 		{
@@ -21,7 +15,6 @@ namespace UnityEngine
 	public class AudioListener : Behaviour
 	{
 		public static bool pause;
-		public static float volume = 1f;
 	}
 
 	// A MonoBehaviour so the engine runs its Update: a playing source advances in real time (by pitch) and stops at the clip's end unless it loops.
@@ -29,8 +22,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f, time;
-		public bool loop, mute, playOnAwake = true, ignoreListenerVolume;
-		public int priority = 128;
+		public bool loop, playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		float last;
 
@@ -50,10 +42,6 @@ namespace UnityEngine
 		public void Pause() => isPlaying = false;
 
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-		{
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
 		{
 		}
 

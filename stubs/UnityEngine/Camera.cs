@@ -5,15 +5,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
-	}
-
 	public class Camera : Behaviour
 	{
 		public float depth;
@@ -23,9 +14,7 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture;
 		float fixedAspect;
 
@@ -43,7 +32,6 @@ namespace UnityEngine
 
 		public static Camera main => Live().FirstOrDefault(c => c.gameObject.tag == "MainCamera");
 		public static Camera mainCamera => main;
-		public static Camera[] allCameras => Live().ToArray();
 
 		public Rect pixelRect
 		{
@@ -54,9 +42,6 @@ namespace UnityEngine
 				return new Rect(x0 * w, y0 * h, (x1 - x0) * w, (y1 - y0) * h);
 			}
 		}
-
-		public float pixelWidth => pixelRect.width;
-		public float pixelHeight => pixelRect.height;
 
 		public float aspect
 		{
@@ -69,8 +54,6 @@ namespace UnityEngine
 			}
 			set => fixedAspect = value;
 		}
-
-		public void ResetAspect() => fixedAspect = 0;
 
 		float HalfHeight(float z) => orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
@@ -102,14 +85,6 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
 
 		public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
-
-		public Ray ViewportPointToRay(Vector3 v)
-		{
-			Vector3 o = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-			return new Ray(o, orthographic ? transform.rotation * Vector3.forward : o - transform.position);
-		}
-
-		public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
 
 		// Whether a world box is at least partly inside this camera's view frustum.
 		internal bool Sees(Bounds b)

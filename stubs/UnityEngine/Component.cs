@@ -18,41 +18,20 @@ namespace UnityEngine
 			set => _go.name = value;
 		}
 
-		public string tag
-		{
-			get => _go.tag;
-			set => _go.tag = value;
-		}
-
 		/// Lets a component copy private collections after Instantiate memberwise-cloned it.
 		internal virtual void OnCloned(Func<Object, Object> remap)
 		{
 		}
 
-		public Component GetComponent(Type type) => _go.GetComponent(type);
 		public T GetComponent<T>() where T : Component => _go.GetComponent<T>();
-		public Component GetComponent(string type) => _go.GetComponent(type);
-		public Component[] GetComponents(Type type) => _go.GetComponents(type);
-		public T[] GetComponents<T>() where T : Component => _go.GetComponents<T>();
-		public Component GetComponentInChildren(Type type) => _go.GetComponentInChildren(type);
-		public T GetComponentInChildren<T>() where T : Component => _go.GetComponentInChildren<T>();
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _go.GetComponentsInChildren(type, includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => _go.GetComponentsInChildren<T>(includeInactive);
 
-		public void SendMessage(string methodName) => _go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => _go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => _go.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => _go.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => _go.BroadcastMessage(methodName, value, options);
 
 		public Renderer renderer => _go.renderer;
 		public Camera camera => _go.camera;
 		public AudioSource audio => _go.audio;
 		public Animation animation => _go.animation;
-		public Rigidbody rigidbody => _go.rigidbody;
-		public Collider collider => _go.collider;
 		public ParticleEmitter particleEmitter => _go.particleEmitter;
-		public Light light => _go.light;
 	}
 
 	public class Behaviour : Component
@@ -103,12 +82,6 @@ namespace UnityEngine
 			foreach (var c in routines)
 				c.done = true;
 			routines.Clear();
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				routine.done = true;
 		}
 	}
 

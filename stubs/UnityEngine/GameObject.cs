@@ -18,10 +18,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name, params Type[] types)
 		{
 			this.name = name;
@@ -83,16 +79,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (var c in components)
-				if (c.GetType().Name == type)
-					return c;
-			return null;
-		}
-
-		public Component[] GetComponents(Type type) => components.FindAll(type.IsInstanceOfType).ToArray();
-
 		public T[] GetComponents<T>() where T : Component
 		{
 			var r = new List<T>();
@@ -100,39 +86,6 @@ namespace UnityEngine
 				if (c is T t)
 					r.Add(t);
 			return r.ToArray();
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			var r = GetComponentsInChildren(type);
-			return r.Length > 0 ? r[0] : null;
-		}
-
-		public T GetComponentInChildren<T>() where T : Component => (T)GetComponentInChildren(typeof(T));
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			var r = new List<Component>();
-			Collect(type, includeInactive, r);
-			return r.ToArray();
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component
-		{
-			var r = new List<Component>();
-			Collect(typeof(T), includeInactive, r);
-			return r.ConvertAll(c => (T)c).ToArray();
-		}
-
-		void Collect(Type type, bool includeInactive, List<Component> r)
-		{
-			if (!includeInactive && !_active)
-				return;
-			foreach (var c in components)
-				if (type.IsInstanceOfType(c))
-					r.Add(c);
-			foreach (var t in transform.children)
-				t.gameObject.Collect(type, includeInactive, r);
 		}
 
 		public static GameObject Find(string name)
@@ -155,10 +108,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
 		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -167,13 +116,6 @@ namespace UnityEngine
 				return;
 			if (!SendMessageInternal(methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (var t in transform.children.ToArray())
-				t.gameObject.BroadcastMessage(methodName, value, options);
 		}
 
 		/// Calls the method on every script of this object that declares it (enabled or not), with the
@@ -199,8 +141,6 @@ namespace UnityEngine
 		public AudioSource audio => GetComponent<AudioSource>();
 		public Animation animation => GetComponent<Animation>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
-		public Collider collider => GetComponent<Collider>();
 		public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
-		public Light light => GetComponent<Light>();
 	}
 }

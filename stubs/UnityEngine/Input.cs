@@ -28,16 +28,13 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		internal int id, taps;
+		internal int id;
 		internal Vector2 pos, delta, last;
-		internal float dt;
 		internal TouchPhase ph;
 
 		public int fingerId => id;
 		public Vector2 position => pos;
 		public Vector2 deltaPosition => delta;
-		public float deltaTime => dt;
-		public int tapCount => taps;
 		public TouchPhase phase => ph;
 	}
 
@@ -50,7 +47,6 @@ namespace UnityEngine
 		public static int touchCount => list.Count;
 		public static Touch GetTouch(int index) => list[index];
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKey(KeyCode key) => down.Contains(key);
 		/// Set by the host; a device lying flat reads (0, 0, -1).
 		public static Vector3 acceleration { get; set; } = new Vector3(0, 0, -1);
 
@@ -59,12 +55,11 @@ namespace UnityEngine
 		public static void SetTouch(int fingerId, Vector2 position, TouchPhase phase)
 		{
 			int i = list.FindIndex(x => x.id == fingerId);
-			var t = i >= 0 ? list[i] : new Touch { id = fingerId, taps = 1, last = position };
+			var t = i >= 0 ? list[i] : new Touch { id = fingerId, last = position };
 			if (phase == TouchPhase.Began)
 				t.last = position;
 			t.pos = position;
 			t.delta = position - t.last;
-			t.dt = 1f / 30f;
 			t.ph = phase;
 			if (i >= 0)
 				list[i] = t;

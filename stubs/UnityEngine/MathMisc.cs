@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine: colours, rects, bounds, rays, animation curves, a seedable Random, and the Space/WrapMode enums.
+// Stand-in for the Unity engine: colours, rects, bounds, animation curves, a seedable Random, and the Space/WrapMode enums.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -30,49 +29,19 @@ namespace UnityEngine
 		public Color(float r, float g, float b) : this(r, g, b, 1f)
 		{
 		}
-		public float this[int i]
-		{
-			get => i == 0 ? r : i == 1 ? g : i == 2 ? b : i == 3 ? a : throw new IndexOutOfRangeException("Invalid Color index!");
-			set
-			{
-				if (i == 0) r = value;
-				else if (i == 1) g = value;
-				else if (i == 2) b = value;
-				else if (i == 3) a = value;
-				else throw new IndexOutOfRangeException("Invalid Color index!");
-			}
-		}
 		public static Color red => new Color(1, 0, 0, 1);
 		public static Color green => new Color(0, 1, 0, 1);
 		public static Color blue => new Color(0, 0, 1, 1);
 		public static Color white => new Color(1, 1, 1, 1);
 		public static Color black => new Color(0, 0, 0, 1);
 		public static Color yellow => new Color(1, 0.921568632f, 0.0156862754f, 1);
-		public static Color cyan => new Color(0, 1, 1, 1);
-		public static Color magenta => new Color(1, 0, 1, 1);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-		public static Color grey => gray;
 		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color Lerp(Color x, Color y, float t)
 		{
 			t = Mathf.Clamp01(t);
 			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 		}
-		public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-		public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-		public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-		public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-		public static Color operator *(float d, Color x) => x * d;
-		public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
-		public static bool operator ==(Color x, Color y)
-		{
-			Color d = x - y;
-			return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 9.99999944E-11f;
-		}
-		public static bool operator !=(Color x, Color y) => !(x == y);
-		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-		public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 	}
 
 	public struct Rect
@@ -82,33 +51,6 @@ namespace UnityEngine
 		{
 			x = left; y = top; this.width = width; this.height = height;
 		}
-		public static Rect MinMaxRect(float left, float top, float right, float bottom) => new Rect(left, top, right - left, bottom - top);
-		public float xMin
-		{
-			get => x;
-			set { width += x - value; x = value; }
-		}
-		public float yMin
-		{
-			get => y;
-			set { height += y - value; y = value; }
-		}
-		public float xMax
-		{
-			get => x + width;
-			set { width = value - x; }
-		}
-		public float yMax
-		{
-			get => y + height;
-			set { height = value - y; }
-		}
-		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-		public bool Contains(Vector3 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-		public static bool operator ==(Rect l, Rect r) => l.x == r.x && l.y == r.y && l.width == r.width && l.height == r.height;
-		public static bool operator !=(Rect l, Rect r) => !(l == r);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(left:{0:F2}, top:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
 	}
 
 	public struct Bounds
@@ -142,74 +84,11 @@ namespace UnityEngine
 		{
 			SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		}
-		public void Encapsulate(Bounds b)
-		{
-			Encapsulate(b.center - b.extents);
-			Encapsulate(b.center + b.extents);
-		}
-		public void Expand(float amount)
-		{
-			extents += new Vector3(amount, amount, amount) * 0.5f;
-		}
-		public bool Contains(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
 		public bool Intersects(Bounds b)
 		{
 			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
 			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
 		}
-		public bool IntersectRay(Ray ray) => IntersectRay(ray, out float d);
-		// Slab test; distance is 0 when the origin is inside.
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			Vector3 lo = min, hi = max;
-			distance = 0;
-			for (int i = 0; i < 3; i++)
-			{
-				float o = ray.origin[i], d = ray.direction[i];
-				if (Math.Abs(d) < 1e-12f)
-				{
-					if (o < lo[i] || o > hi[i])
-						return false;
-					continue;
-				}
-				float t1 = (lo[i] - o) / d, t2 = (hi[i] - o) / d;
-				tmin = Math.Max(tmin, Math.Min(t1, t2));
-				tmax = Math.Min(tmax, Math.Max(t1, t2));
-			}
-			if (tmax < Math.Max(tmin, 0f))
-				return false;
-			distance = Math.Max(tmin, 0f);
-			return true;
-		}
-		public static bool operator ==(Bounds l, Bounds r) => l.center == r.center && l.extents == r.extents;
-		public static bool operator !=(Bounds l, Bounds r) => !(l == r);
-		public override string ToString() => string.Format("Center: {0}, Extents: {1}", center, extents);
-	}
-
-	public struct Ray
-	{
-		Vector3 o, d;
-		public Ray(Vector3 origin, Vector3 direction)
-		{
-			o = origin; d = direction.normalized;
-		}
-		public Vector3 origin
-		{
-			get => o;
-			set { o = value; }
-		}
-		public Vector3 direction
-		{
-			get => d;
-			set { d = value.normalized; }
-		}
-		public Vector3 GetPoint(float distance) => o + d * distance;
-		public override string ToString() => string.Format("Origin: {0}, Dir: {1}", o, d);
 	}
 
 	public struct Keyframe
@@ -241,22 +120,6 @@ namespace UnityEngine
 				k = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
 				Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
 			}
-		}
-		public int length => k.Length;
-		public Keyframe this[int i] => k[i];
-		public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-		public int AddKey(Keyframe key)
-		{
-			Keyframe[] n = new Keyframe[k.Length + 1];
-			k.CopyTo(n, 0);
-			n[k.Length] = key;
-			keys = n;
-			return Array.IndexOf(k, key);
-		}
-		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
-		{
-			float s = (v1 - v0) / (t1 - t0);
-			return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0));
 		}
 		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
 		public float Evaluate(float t)

@@ -28,8 +28,6 @@ namespace UnityEngine
 			set => _name = value;
 		}
 
-		public int GetInstanceID() => id;
-
 		internal Object ShallowCopy()
 		{
 			var o = (Object)MemberwiseClone();
@@ -56,29 +54,17 @@ namespace UnityEngine
 
 		public override int GetHashCode() => id;
 
-		public override string ToString() => name + " (" + GetType().FullName + ")";
-
 		public static Object Instantiate(Object original) => Engine.Instantiate(original, null, Quaternion.identity);
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, position, rotation);
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 
 		public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			var go = obj as GameObject ?? (obj as Component)?.gameObject;
 			if (go != null)
 				go.transform.root.gameObject.dontDestroy = true;
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			var all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static Object[] FindObjectsOfType(Type type)

@@ -6,8 +6,8 @@ namespace UnityEngine
 	// A MonoBehaviour so the engine runs its Update: particles age by Time.deltaTime and are emitted while emit is on.
 	public class ParticleEmitter : MonoBehaviour
 	{
-		public bool emit = true, useWorldSpace = true;
-		public float minEmission = 50f, maxEmission = 50f, minEnergy = 3f, maxEnergy = 3f, minSize = 0.1f, maxSize = 0.1f;
+		public bool emit = true;
+		public float minEmission = 50f, maxEmission = 50f, minEnergy = 3f, maxEnergy = 3f;
 		List<float> lives = new List<float>();
 		float due;
 

@@ -3,21 +3,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode
-	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
-	}
-
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
 	}
 
 	public class Collider : Component
@@ -53,30 +42,14 @@ namespace UnityEngine
 		internal override Bounds Local => new Bounds(center, size);
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		internal override Bounds Local => new Bounds(center, Vector3.one * radius * 2f);
-	}
-
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
-		public float mass = 1f, drag, angularDrag = 0.05f;
-		public bool isKinematic, useGravity = true, detectCollisions = true, freezeRotation;
-
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += mode == ForceMode.VelocityChange ? force : mode == ForceMode.Impulse ? force / mass : force * Time.deltaTime / (mode == ForceMode.Force ? mass : 1f);
-
-		public void MovePosition(Vector3 position) => transform.position = position;
-
-		public void MoveRotation(Quaternion rotation) => transform.rotation = rotation;
+		public bool isKinematic, useGravity = true, detectCollisions = true;
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = -1;
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 		static readonly bool[] ignored = new bool[32 * 32];
 
@@ -138,12 +111,11 @@ namespace UnityEngine
 				r.gameObject.SendMessageInternal(message, other);
 		}
 
-		// Entry distance and face normal of a ray into a box; false when it misses or starts inside.
-		static bool Enter(Bounds b, Vector3 o, Vector3 d, out float t, out Vector3 n)
+		// Entry distance of a ray into a box; false when it misses or starts inside.
+		static bool Enter(Bounds b, Vector3 o, Vector3 d, out float t)
 		{
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
 			Vector3 lo = b.min, hi = b.max;
-			n = Vector3.zero;
 			t = 0;
 			for (int i = 0; i < 3; i++)
 			{
@@ -157,11 +129,7 @@ namespace UnityEngine
 				if (t1 > t2)
 					(t1, t2) = (t2, t1);
 				if (t1 > tmin)
-				{
 					tmin = t1;
-					n = Vector3.zero;
-					n[i] = d[i] > 0 ? -1 : 1;
-				}
 				tmax = Mathf.Min(tmax, t2);
 			}
 			t = tmin;
@@ -179,13 +147,11 @@ namespace UnityEngine
 			var hits = new List<RaycastHit>();
 			Vector3 d = direction.normalized;
 			foreach (var c in Live())
-				if (Castable(c, layerMask) && Enter(c.bounds, origin, d, out float t, out Vector3 n) && t <= distance)
-					hits.Add(new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c });
+				if (Castable(c, layerMask) && Enter(c.bounds, origin, d, out float t) && t <= distance)
+					hits.Add(new RaycastHit { distance = t, collider = c });
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
 			return hits.ToArray();
 		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => RaycastAll(ray.origin, ray.direction, distance, layerMask);
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -193,10 +159,6 @@ namespace UnityEngine
 			hit = hits.Length > 0 ? hits[0] : default;
 			return hits.Length > 0;
 		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => RaycastAll(origin, direction, distance, layerMask).Length > 0;
-
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
 
 		static float Gap(Bounds b, Vector3 p) => (p - Vector3.Max(b.min, Vector3.Min(b.max, p))).magnitude;
 
@@ -236,13 +198,10 @@ namespace UnityEngine
 							first = m;
 					}
 				}
-				Vector3 at = origin + d * first;
-				hits.Add(new RaycastHit { point = Vector3.Max(b.min, Vector3.Min(b.max, at)), normal = -d, distance = first, collider = c });
+				hits.Add(new RaycastHit { distance = first, collider = c });
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
 			return hits.ToArray();
 		}
-
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => SphereCastAll(ray.origin, radius, ray.direction, distance, layerMask);
 	}
 }

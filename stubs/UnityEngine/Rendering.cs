@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: renderers (visibility by camera frustum), materials, meshes, text meshes, lights; nothing is drawn.
+// Stand-in for the Unity engine: renderers (visibility by camera frustum), materials, meshes, text meshes; nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,21 +14,6 @@ namespace UnityEngine
 		LowerLeft,
 		LowerCenter,
 		LowerRight
-	}
-
-	public enum TextAlignment
-	{
-		Left,
-		Center,
-		Right
-	}
-
-	public enum FontStyle
-	{
-		Normal,
-		Bold,
-		Italic,
-		BoldAndItalic
 	}
 
 	internal static class WorldBox
@@ -85,17 +70,6 @@ namespace UnityEngine
 		{
 			get => mats.Length > 0 ? Own(0) : null;
 			set => sharedMaterial = value;
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				for (int i = 0; i < mats.Length; i++)
-					Own(i);
-				return (Material[])mats.Clone();
-			}
-			set => sharedMaterials = value;
 		}
 
 		internal virtual Mesh BoundsMesh => GetComponent<MeshFilter>()?.sharedMesh;
@@ -173,14 +147,12 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Mesh sharedMesh;
-		public bool updateWhenOffscreen;
 		internal override Mesh BoundsMesh => sharedMesh;
 	}
 
 	public class TrailRenderer : Renderer
 	{
-		public float time = 5f, startWidth = 1f, endWidth = 1f;
-		public bool autodestruct;
+		public float time = 5f;
 	}
 
 	public class MeshFilter : Component
@@ -228,20 +200,15 @@ namespace UnityEngine
 	// Property tables are replaced on each write, so a memberwise copy (Instantiate) never shares changes.
 	public class Material : Object
 	{
-		public Shader shader;
-		public int renderQueue = 2000;
 		Dictionary<string, object> props = new Dictionary<string, object>();
 
 		public Material(Shader shader)
 		{
-			this.shader = shader;
 		}
 
 		public Material(Material source)
 		{
 			name = source.name;
-			shader = source.shader;
-			renderQueue = source.renderQueue;
 			props = source.props;
 		}
 
@@ -255,42 +222,14 @@ namespace UnityEngine
 			set => SetColor("_Color", value);
 		}
 
-		public Texture mainTexture
-		{
-			get => GetTexture("_MainTex");
-			set => SetTexture("_MainTex", value);
-		}
-
-		public Vector2 mainTextureOffset
-		{
-			get => GetTextureOffset("_MainTex");
-			set => SetTextureOffset("_MainTex", value);
-		}
-
-		public Vector2 mainTextureScale
-		{
-			get => GetTextureScale("_MainTex");
-			set => SetTextureScale("_MainTex", value);
-		}
-
 		public void SetColor(string p, Color c) => Set(p, c);
 		public Color GetColor(string p) => Get(p, Color.white);
-		public void SetFloat(string p, float f) => Set(p, f);
-		public float GetFloat(string p) => Get(p, 0f);
-		public void SetTexture(string p, Texture t) => Set(p, t);
-		public Texture GetTexture(string p) => Get<Texture>(p, null);
-		public void SetTextureOffset(string p, Vector2 v) => Set(p + "#offset", v);
-		public Vector2 GetTextureOffset(string p) => Get(p + "#offset", Vector2.zero);
-		public void SetTextureScale(string p, Vector2 v) => Set(p + "#scale", v);
-		public Vector2 GetTextureScale(string p) => Get(p + "#scale", Vector2.one);
-		public bool HasProperty(string p) => props.ContainsKey(p) || p == "_Color" || p == "_MainTex";
 	}
 
 	public class Mesh : Object
 	{
-		Vector3[] verts = new Vector3[0], norms = new Vector3[0];
-		Vector2[] uvs = new Vector2[0], uvs2 = new Vector2[0];
-		Color[] cols = new Color[0];
+		Vector3[] verts = new Vector3[0];
+		Vector2[] uvs = new Vector2[0];
 		int[] tris = new int[0];
 		public Bounds bounds;
 
@@ -306,22 +245,8 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3[] normals { get => Copy(norms); set => norms = Copy(value); }
 		public Vector2[] uv { get => Copy(uvs); set => uvs = Copy(value); }
-		public Vector2[] uv2 { get => Copy(uvs2); set => uvs2 = Copy(value); }
-		public Color[] colors { get => Copy(cols); set => cols = Copy(value); }
 		public int[] triangles { get => Copy(tris); set => tris = Copy(value); }
-		public int vertexCount => verts.Length;
-
-		public void Clear()
-		{
-			verts = new Vector3[0];
-			norms = new Vector3[0];
-			uvs = new Vector2[0];
-			uvs2 = new Vector2[0];
-			cols = new Color[0];
-			tris = new int[0];
-		}
 
 		public void RecalculateBounds()
 		{
@@ -330,31 +255,19 @@ namespace UnityEngine
 				bounds.Encapsulate(v);
 		}
 
-		public void RecalculateNormals()
-		{
-		}
-
-		internal Mesh Copy() => new Mesh { name = name, verts = Copy(verts), norms = Copy(norms), uvs = Copy(uvs), uvs2 = Copy(uvs2), cols = Copy(cols), tris = Copy(tris), bounds = bounds };
+		internal Mesh Copy() => new Mesh { name = name, verts = Copy(verts), uvs = Copy(uvs), tris = Copy(tris), bounds = bounds };
 	}
 
 	public class Font : Object
 	{
-		public Material material;
 	}
 
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Font font;
-		public float characterSize = 1f, lineSpacing = 1f;
+		public float characterSize = 1f;
 		public TextAnchor anchor;
-		public TextAlignment alignment;
-	}
-
-	public class Light : Behaviour
-	{
-		public Color color = Color.white;
-		public float intensity = 1f;
 	}
 
 	public class RenderTexture : Texture
@@ -368,30 +281,7 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest)
-		{
-		}
-
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
-		{
-		}
-	}
-
-	public static class GL
-	{
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
-		{
-		}
-
-		public static void PushMatrix()
-		{
-		}
-
-		public static void PopMatrix()
-		{
-		}
-
-		public static void LoadOrtho()
 		{
 		}
 	}

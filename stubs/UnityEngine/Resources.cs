@@ -54,11 +54,6 @@ namespace UnityEngine
 		{
 		}
 
-		public TextAsset(string text)
-		{
-			bytes = Encoding.UTF8.GetBytes(text);
-		}
-
 		public string text
 		{
 			get
@@ -67,8 +62,6 @@ namespace UnityEngine
 				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 			}
 		}
-
-		public override string ToString() => text;
 	}
 
 	public class Texture : Object
@@ -96,29 +89,12 @@ namespace UnityEngine
 
 	public sealed class AssetBundle : Object
 	{
-		internal string url;
-		internal byte[] data;
-
-		/// The first name the pack file lists.
-		public Object mainAsset
-		{
-			get
-			{
-				var lines = Encoding.UTF8.GetString(data ?? new byte[0]).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
-				return lines.Length > 0 ? Load(lines[0].Trim()) : null;
-			}
-		}
-
 		public Object Load(string name) => Engine.BuildPrefab(name);
 
 		public Object Load(string name, Type type)
 		{
 			var o = Load(name);
 			return type.IsInstanceOfType(o) ? o : null;
-		}
-
-		public void Unload(bool unloadAllLoadedObjects)
-		{
 		}
 	}
 }

@@ -2,12 +2,11 @@
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
@@ -18,10 +17,8 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public bool isDone => done;
 		public float progress => done ? 1f : 0f;
-		public byte[] bytes => data;
-		public string text => Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
 
-		public AssetBundle assetBundle => error != null || !done ? null : bundle ??= new AssetBundle { url = url, data = data, name = Path.GetFileNameWithoutExtension(url) };
+		public AssetBundle assetBundle => error != null || !done ? null : bundle ??= new AssetBundle { name = Path.GetFileNameWithoutExtension(url) };
 
 		public WWW(string url)
 		{
@@ -60,9 +57,5 @@ namespace UnityEngine
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
-
-		public void Dispose()
-		{
-		}
 	}
 }
