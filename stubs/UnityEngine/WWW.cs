@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW (file:// reads the file, http(s):// makes a real request through the environment's proxy).
+// Stand-in for the Unity engine: WWW (file:// finds the file, http(s):// makes a real request through the environment's proxy).
 using System;
 using System.IO;
 using System.Net.Http;
@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
-		byte[] data = new byte[0];
 		AssetBundle bundle;
 
 		public string url { get; }
@@ -26,9 +25,7 @@ namespace UnityEngine
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
 				var path = Uri.UnescapeDataString(url.Substring(7));
-				if (File.Exists(path))
-					data = File.ReadAllBytes(path);
-				else
+				if (!File.Exists(path))
 					error = "Couldn't open file " + path;
 				done = true;
 			}
@@ -42,10 +39,7 @@ namespace UnityEngine
 			{
 				using (var r = await client.GetAsync(url))
 				{
-					var body = await r.Content.ReadAsByteArrayAsync();
-					if (r.IsSuccessStatusCode)
-						data = body;
-					else
+					if (!r.IsSuccessStatusCode)
 						error = (int)r.StatusCode + " " + r.ReasonPhrase;
 				}
 			}
