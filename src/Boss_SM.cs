@@ -95,9 +95,7 @@ public class Boss_SM : StateMachine {
 		bo._animation["Open"].AddMixingTransform(bo.Foot2);
 		bo._animation["Open"].AddMixingTransform(bo.Foot3);
 		bo._animation["Open"].AddMixingTransform(bo.Foot4);
-		// This sets the Eye layer a second time, leaving Eye on layer 2 and Open without a layer
-		// set here.
-		bo._animation["Eye"].layer=2;
+		bo._animation["Open"].layer=2;
 		
 		bo.rotoreRot=bo.Rotore.rotation;
 		bo.currentBossHealth = bo.BossHealth;

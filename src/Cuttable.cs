@@ -180,10 +180,10 @@ public partial class Cuttable : MonoBehaviour
 		old_TimeScale= TimeScale;
 		sc = GetComponent<Munny_SC>();
 		_skin = GetComponent<Skin_Manager>();
-		// Sized by MaxBounces. Reset draws bounces in [MinBounces, MaxBounces], but
-		// CreateAttackPlan can raise it to AttackNumber, and attackPlan[bounces-1] must stay in
+		// Reset draws bounces in [MinBounces, MaxBounces], but CreateAttackPlan can raise it to
+		// AttackNumber, so the plan is sized for the larger, and attackPlan[bounces-1] stays in
 		// range.
-		attackPlan = new bool[MaxBounces];
+		attackPlan = new bool[Mathf.Max(MaxBounces, AttackNumber)];
 		
 		if(Shooter || Tipo == OBJECT_TYPE.MALUS || Tipo == OBJECT_TYPE.WEAPON)
 		{
@@ -220,7 +220,9 @@ public partial class Cuttable : MonoBehaviour
                     break;
             }
         }
-        Reset();
+        // Awake has just run Reset on the first activation.
+        if (!firstTime) Reset();
+        firstTime = false;
     }
 
 	private void SpawnCoins(float t)
@@ -257,8 +259,9 @@ public partial class Cuttable : MonoBehaviour
 				// result is -4, and AddGold(-4) takes those coins from the player.
 				thiefCurrentCoin=-Mathf.Min(-thiefLoot,WaveSpawner_SC.LocalGold);
 				WaveSpawner_SC.instance.AddGold(thiefCurrentCoin);
-				// Awake calls Reset and then OnEnable calls it again. firstTime is still true only
-				// on the Awake pass, so coin effects play on every respawn but never at creation.
+				// Awake calls Reset on the first activation and OnEnable on every later one.
+				// firstTime is true only on the Awake pass, so coin effects play on every respawn
+				// but never at creation.
 				if(!firstTime)
 				{
 					SpawnCoins(0);
@@ -302,8 +305,6 @@ public partial class Cuttable : MonoBehaviour
 		gravityTime= 0;
 		
         if (sc != null)sc.Reset();
-
-		firstTime= false;
 	}
 
 	public void GrowUp()
@@ -714,9 +715,10 @@ public partial class Cuttable : MonoBehaviour
 		{
 			case OBJECT_TYPE.WEAPON:
 
-				// Spawned is decremented here, and the destroy() call below decrements it again
-				// because dead is still false. The same holds for MALUS and BONUS.
+				// Spawned is decremented here, and dead keeps the destroy() call below from
+				// decrementing it again. The same holds for MALUS and BONUS.
 				WaveSpawner_SC.Spawned--;
+				dead = true;
 				MarkerObj.SetActiveRecursively(false);
 				
 				D_MainSpawner.instance.Spawn ("Weapon_Part",_transform);
@@ -743,6 +745,7 @@ public partial class Cuttable : MonoBehaviour
 			case OBJECT_TYPE.MALUS:
 
 				WaveSpawner_SC.Spawned--;
+				dead = true;
 				if( currentTrap != null ) // hitted by trap
 				{
 					if( MalusSalute > 0 )
@@ -777,6 +780,7 @@ public partial class Cuttable : MonoBehaviour
 			case OBJECT_TYPE.BONUS:
 		
 				WaveSpawner_SC.Spawned--;
+				dead = true;
 				if (BonusCoins > 0)TakeCoinsBonus();
 		        if (BonusHealth > 0) TakeHealthBonus(BonusHealth);
 		        if (BonusTime > 0)TakeTimeBonus();
@@ -971,7 +975,7 @@ public partial class Cuttable : MonoBehaviour
 		if(Tipo==OBJECT_TYPE.CUTTABLE)
         {
 			LeftEye.enabled= EyeControl.localPosition.x < -0.5f;
-			RightEye.enabled= EyeControl.localPosition.y > 0.5f;
+			RightEye.enabled= EyeControl.localPosition.x > 0.5f;
 		}
 	}
 

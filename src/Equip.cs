@@ -415,7 +415,7 @@ public class Equip
 	public static void Achi_CheckNukes()
 	{
 		int n = WaveSpawner_SC.LocalStats.Nukes + WaveSpawner_SC.GameStats.Nukes;
-		if(n >= 20)
+		if(n >= 10)
 		   Achi_Show.Set(ACHIEVEMENTS.nuke10);
 	}
 	

@@ -241,10 +241,10 @@ public class Report_SC : State_Controller
 	
 	internal void DelayedSaveAll(float t)
 	{
-		// When the level just played is the highest reached, MaxLevel is raised only for the save
-		// and then put back, so the saved data unlocks the next level while the in-memory value
-		// stays unchanged until MSG_Yes_Exit raises it.
-		if(WaveSpawner_SC.Livello == Equip.MaxLevel)
+		// When the level just completed is the highest reached, MaxLevel is raised only for the
+		// save and then put back, so the saved data unlocks the next level while the in-memory
+		// value stays unchanged until MSG_Yes_Exit raises it. A game over unlocks nothing.
+		if(WaveSpawner_SC.Livello == Equip.MaxLevel && report_mode == REPORT_MODE.LEVEL_COMPLETE)
 		{
 			Equip.MaxLevel++;
 			Equip.Save_Player();

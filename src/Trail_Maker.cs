@@ -499,7 +499,7 @@ public class Trail_Maker : MonoBehaviour
         switch (Equip.WeaponType)
         {
             case Touch_Type.DOUBLE:
-                if (Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo > 0)
+                if ((int)Equip.WeaponSlots[2] != -1 && Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo > 0)
                 {
                     Equip.WeaponType = Touch_Type.TAPHOLD;
                     WaveSpawner_SC.instance.newTouchType = Equip.WeaponType;

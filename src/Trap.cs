@@ -277,6 +277,9 @@ public class Trap : MonoBehaviour {
 	
 	private void Activate_and_Shut ()	{
 		
+		// Shuts at once, so no other munny is hit while the activate clip plays.
+		Online = false;
+
 		if ( ActivationFx 		!= string.Empty )	D_MainSpawner.instance.Spawn(ActivationFx, ActivationTransform);
 
 		WaveSpawner_SC.instance.Audio.AddSound( ActivationSound, 1 );

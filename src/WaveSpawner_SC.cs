@@ -295,7 +295,7 @@ public class WaveSpawner_SC : State_Controller
 	
 	
 	/// <summary>
-	/// The buffer holds 20 entries, so more than 20 alive entries at detonation would overrun it.
+	/// The buffer holds 20 entries and grows when more are alive at detonation.
 	/// </summary>
 	private Cuttable[] listaVivi=new Cuttable[20];
 	private int i;
@@ -310,6 +310,7 @@ public class WaveSpawner_SC : State_Controller
 		// Targets are snapshotted before damage, because DoDamage can change AliveMunny during the
 		// loop.
 		int a=AliveMunny.Count;
+		if(a>listaVivi.Length) listaVivi=new Cuttable[a];
 		for(i=0;i<a;i++)
 		listaVivi[i]=AliveMunny[i] as Cuttable;
 		
@@ -1023,6 +1024,7 @@ public class WaveSpawner_SC : State_Controller
 	{
 		if(Equip.WeaponSlots[2]==-1 && Equip.WeaponSlots[3]==-1) return string.Empty;
 		if(Equip.WeaponSlots[2]!=-1 && Equip.WeaponSlots[3]==-1) return Equip.GunWeaponNames[Equip.WeaponSlots[2]];
+		if(Equip.WeaponSlots[2]==-1 && Equip.WeaponSlots[3]!=-1) return Equip.BeamWeaponNames[Equip.WeaponSlots[3]];
 		if(Equip.WeaponSlots[2]!=-1 && Equip.WeaponSlots[3]!=-1) 
 		{
 			// Random.Range(1,3) returns 1 or 2, which gives a 50/50 choice between gun and beam.
@@ -1140,8 +1142,6 @@ public class WaveSpawner_SC : State_Controller
 					{
 						Gizmos.DrawWireSphere(item2.transform.position,MultiplierDecreaseSpeed);
 					}
-					// Returning here stops the drawing of later levels and of the boss positions.
-					return;
 				}
 			}
 			z+=Vector3.down*GizSize.y;

@@ -588,7 +588,7 @@ public class WaveSpawner_SM : StateMachine
 
         // Hides the weapon effects during the transition. Slot indices are clamped to 0..100, so
         // an empty slot (-1) maps to entry 0.
-        Trail_Maker.trails_go[Equip.WeaponSlots[0]].SetActiveRecursively(false);
+        Trail_Maker.trails_go[Mathf.Clamp(Equip.WeaponSlots[0], 0, 100)].SetActiveRecursively(false);
         Trail_Maker.taps_go  [Mathf.Clamp(Equip.WeaponSlots[2], 0,100 )].SetActiveRecursively(false);
         Trail_Maker.beams_go [Mathf.Clamp(Equip.WeaponSlots[3], 0, 100) ].SetActiveRecursively(false);
 
@@ -1712,6 +1712,8 @@ public class WaveSpawner_SM : StateMachine
         GameObject go;
 
         bool Assigned = false;
+        // Cleared so an empty pool leaves nothing to place.
+        ws.cutt = null;
 
         switch( o )
         {
@@ -1860,6 +1862,9 @@ public class WaveSpawner_SM : StateMachine
                 }
                 break;
         }
+
+        if( ws.cutt == null )
+            return;
 
         if( Assigned )
         {

@@ -98,6 +98,8 @@ public class ReportTests
 		Run("frames 70");
 		Assert.Equal(REPORT_MODE.GAME_OVER, Mode);
 		Assert.Equal("Game Over", S("GUI_Report", "Paused").text);
+		Equip.Load_Player();
+		Assert.Equal(0, Equip.MaxLevel); // the save after a game over unlocks no level
 		Assert.Equal(3, S("GUI_Report", "Stickers").frame);
 		Assert.False(S("GUI_Report", "Next").IsButton);
 		Assert.True(S("GUI_Report", "Retry").IsButton && S("GUI_Report", "Exit").IsButton);

@@ -107,12 +107,20 @@ public class TrapBossTests
 		Set(m, "gravityDriven", false);
 		Set(m, "InitialVelocity", Vector3.zero);
 		int Hp() => Get<int>(m, "currentHealth");
+		var m2 = Ws.Characters.NonShooters[0].SpawnFast().GetComponent<Cuttable>();
+		Set(m2, "currentHealth", 1000);
+		Set(m2, "gravityDriven", false);
+		Set(m2, "InitialVelocity", Vector3.zero);
 
-		// The leg-hold (SINGLE) hits once, though the creature stays on it, then shuts.
+		// The leg-hold (SINGLE) hits once, though the creature stays on it, then shuts: a second
+		// creature brought onto it while its clip plays is not hit.
 		Drag(0, At(m));
 		var trap = Live().Single();
+		Run("frames 2");
+		m2.transform.position = m.transform.position;
 		Run("frames 40");
 		Assert.Equal(1000 - trap.Damage, Hp());
+		Assert.Equal(1000, Get<int>(m2, "currentHealth"));
 		Assert.Empty(WaveSpawner_SC.AliveTraps);
 
 		// The saw (TIMED) takes 10 a tick, one tick per DamageFrequency of game time, until MaxLife.

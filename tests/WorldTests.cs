@@ -148,6 +148,13 @@ public class WorldTests
 		SwipeAt(At(w));
 		Run("frames 30");
 		Assert.True(ammoOf() > ammo);
+
+		// With no gun in its slot, an emptied beam falls back to the swipe.
+		Equip.WeaponSlots[2] = -1;
+		Run("tap 1216 180");
+		Equip.BeamWeapons[0].ammo = 1;
+		Run("touch 640 550", "frames 15", "release", "tap 640 550");
+		Assert.Equal(Touch_Type.SWIPE, Equip.WeaponType);
 		Assert.Null(Engine.LastError);
 	}
 
@@ -173,10 +180,10 @@ public class WorldTests
 				Run("frames 2");
 			else if (balloon != null && !popped)
 			{
-				int score = Score;
+				int score = Score + 5 * Get<int>(Ws, "currentMultiplier");
 				SwipeAt(Camera.main.WorldToScreenPoint(balloon.transform.position + Vector3.up * 0.55f));
 				Assert.Equal(1, WaveSpawner_SC.LocalStats.BlownBalloons);
-				Assert.Equal(score + 5, Score);
+				Assert.Equal(score, Score);
 				Assert.True(Get<bool>(c, "falling"));
 				popped = true;
 			}
@@ -283,6 +290,40 @@ public class WorldTests
 		Assert.Equal(hits + 2, Score);
 		Assert.Equal(6, WaveSpawner_SC.LocalGold);
 		Assert.Equal("-9", S("!GUI_Main", "Monete").text);
+
+		// A thief made from its template wakes once (Awake, then OnEnable) and takes the coins once.
+		WaveSpawner_SC.LocalGold = 15;
+		((GameObject)UnityEngine.Object.Instantiate(D_MainSpawner.instance.Spawners.First(s => s.Name == "Jack").Template)).SetActiveRecursively(true);
+		Assert.Equal(5, WaveSpawner_SC.LocalGold);
+	}
+
+	[Fact]
+	public void AShooterWithMoreAttacksThanBouncesAttacksOnEach()
+	{
+		StartWorld();
+		var c = ((GameObject)UnityEngine.Object.Instantiate(Ws.Characters.Shooters[0].Template)).GetComponent<Cuttable>();
+		c.AttackNumber = c.MaxBounces + 2;
+		c.gameObject.SetActiveRecursively(true);
+		Assert.Equal(new bool[c.AttackNumber].Select(_ => true), Get<bool[]>(c, "attackPlan"));
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
+	public void ACutBonusCountsOnceAndAnEmptyPoolPlacesNothing()
+	{
+		StartWorld();
+		var b = Wait(x => x.Tipo == OBJECT_TYPE.BONUS);
+		int spawned = WaveSpawner_SC.Spawned;
+		SwipeAt(At(b));
+		Assert.False(b.gameObject.active);
+		Assert.Equal(spawned - 1, WaveSpawner_SC.Spawned);
+
+		// Three coin bubbles in the pool: a fourth spawn finds none and places nothing.
+		var spawn = typeof(WaveSpawner_SM).GetMethod("SpawnCuttable", BindingFlags.Instance | BindingFlags.NonPublic);
+		for (int i = 0; i < 4; i++)
+			spawn.Invoke(Ws.GetComponent<WaveSpawner_SM>(), new object[] { MUNNYSPAWN.BONUS_Coin, 0, 0.5f });
+		Assert.Equal(WaveSpawner_SC.AliveBonuses.Count, WaveSpawner_SC.AliveBonuses.Cast<object>().Distinct().Count());
+		Assert.Null(Engine.LastError);
 	}
 
 	[Fact]
