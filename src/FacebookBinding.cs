@@ -20,11 +20,14 @@ public class FacebookBinding
 
 	/// <summary>
 	/// The static constructor runs on first use of any member and fetches the singleton from the
-	/// native plugin class; off Android the class cannot be loaded, which is why every call is
-	/// guarded by a platform check.
+	/// native plugin class; off Android the class cannot be loaded, which is why the constructor and
+	/// every call are guarded by a platform check.
 	/// </summary>
 	static FacebookBinding()
 	{
+		if(Application.platform != RuntimePlatform.Android)
+			return;
+		
 		Debug.Log("Android Facebook Init 1");
 		using (AndroidJavaClass cls_FacebookPlugin = new AndroidJavaClass("com.prime31.FacebookPlugin"))
 		{
@@ -107,7 +110,7 @@ public class FacebookBinding
 		// The method is resolved by raw JNI signature, taking a Java String array and returning
 		// void, so the C# string array can be marshalled as one argument.
 		var mid = AndroidJNI.GetMethodID( _facebookPlugin.GetRawClass(), "showLoginDialog", "([Ljava/lang/String;)V" );
-		AndroidJNI.CallObjectMethod( _facebookPlugin.GetRawObject(), mid, AndroidJNIHelper.CreateJNIArgArray( new object[] { permissions } ) );
+		AndroidJNI.CallVoidMethod( _facebookPlugin.GetRawObject(), mid, AndroidJNIHelper.CreateJNIArgArray( new object[] { permissions } ) );
 	}
 	
 	//Log out of Facebook
@@ -188,25 +191,25 @@ public class FacebookBinding
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "link" );
 				args[1] = new AndroidJavaObject( "java.lang.String", link );
-				AndroidJNI.CallObjectMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( linkName != null && linkName != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "name" );
 				args[1] = new AndroidJavaObject( "java.lang.String", linkName );
-				AndroidJNI.CallObjectMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( linkToImage != null && linkToImage != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "picture" );
 				args[1] = new AndroidJavaObject( "java.lang.String", linkToImage );
-				AndroidJNI.CallObjectMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( caption != null && caption != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "caption" );
 				args[1] = new AndroidJavaObject( "java.lang.String", caption );
-				AndroidJNI.CallObjectMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 
 			_facebookPlugin.Call("showPostMessageDialogWithOptions", julieBundle);
@@ -242,25 +245,25 @@ public class FacebookBinding
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "link" ); 
 				args[1] = new AndroidJavaObject( "java.lang.String", objParams.link );
-				AndroidJNI.CallObjectMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( objParams.linkName != null && objParams.linkName != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "name" );
 				args[1] = new AndroidJavaObject( "java.lang.String", objParams.linkName );
-				AndroidJNI.CallObjectMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( objParams.linkToImage != null && objParams.linkToImage != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "picture" );
 				args[1] = new AndroidJavaObject( "java.lang.String", objParams.linkToImage );
-				AndroidJNI.CallObjectMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( objParams.caption != null && objParams.caption != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "caption" );
 				args[1] = new AndroidJavaObject( "java.lang.String", objParams.caption );
-				AndroidJNI.CallObjectMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			
 			_facebookPlugin.Call("showPostMessageDialogWithOptions", julieBundle);
@@ -292,7 +295,7 @@ public class FacebookBinding
 				{
 					args[0] = new AndroidJavaObject("java.lang.String", kv.Key);
 					args[1] = new AndroidJavaObject("java.lang.String", kv.Value);
-					AndroidJNI.CallObjectMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+					AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 				}
 			}
 			
@@ -313,7 +316,7 @@ public class FacebookBinding
 		// The byte array and caption map to the Java signature (byte[], String) returning void;
 		// the order in the argument array must match it.
 		var mid = AndroidJNI.GetMethodID( _facebookPlugin.GetRawClass(), "postImage", "([BLjava/lang/String;)V" );
-		AndroidJNI.CallObjectMethod( _facebookPlugin.GetRawObject(), mid, AndroidJNIHelper.CreateJNIArgArray( new object[] { imageData, caption } ) );
+		AndroidJNI.CallVoidMethod( _facebookPlugin.GetRawObject(), mid, AndroidJNIHelper.CreateJNIArgArray( new object[] { imageData, caption } ) );
 	}        
 	#endregion
 

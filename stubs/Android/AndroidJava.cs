@@ -131,12 +131,11 @@ namespace UnityEngine
 			return Handle(name);
 		}
 
-		public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
+		public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
 		{
 			var o = (AndroidJavaObject)handles[(int)obj - 1];
 			var a = Array.ConvertAll(args, v => v.value);
-			var r = o.Invoke(o.impl, (string)handles[(int)methodID - 1], a);
-			return r == null ? IntPtr.Zero : Handle(r);
+			o.Invoke(o.impl, (string)handles[(int)methodID - 1], a);
 		}
 	}
 }
