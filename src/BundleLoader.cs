@@ -62,6 +62,7 @@ public class BundleLoader : MonoBehaviour
             show_progress = false;
             perc.SetText("Download Error!");
             yield return new WaitForSeconds(300);
+            Application.Quit();
         }
         
         Bundle2 = www2.assetBundle;

@@ -104,7 +104,7 @@ public static class DrakkarInput
                 }
             }
         }
-        if (s.IsButton)
+        if (s.IsButton && !bInside)
             s.SetState(stateOFF);
         return false;
     }
@@ -316,8 +316,7 @@ public static class DrakkarInput
     // Returns True if the player is dragging the hand
     public static bool IsDragging(int touch)
     {
-        // Looks at touch 0's phase whatever index is given, and throws when no finger is down.
-        if (Input.GetTouch(0).phase == TouchPhase.Moved)
+        if (Input.touchCount > touch && Input.GetTouch(touch).phase == TouchPhase.Moved)
         {
             drag = GetDrag(touch);
             return true;

@@ -7,7 +7,8 @@ public class LevelLoader : MonoBehaviour {
 	private bool show_progress;
 	
 	/// <summary>
-	/// Downloads the bundle (cache version 1), then creates its "MainMenu" object.
+	/// Downloads the bundle (cache version 1), then creates its "MainMenu" object; quits if the
+	/// download fails.
 	/// </summary>
 	IEnumerator Start() {
 
@@ -18,6 +19,11 @@ public class LevelLoader : MonoBehaviour {
 		yield return www;
 		
 		show_progress=false;
+		
+		if (www.error != null) {
+			Application.Quit();
+			yield break;
+		}
 		
 		bun = www.assetBundle.Load("MainMenu", typeof(GameObject));
 		

@@ -357,8 +357,8 @@ public class MenuManager_SM : StateMachine
 	
 	void TitleFadeIn_Start(float time)
 	{
-		mm.mainLogoGUI.FadeIn(mm.dofTime);
-		D_DrakkarGUI.FadeIn("GUI_Logo",mm.dofTime);
+		mm.mainLogoGUI.FadeIn(mm.titleFadeTime);
+		D_DrakkarGUI.FadeIn("GUI_Logo",mm.titleFadeTime);
 	}
 	
 	void Intro_StateTimer()
@@ -576,15 +576,15 @@ public class MenuManager_SM : StateMachine
 			}
 			// Returning from a level with a new world: the notice replaces the normal level select
 			// setup, which runs again when the notice closes. If MaxLevel is already 60 or more no
-			// notice is shown and the return skips setup entirely.
+			// notice is shown and the normal setup runs.
 			if(MenuManager_SC.NewWorld)
 			{
 				MenuManager_SC.NewWorld = false;
 				if(Equip.MaxLevel < 60)
 				{
     				Change_State((byte)STATES.LEVEL_SELECT_NOTIFY_WORLD);
+					return;
 				}
-				return;
 			}
 			
 		}

@@ -141,8 +141,7 @@ public class PlatformUtilities
 		{
 			if (title != null && url != null )
 			{
-				// The native call receives the raw url, not urlToOpen.
-				_jUtilitiesBinding.CallStatic("ShowWebView",title,url);
+				_jUtilitiesBinding.CallStatic("ShowWebView",title,urlToOpen);
 			}
 		}
 		else

@@ -45,9 +45,9 @@ public class ScrollHorizontalViewport : MonoBehaviour
                 {
                     v2 = DrakkarInput.drag;
                     v2.x /= Screen.width * scrollcam.rect.width;
-                    // Pixel drag over viewport width, times 2 * aspect, gives world units across
-                    // the orthographic view.
-                    v2.x *= 2f * scrollcam.aspect;
+                    // Pixel drag over viewport width, times 2 * aspect * orthographic size, gives
+                    // world units across the orthographic view.
+                    v2.x *= 2f * scrollcam.aspect * scrollcam.orthographicSize;
                 }
 
                 if (DrakkarInput.GetTouchDown())

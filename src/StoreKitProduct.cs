@@ -21,8 +21,8 @@ public struct StoreKitProduct
 		localizedPrice = constructor.Contains( "localizedPrice" ) ? (string)constructor["localizedPrice"] : string.Empty;
 		localizedTitle = constructor.Contains( "localizedTitle" ) ? (string)constructor["localizedTitle"] : string.Empty;
 		// price accepts a number or numeric text through Convert, e.g. "0.99" or 0.99 both give
-		// 0.99.
-		price = constructor.Contains( "price" ) ? System.Convert.ToSingle( constructor["price"] ) : 0;
+		// 0.99 whatever the device's locale.
+		price = constructor.Contains( "price" ) ? System.Convert.ToSingle( constructor["price"], System.Globalization.CultureInfo.InvariantCulture ) : 0;
 	}
 
 	public override string ToString()

@@ -35,12 +35,18 @@ public class MenuTests
 		Engine.ResourcesPath = dir;
 		try
 		{
-			Program.Start("BundleLoader", Tmp("menu"), 1);
-			Run("frames 8990");
-			Assert.Equal("Download Error!", S("GUI_Main", "Percentage").text);
-			Assert.False(Engine.QuitRequested);
-			Run("frames 20");
-			Assert.True(Engine.QuitRequested);
+			// No pack at all, then only the first: the first or the second pack fails.
+			for (int failing = 1; failing <= 2; failing++)
+			{
+				Program.Start("BundleLoader", Tmp("menu"), 1);
+				Run("frames 8990");
+				Assert.Equal("Download Error!", S("GUI_Main", "Percentage").text);
+				Assert.False(Engine.QuitRequested);
+				Run("frames 20");
+				Assert.True(Engine.QuitRequested);
+				Directory.CreateDirectory(Path.Combine(dir, "Bundles", "generic"));
+				File.Copy(Path.Combine(res, "Bundles", "generic", "fareast.unity3d"), Path.Combine(dir, "Bundles", "generic", "fareast.unity3d"), true);
+			}
 		}
 		finally
 		{
@@ -159,6 +165,16 @@ public class MenuTests
 		Start(save);
 		Run("frames 2");
 		Assert.Equal(20, Equip.MaxLevel);
+
+		// With every world already open no notice comes: level select opens as usual.
+		Equip.MaxLevel = 60;
+		Set(typeof(MenuManager_SM), "_firstRun", false);
+		MenuManager_SC.AlternateMenu = 1;
+		MenuManager_SC.NewWorld = true;
+		Program.Start("MainMenu", save, 1);
+		Run("frames 20");
+		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, Menu);
+		Assert.True(Visible("GUI_LevelSelect") && !Visible("GUI_MenuBar"));
 		Assert.Null(Engine.LastError);
 	}
 
@@ -213,6 +229,7 @@ public class MenuTests
 		Assert.Equal(MenuManager_SM.STATES.MAIN, Menu);
 		Assert.Contains("[webview] : http://www.studio.example/apps/Mop/Mop_Guide_ENG.htm", Out("tap 1060 50"));
 		Assert.Contains("[webview] : http://www.moregames.example/", Out("tap 640 170"));
+		Assert.Contains("[webview] : jar:file://" + Application.dataPath + "!/assets/help.htm", Out(() => PlatformUtilities.ShowWebView("help.htm")));
 		string post = Out("tap 970 50");
 		Assert.Contains("[facebook] login", post);
 		Assert.Contains("[facebook] post: link: http://www.studio.example/apps/Mop/, name: Cut the invaders!", post);

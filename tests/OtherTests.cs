@@ -23,7 +23,7 @@ public class OtherTests
 	static T Add<T>(string name, Vector3 pos = default(Vector3)) where T : Component => Scenes.Go(name, null, pos).AddComponent<T>();
 
 	[Fact]
-	public void LevelLoaderFetchesItsPackOverHttpThenMakesTheMenu()
+	public void LevelLoaderFetchesItsPackOverHttpThenMakesTheMenuOrQuitsOffline()
 	{
 		using var proxy = new LoopbackProxy(line => "MainMenu\n");
 		string log = Out(() =>
@@ -39,6 +39,17 @@ public class OtherTests
 		Assert.Contains("GET http://assets.example/unitytest/TEST2.unity3d HTTP/1.1", proxy.Asked);
 		Assert.Contains("[label] Progress: 0", log);
 		Assert.Contains("GUI GUI_PackMenu\n  Title \"MAIN MENU\"", log.Replace("\r", ""));
+		Assert.Null(Engine.LastError);
+
+		// Offline (the proxy refuses): the loader quits.
+		proxy.Dispose();
+		Program.Start("LevelLoader", Tmp("other"), 1);
+		for (int i = 0; i < 300 && !Engine.QuitRequested && Engine.LastError == null; i++)
+		{
+			Thread.Sleep(10);
+			Program.Command("frames 1");
+		}
+		Assert.True(Engine.QuitRequested);
 		Assert.Null(Engine.LastError);
 	}
 
@@ -179,6 +190,27 @@ public class OtherTests
 		smoke.gameObject.SetActiveRecursively(false);
 		Assert.Equal(0, smoke.particleCount);
 
+		Assert.Null(Engine.LastError);
+	}
+
+	[Fact]
+	public void ScrollHorizontalViewportFollowsTheFinger()
+	{
+		ScrollHorizontalViewport sv = null;
+		Scene(() =>
+		{
+			sv = Add<ScrollHorizontalViewport>("ScrollCamera");
+			sv.gameObject.AddComponent<Camera>().orthographic = true;
+			sv.Viewport_GUI = Scenes.Gui("GUI_Achievements", null, false);
+			sv.ViewportSprite = "viewport";
+			sv.Scroller = Scenes.Go("Scroller", sv.transform).transform;
+			sv.Limit = Scenes.Go("Limit", sv.Scroller, new Vector3(30, 0, 0)).transform;
+		});
+		Assert.False(DrakkarInput.IsDragging(0));
+		Program.Command("touch 800 380");
+		Program.Command("move 600 380");
+		// 200 pixels of 1280 across a view 2 * 16/9 * 5 (orthographic size) units wide.
+		Assert.Equal(-200f / 1280 * 2 * 16 / 9 * 5, sv.Scroller.localPosition.x, 3);
 		Assert.Null(Engine.LastError);
 	}
 

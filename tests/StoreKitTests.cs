@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -25,5 +26,20 @@ public class StoreKitTests
 		Assert.Equal(4, got.Count);
 		Assert.Equal(new[] { 0.99f, 1.99f, 4.99f, 9.99f }, got.ConvertAll(p => p.price));
 		Assert.Equal("$0.99", got[0].localizedPrice);
+
+		// A price as text on a device whose locale writes a decimal comma.
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		StoreKitManager.productListReceivedEvent += h;
+		try
+		{
+			go.SendMessage("productListReceived", "[{\"productIdentifier\":\"com.example.game.coins_2000\",\"price\":\"0.99\"}]");
+		}
+		finally
+		{
+			StoreKitManager.productListReceivedEvent -= h;
+			CultureInfo.CurrentCulture = culture;
+		}
+		Assert.Equal(0.99f, got[0].price);
 	}
 }
