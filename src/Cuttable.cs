@@ -203,6 +203,8 @@ public partial class Cuttable : MonoBehaviour
 
     private void OnEnable()
     {
+        // A hit in the last life left dead set; destroy() below must count this one down.
+        dead = false;
 
         if (WaveSpawner_SC.instance)
         {

@@ -1712,7 +1712,9 @@ public class WaveSpawner_SM : StateMachine
         GameObject go;
 
         bool Assigned = false;
-        // Cleared so an empty pool leaves nothing to place.
+        // Cleared so an empty pool leaves nothing to place; an object that removed itself as it
+        // woke (a health bonus at full life, a time bonus or malus with no time left) is not
+        // placed either.
         ws.cutt = null;
 
         switch( o )
@@ -1863,7 +1865,7 @@ public class WaveSpawner_SM : StateMachine
                 break;
         }
 
-        if( ws.cutt == null )
+        if( ws.cutt == null || ! ws.cutt.gameObject.active )
             return;
 
         if( Assigned )

@@ -309,20 +309,25 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void ACutBonusCountsOnceAndAnEmptyPoolPlacesNothing()
+	public void ABonusCountsDownOnceAndOnlyLiveOnesAreTracked()
 	{
 		StartWorld();
-		var b = Wait(x => x.Tipo == OBJECT_TYPE.BONUS);
+		var b = Wait(x => x.BonusTime > 0);
 		int spawned = WaveSpawner_SC.Spawned;
 		SwipeAt(At(b));
 		Assert.False(b.gameObject.active);
 		Assert.Equal(spawned - 1, WaveSpawner_SC.Spawned);
+		// Taken from the pool again with no time left, it goes at once, counted down once more.
+		Set(Ws, "Tempo", 0f);
+		b.gameObject.SetActiveRecursively(true);
+		Assert.False(b.gameObject.active);
+		Assert.Equal(spawned - 2, WaveSpawner_SC.Spawned);
 
-		// Three coin bubbles in the pool: a fourth spawn finds none and places nothing.
+		// A time bubble spawned with no time left, and a fourth coin bubble of a pool of three, place nothing.
 		var spawn = typeof(WaveSpawner_SM).GetMethod("SpawnCuttable", BindingFlags.Instance | BindingFlags.NonPublic);
-		for (int i = 0; i < 4; i++)
-			spawn.Invoke(Ws.GetComponent<WaveSpawner_SM>(), new object[] { MUNNYSPAWN.BONUS_Coin, 0, 0.5f });
-		Assert.Equal(WaveSpawner_SC.AliveBonuses.Count, WaveSpawner_SC.AliveBonuses.Cast<object>().Distinct().Count());
+		foreach (var o in new[] { MUNNYSPAWN.BONUS_Time, MUNNYSPAWN.BONUS_Coin, MUNNYSPAWN.BONUS_Coin, MUNNYSPAWN.BONUS_Coin, MUNNYSPAWN.BONUS_Coin })
+			spawn.Invoke(Ws.GetComponent<WaveSpawner_SM>(), new object[] { o, 0, 0.5f });
+		Assert.Equal(WaveSpawner_SC.AliveBonuses.Count, WaveSpawner_SC.AliveBonuses.Cast<Cuttable>().Where(c => c.gameObject.active).Distinct().Count());
 		Assert.Null(Engine.LastError);
 	}
 
