@@ -149,12 +149,17 @@ public class MenuTests
 	public void NewWorldIsAnnouncedUnlockedAndSaved()
 	{
 		string save = Tmp("menu");
+		// The menu as a level that flagged a new world returns to it.
+		void BackFromALevel()
+		{
+			Set(typeof(MenuManager_SM), "_firstRun", false);
+			MenuManager_SC.AlternateMenu = 1;
+			MenuManager_SC.NewWorld = true;
+			Program.Start("MainMenu", save, 1);
+			Run("frames 20");
+		}
 		Start(save);
-		Set(typeof(MenuManager_SM), "_firstRun", false);
-		MenuManager_SC.AlternateMenu = 1;
-		MenuManager_SC.NewWorld = true;
-		Program.Start("MainMenu", save, 1);
-		Run("frames 20");
+		BackFromALevel();
 		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT_NOTIFY_WORLD, Menu);
 		Assert.Equal("A new world is unlocked!", S("GUI_Confirm", "Dialog").text);
 		Run("tap 500 260", "frames 10");
@@ -168,11 +173,7 @@ public class MenuTests
 
 		// With every world already open no notice comes: level select opens as usual.
 		Equip.MaxLevel = 60;
-		Set(typeof(MenuManager_SM), "_firstRun", false);
-		MenuManager_SC.AlternateMenu = 1;
-		MenuManager_SC.NewWorld = true;
-		Program.Start("MainMenu", save, 1);
-		Run("frames 20");
+		BackFromALevel();
 		Assert.Equal(MenuManager_SM.STATES.LEVEL_SELECT, Menu);
 		Assert.True(Visible("GUI_LevelSelect") && !Visible("GUI_MenuBar"));
 		Assert.Null(Engine.LastError);
