@@ -90,7 +90,7 @@ public class Boss_SC : State_Controller {
 		Shield.SetActiveRecursively(false);
 		foreach(GameObject o in Effects) o.SetActiveRecursively(false);
 		
-		Change_State((byte)1);
+		Change_State((byte)Boss_SM.STATES.INTRO);
 	}
 	
 	public void ShowShield() {
@@ -176,7 +176,7 @@ public class Boss_SC : State_Controller {
 		_skin.SetSkin(WaveSpawner_SC.CurrentFX!=GAMEFX.FREEZE ? "Hit" : "HitFreeze");
 		Tweener.DelayCall(this, ResetSkin, 0.07f);
 
-		WaveSpawner_SC.instance.Get_Msg((byte)1,this);
+		WaveSpawner_SC.instance.Get_Msg((byte)WaveSpawner_SM.sm_messaggi.update_score,this);
 	}
 	
 	void ResetSkin(float t) {

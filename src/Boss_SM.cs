@@ -255,7 +255,7 @@ public class Boss_SM : StateMachine {
 		
 		// The timer covers every spawn interval plus 1 s. For example, 4 spawns at 0.5 s gives 3
 		// s.
-		Set_Timer_ChangeState( (float)bo.NumEnemySpawn * bo.EnemySpawnRate+1f,(byte)STATES.NAVIGATION);
+		Set_Timer_ChangeState( bo.NumEnemySpawn * bo.EnemySpawnRate+1f,(byte)STATES.NAVIGATION);
 
 	}
 	

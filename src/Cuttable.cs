@@ -671,8 +671,8 @@ public partial class Cuttable : MonoBehaviour
 		    if(damageType== DamageType.BURN || Equip.WeaponType == Touch_Type.DOUBLE )
                 
                 {
-                    fi = (float)damage;
-                    fj = (float)currentHealth;
+                    fi = damage;
+                    fj = currentHealth;
 
                     fj -= fi * Time.deltaTime;
 

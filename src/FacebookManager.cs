@@ -48,19 +48,14 @@ public class FacebookManager : MonoBehaviour
 
 
 	/// <summary>
-	/// The object is renamed to a fixed name, overriding the type name computed just before,
-	/// because native callbacks find their receiver by game object name.
+	/// The object takes a fixed name, because native callbacks find their receiver by game object name.
 	/// </summary>
 	void Awake()
 	{
-		string className = this.GetType().ToString();
-
-		className = "FacebookAndroidManager" ;
-		
 		if( FacebookBinding._showEditorLog ) 
 			Debug.Log( "Facebook Manager awake()" );
 		
-		gameObject.name = className;
+		gameObject.name = "FacebookAndroidManager";
 
 		// Only the first manager initialises the plugin; later copies keep the name but leave the
 		// shared state alone.

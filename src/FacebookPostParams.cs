@@ -13,13 +13,9 @@ public class FacebookPostParams
 	public string caption = string.Empty;
 	public string description = string.Empty;
 
-	/// <summary>
-	/// The null array is cast so the params overload receives null rather than an array holding one
-	/// null element.
-	/// </summary>
 	public static FacebookPostParams BuildPost(FacebookPostType type )
 	{
-		return BuildPost( type, (object[])null );
+		return BuildPost( type, null );
 	}
 	
 	public static FacebookPostParams BuildPost(FacebookPostType type , params object[] param)

@@ -117,9 +117,7 @@ public class MenuBar_SM
 
         if (connected && DrakkarInput.IsInside(mb.s_Info, 1, 0))
         {
-            string urlTxt = string.Empty;
-
-            urlTxt = "http://www.studio.example/apps/Mop/";
+            string urlTxt = "http://www.studio.example/apps/Mop/";
             PlatformUtilities.ShowWebView(urlTxt + "Mop_Guide_" + (Application.systemLanguage == SystemLanguage.Italian ? "ITA.htm" : "ENG.htm"));
 
             mb.Audio.PlaySound(mb.ButtonSound);

@@ -36,12 +36,12 @@ public class TrailComp : MonoBehaviour{
 		if(Model3D) {
 			// Two hidden copies per trail; Model is used by ItemCameraManager for the unlock
 			// preview.
-			Model = (GameObject)Instantiate(Model3D) as GameObject;
+			Model = Instantiate(Model3D) as GameObject;
 			Model.transform.localRotation = Quaternion.identity;
 			Model.hideFlags = HideFlags.HideInHierarchy;
 			Model.SetActiveRecursively(false);
 			
-			NoticeModel = (GameObject)Instantiate(Model3D) as GameObject;
+			NoticeModel = Instantiate(Model3D) as GameObject;
 			NoticeModel.transform.localRotation = Quaternion.identity;
 			NoticeModel.hideFlags = HideFlags.HideInHierarchy;
 			NoticeModel.SetActiveRecursively(false);

@@ -58,12 +58,12 @@ public class Trail_Maker : MonoBehaviour
         // A cut counts toward the combo only if it lands within 0.2 s of the time stamp on the
         // current swipe weapon; otherwise, when no combo is running, the stamp is restarted here
         // so the next cut is measured from this one.
-        if (((Time.realtimeSinceStartup - trails_comp[(int)Equip.WeaponSlots[0]].time) <= 0.2f))
+        if (((Time.realtimeSinceStartup - trails_comp[Equip.WeaponSlots[0]].time) <= 0.2f))
         {
             Damaged++;
         }
         else if (Damaged == 0)
-            trails_comp[(int)Equip.WeaponSlots[0]].time = Time.realtimeSinceStartup;
+            trails_comp[Equip.WeaponSlots[0]].time = Time.realtimeSinceStartup;
 
     }
     /// <summary>
@@ -78,13 +78,13 @@ public class Trail_Maker : MonoBehaviour
 
         lastTarget = cutt;
 
-        if (((Time.realtimeSinceStartup - trails_comp[(int)Equip.WeaponSlots[0]].time) <= 0.2f))
+        if (((Time.realtimeSinceStartup - trails_comp[Equip.WeaponSlots[0]].time) <= 0.2f))
         {
             Damaged++;
         }
         else if (Damaged == 0)
         {
-            trails_comp[(int)Equip.WeaponSlots[0]].time = Time.realtimeSinceStartup;
+            trails_comp[Equip.WeaponSlots[0]].time = Time.realtimeSinceStartup;
             PointsTaken = 0;
             BonusTaken = 0;
         }
@@ -99,7 +99,7 @@ public class Trail_Maker : MonoBehaviour
     /// </summary>
     public static void CheckCutCombo()
     {
-        if ((Damaged > 0) && (Time.realtimeSinceStartup - trails_comp[(int)Equip.WeaponSlots[0]].time) > 0.2f)
+        if ((Damaged > 0) && (Time.realtimeSinceStartup - trails_comp[Equip.WeaponSlots[0]].time) > 0.2f)
         {
             if (BonusTaken > 0)
                 GenerateBonusCombo();
@@ -108,7 +108,7 @@ public class Trail_Maker : MonoBehaviour
 
             // The stamp is restarted and all counters are cleared, so the next combo starts from
             // zero.
-            trails_comp[(int)Equip.WeaponSlots[0]].time = Time.realtimeSinceStartup;
+            trails_comp[Equip.WeaponSlots[0]].time = Time.realtimeSinceStartup;
             Damaged = 0;
             BonusTaken = 0;
             PointsTaken = 0;
@@ -120,7 +120,7 @@ public class Trail_Maker : MonoBehaviour
         // Damaged counts the extra hits after the first cut, so the combo length is Damaged + 1.
         WaveSpawner_SC.LocalStats.MaxCombo = Mathf.Max(WaveSpawner_SC.LocalStats.MaxCombo, Damaged + 1);
         WaveSpawner_SC.LocalStats.ComboNumber += Damaged;
-        WaveSpawner_SC.instance.AddPoints((int)PointsTaken);
+        WaveSpawner_SC.instance.AddPoints(PointsTaken);
 
         WaveSpawner_SC.instance.ShowCombo(false);
     }
@@ -128,7 +128,7 @@ public class Trail_Maker : MonoBehaviour
     {
         Tutorial.ShowTutorial(TUTORIALS.TUT_BONUSCOMBO);
         WaveSpawner_SC.instance.ShowCombo(true);
-        WaveSpawner_SC.instance.AddPoints((int)PointsTaken);
+        WaveSpawner_SC.instance.AddPoints(PointsTaken);
         // Bonus combos add the full combo length to ComboNumber, while normal combos add only
         // Damaged.
         WaveSpawner_SC.LocalStats.ComboNumber += Damaged + 1;
@@ -301,15 +301,15 @@ public class Trail_Maker : MonoBehaviour
                         {
                             case 0:
                                 Equip.WeaponType = Touch_Type.SWIPE;
-                                WaveSpawner_SC.instance.newWeaponIndex = (int)Equip.WeaponSlots[0];
+                                WaveSpawner_SC.instance.newWeaponIndex = Equip.WeaponSlots[0];
                                 break;
                             case 1:
                                 Equip.WeaponType = Touch_Type.TAPHOLD;
-                                WaveSpawner_SC.instance.newWeaponIndex = (int)Equip.WeaponSlots[2];
+                                WaveSpawner_SC.instance.newWeaponIndex = Equip.WeaponSlots[2];
                                 break;
                             case 2:
                                 Equip.WeaponType = Touch_Type.DOUBLE;
-                                WaveSpawner_SC.instance.newWeaponIndex = (int)Equip.WeaponSlots[3];
+                                WaveSpawner_SC.instance.newWeaponIndex = Equip.WeaponSlots[3];
                                 break;
                         }
                         WaveSpawner_SC.instance.newTouchType = Equip.WeaponType;
@@ -331,17 +331,17 @@ public class Trail_Maker : MonoBehaviour
             switch (Equip.WeaponType)
             {
                 case Touch_Type.SWIPE:
-                    HandleTrail((int)Equip.WeaponSlots[0]);
+                    HandleTrail(Equip.WeaponSlots[0]);
                     CheckCutCombo();
                     break;
                 case Touch_Type.TAP:
-                    HandleTap((int)Equip.WeaponSlots[2]);
+                    HandleTap(Equip.WeaponSlots[2]);
                     break;
                 case Touch_Type.TAPHOLD:
-                    HandleTapHold((int)Equip.WeaponSlots[2]);
+                    HandleTapHold(Equip.WeaponSlots[2]);
                     break;
                 case Touch_Type.DOUBLE:
-                    Handle_DoubleTouch((int)Equip.WeaponSlots[3]);
+                    Handle_DoubleTouch(Equip.WeaponSlots[3]);
                     break;
             }
         }
@@ -393,14 +393,14 @@ public class Trail_Maker : MonoBehaviour
                 WaveSpawner_SC.instance.s_Ammo.SetEnable(false);
                 string v;
                 // Read the value as an int, so an empty (-1) slot is never used as an index.
-                if ((int)Equip.WeaponSlots[2] != -1)
+                if (Equip.WeaponSlots[2] != -1)
                 {
-                    v = Mathf.Clamp(Mathf.FloorToInt(Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo), 0, 10000).ToString();
+                    v = Mathf.Clamp(Mathf.FloorToInt(Equip.GunWeapons[Equip.WeaponSlots[2]].ammo), 0, 10000).ToString();
                     WaveSpawner_SC.instance.s_WeaponSlots[1].SetText(v);
                 }
-                if ((int)Equip.WeaponSlots[3] != -1)
+                if (Equip.WeaponSlots[3] != -1)
                 {
-                    v = Mathf.Clamp(Mathf.FloorToInt(Equip.BeamWeapons[(int)Equip.WeaponSlots[3]].ammo), 0, 10000).ToString();
+                    v = Mathf.Clamp(Mathf.FloorToInt(Equip.BeamWeapons[Equip.WeaponSlots[3]].ammo), 0, 10000).ToString();
                     WaveSpawner_SC.instance.s_WeaponSlots[2].SetText(v);
                 }
                 break;
@@ -408,24 +408,24 @@ public class Trail_Maker : MonoBehaviour
             case Touch_Type.TAP:
             case Touch_Type.TAPHOLD:
                 WaveSpawner_SC.instance.s_Ammo.SetEnable(true);
-                v = Mathf.Clamp(Mathf.FloorToInt(Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo), 0, 10000).ToString();
+                v = Mathf.Clamp(Mathf.FloorToInt(Equip.GunWeapons[Equip.WeaponSlots[2]].ammo), 0, 10000).ToString();
                 WaveSpawner_SC.instance.s_Ammo.SetText(v);
                 WaveSpawner_SC.instance.s_WeaponSlots[1].SetText(v);
-                if ((int)Equip.WeaponSlots[3] != -1)
+                if (Equip.WeaponSlots[3] != -1)
                 {
-                    v = Mathf.Clamp(Mathf.FloorToInt(Equip.BeamWeapons[(int)Equip.WeaponSlots[3]].ammo), 0, 10000).ToString();
+                    v = Mathf.Clamp(Mathf.FloorToInt(Equip.BeamWeapons[Equip.WeaponSlots[3]].ammo), 0, 10000).ToString();
                     WaveSpawner_SC.instance.s_WeaponSlots[2].SetText(v);
                 }
                 break;
 
             case Touch_Type.DOUBLE:
                 WaveSpawner_SC.instance.s_Ammo.SetEnable(true);
-                v = Mathf.Clamp(Mathf.FloorToInt(Equip.BeamWeapons[(int)Equip.WeaponSlots[3]].ammo), 0, 10000).ToString();
+                v = Mathf.Clamp(Mathf.FloorToInt(Equip.BeamWeapons[Equip.WeaponSlots[3]].ammo), 0, 10000).ToString();
                 WaveSpawner_SC.instance.s_Ammo.SetText(v);
                 WaveSpawner_SC.instance.s_WeaponSlots[2].SetText(v);
-                if ((int)Equip.WeaponSlots[2] != -1)
+                if (Equip.WeaponSlots[2] != -1)
                 {
-                    v = Mathf.Clamp(Mathf.FloorToInt(Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo), 0, 10000).ToString();
+                    v = Mathf.Clamp(Mathf.FloorToInt(Equip.GunWeapons[Equip.WeaponSlots[2]].ammo), 0, 10000).ToString();
                     WaveSpawner_SC.instance.s_WeaponSlots[1].SetText(v);
                 }
 
@@ -447,10 +447,10 @@ public class Trail_Maker : MonoBehaviour
         {
             case Touch_Type.TAP:
             case Touch_Type.TAPHOLD:
-                if (Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo <= 0)
+                if (Equip.GunWeapons[Equip.WeaponSlots[2]].ammo <= 0)
                 {
                     Debug.Log("CheckAmmo GUN");
-                    Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo = 0;
+                    Equip.GunWeapons[Equip.WeaponSlots[2]].ammo = 0;
                     WaveSpawner_SC.instance.s_WeaponSlots[1].SetText("0");
                     WaveSpawner_SC.instance.s_NoAmmo.SetEnable(true);
                     WaveSpawner_SC.instance.noAmmoNoticeTime = 0;
@@ -466,10 +466,10 @@ public class Trail_Maker : MonoBehaviour
                 }
                 break;
             case Touch_Type.DOUBLE:
-                if (DrakkarInput.GetTouchDown() && Equip.BeamWeapons[(int)Equip.WeaponSlots[3]].ammo <= 0)
+                if (DrakkarInput.GetTouchDown() && Equip.BeamWeapons[Equip.WeaponSlots[3]].ammo <= 0)
                 {
                     Debug.Log("CheckAmmo BEAM");
-                    Equip.BeamWeapons[(int)Equip.WeaponSlots[3]].ammo = 0;
+                    Equip.BeamWeapons[Equip.WeaponSlots[3]].ammo = 0;
                     WaveSpawner_SC.instance.s_WeaponSlots[2].SetText("0");
                     WaveSpawner_SC.instance.s_NoAmmo.SetEnable(true);
                     WaveSpawner_SC.instance.noAmmoNoticeTime = 0;
@@ -499,29 +499,29 @@ public class Trail_Maker : MonoBehaviour
         switch (Equip.WeaponType)
         {
             case Touch_Type.DOUBLE:
-                if ((int)Equip.WeaponSlots[2] != -1 && Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo > 0)
+                if (Equip.WeaponSlots[2] != -1 && Equip.GunWeapons[Equip.WeaponSlots[2]].ammo > 0)
                 {
                     Equip.WeaponType = Touch_Type.TAPHOLD;
                     WaveSpawner_SC.instance.newTouchType = Equip.WeaponType;
-                    WaveSpawner_SC.instance.newWeaponIndex = (int)Equip.WeaponSlots[2];
+                    WaveSpawner_SC.instance.newWeaponIndex = Equip.WeaponSlots[2];
                 }
                 else
                 {
                     Equip.WeaponType = Touch_Type.SWIPE;
                     WaveSpawner_SC.instance.newTouchType = Equip.WeaponType;
-                    WaveSpawner_SC.instance.newWeaponIndex = (int)Equip.WeaponSlots[0];
+                    WaveSpawner_SC.instance.newWeaponIndex = Equip.WeaponSlots[0];
                 }
                 break;
             case Touch_Type.TAPHOLD:
-                if ((int)Equip.WeaponSlots[3] != -1 && Equip.BeamWeapons[(int)Equip.WeaponSlots[3]].ammo > 0)
+                if (Equip.WeaponSlots[3] != -1 && Equip.BeamWeapons[Equip.WeaponSlots[3]].ammo > 0)
                 {
                     Equip.WeaponType = Touch_Type.DOUBLE;
-                    WaveSpawner_SC.instance.newWeaponIndex = (int)Equip.WeaponSlots[3];
+                    WaveSpawner_SC.instance.newWeaponIndex = Equip.WeaponSlots[3];
                 }
                 else
                 {
                     Equip.WeaponType = Touch_Type.SWIPE;
-                    WaveSpawner_SC.instance.newWeaponIndex = (int)Equip.WeaponSlots[0];
+                    WaveSpawner_SC.instance.newWeaponIndex = Equip.WeaponSlots[0];
                 }
                 break;
         }
@@ -574,9 +574,9 @@ public class Trail_Maker : MonoBehaviour
         draggingBeam = DrakkarInput.GetTouchNum() >= 1;
         if (draggingBeam)
         {
-            if (Equip.BeamWeapons[(int)Equip.WeaponSlots[3]].ammo <= 0)
+            if (Equip.BeamWeapons[Equip.WeaponSlots[3]].ammo <= 0)
             {
-                Equip.BeamWeapons[(int)Equip.WeaponSlots[3]].ammo = 0;
+                Equip.BeamWeapons[Equip.WeaponSlots[3]].ammo = 0;
                 draggingBeam = false;
                 CheckAmmo();
                 beams_go[i].SetActiveRecursively(false);
@@ -595,7 +595,7 @@ public class Trail_Maker : MonoBehaviour
             v3.x = v2.magnitude;
             // Ammo drain grows with beam length, clamped to 0.5..3 world units, times 30 per
             // second. For example, a length of 2 held for 0.5 s costs 2 * 0.5 * 30 = 30 ammo.
-            Equip.BeamWeapons[(int)Equip.WeaponSlots[3]].ammo -= Mathf.Clamp(v3.x, 0.5f, 3) * DrakkarTime.DeltaTime() * 30f;
+            Equip.BeamWeapons[Equip.WeaponSlots[3]].ammo -= Mathf.Clamp(v3.x, 0.5f, 3) * DrakkarTime.DeltaTime() * 30f;
             CheckAmmo();
             beams_col[i].size = v3;
             v3 = beams_col[i].center;
@@ -653,7 +653,7 @@ public class Trail_Maker : MonoBehaviour
 
             D_MainSpawner.instance.Spawn(taps_comp[i].Stamp, taps_tr[i].position, Quaternion.identity);
 
-            Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo--;
+            Equip.GunWeapons[Equip.WeaponSlots[2]].ammo--;
 
             CheckAmmo();
         }
@@ -673,9 +673,9 @@ public class Trail_Maker : MonoBehaviour
         Damaged = 0;
         BonusTaken = 0;
 
-        if (Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo <= 0)
+        if (Equip.GunWeapons[Equip.WeaponSlots[2]].ammo <= 0)
         {
-            Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo = 0;
+            Equip.GunWeapons[Equip.WeaponSlots[2]].ammo = 0;
 
             if (DrakkarInput.GetTouchDown(0))
             {
@@ -722,7 +722,7 @@ public class Trail_Maker : MonoBehaviour
                 WaveSpawner_SC.instance.Audio.PlayRandomSound(taps_comp[i].HitSound);
                 D_MainSpawner.instance.Spawn(taps_comp[i].Stamp, taps_tr[i].position, Quaternion.identity);
 
-                Equip.GunWeapons[(int)Equip.WeaponSlots[2]].ammo--;
+                Equip.GunWeapons[Equip.WeaponSlots[2]].ammo--;
 
                 CheckAmmo();
             }
@@ -858,7 +858,7 @@ public class Trail_Maker : MonoBehaviour
         UpdateAmmo();
         // WeaponType's numeric value is used directly as the WeaponSlots index, so the enum order
         // must match the slot layout.
-        Equip.WeaponSlots[(int)Equip.WeaponType] = (int)WaveSpawner_SC.instance.newWeaponIndex;
+        Equip.WeaponSlots[(int)Equip.WeaponType] = WaveSpawner_SC.instance.newWeaponIndex;
 
         if (Report_SC.Open)
             WaveSpawner_SC.instance.s_Ammo.SetEnable(false);

@@ -507,13 +507,13 @@ public class WaveSpawner_SC : State_Controller
 	public void AddPoints(int points)
 	{
 		PunteggioLocal+=points*currentMultiplier;
-		Get_Msg((byte)1);
+		Get_Msg((byte)WaveSpawner_SM.sm_messaggi.update_score);
 	}
 	
 	public void AddGold(int gold)
 	{
 		LocalGold+=gold;
-		Get_Msg((byte)1);
+		Get_Msg((byte)WaveSpawner_SM.sm_messaggi.update_score);
 		Equip.Achi_CheckMoney();
 	}
 	
