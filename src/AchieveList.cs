@@ -138,8 +138,8 @@ public class AchieView : MonoBehaviour
 		instance.state_c = sc;
 
 		instance.gui.FadeIn(0.2f);
-		// Refreshes unlocked icons each time the panel opens; the loop expects at least 52 rows.
-		for (i = 0; i < 52; i++)
+		// Refreshes unlocked icons each time the panel opens, one row per achievement.
+		for (i = 0; i < (int)ACHIEVEMENTS.ACHIEVEMENT_NUM; i++)
 			items[i].update(instance.Achi_bits[AchiLookup[i]]);
 
 		Open = true;

@@ -353,7 +353,7 @@ public class Boss_SM : StateMachine {
 				cu._transform.position = bo.SpawnPoints[bo.spawnSide].position;
 				
 				v3 = bo.SpawnPoints[bo.spawnSide].up;
-				m.SetTRS(Vector3.zero,Quaternion.Euler(0,0,Random.Range(-10f,10f)),Vector3.one);
+				m.SetTRS(Vector3.zero,Quaternion.Euler(0,0,Random.Range(-WaveSpawner_SC.SpawnAngle,WaveSpawner_SC.SpawnAngle)),Vector3.one);
 				v3 = m.MultiplyVector(v3);
 				v3.z = 0;
 				

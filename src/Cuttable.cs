@@ -232,8 +232,8 @@ public partial class Cuttable : MonoBehaviour
 		D_MainSpawner.instance.Spawn("Bonus_Coin_Part");
 		D_MainSpawner.instance.tr.position=WaveSpawner_SC.instance.s_CoinIcon.GetWorldPosition(Trail_Maker.instance.orthoCamera,11f);
 		ufo=D_MainSpawner.instance.tr.GetComponent<UFO>();
-		ufo.FlyTo(WaveSpawner_SC.instance.s_JackLoot,ComboTime*2);
-		Tweener.DelayCall(WaveSpawner_SC.instance,ufo.EndOfJourney,ComboTime*2+0.01f);
+		ufo.FlyTo(WaveSpawner_SC.instance.s_JackLoot,0.4f);
+		Tweener.DelayCall(WaveSpawner_SC.instance,ufo.EndOfJourney,0.41f);
 	}
 
 	
@@ -268,10 +268,10 @@ public partial class Cuttable : MonoBehaviour
 				{
 					SpawnCoins(0);
 					// One coin effect already played at time 0, so the loop adds the rest, spaced
-					// ComboTime apart. With thiefCurrentCoin -4 that is three more, at 0.2, 0.4
+					// 0.2 s apart. With thiefCurrentCoin -4 that is three more, at 0.2, 0.4
 					// and 0.6 seconds.
 					for(i=1; i< -thiefCurrentCoin; i++)
-						Tweener.DelayCall(WaveSpawner_SC.instance,SpawnCoins,i*ComboTime);
+						Tweener.DelayCall(WaveSpawner_SC.instance,SpawnCoins,i*0.2f);
 				}
 				WaveSpawner_SC.instance.s_JackLoot.SetText(thiefCurrentCoin.ToString());
 			}
@@ -451,7 +451,7 @@ public partial class Cuttable : MonoBehaviour
 		//MOVEMENT
         if (CustomMovement && !dead)
         {
-            _transform.Translate((CustomDirection+ComboTime*Vector3.right* Mathf.Sin(Time.time*5))*deltaTime,Space.World);
+            _transform.Translate((CustomDirection+0.2f*Vector3.right* Mathf.Sin(Time.time*5))*deltaTime,Space.World);
         }
         else
         {
@@ -480,7 +480,7 @@ public partial class Cuttable : MonoBehaviour
 					case 2:
 					case 3:
 					case 4:
-						v3+=ComboTime*Vector3.right* Mathf.Sin(Time.time*5);
+						v3+=0.2f*Vector3.right* Mathf.Sin(Time.time*5);
 						break;
 				}
 				_transform.Translate(v3*deltaTime, Space.World);
@@ -495,10 +495,10 @@ public partial class Cuttable : MonoBehaviour
 				}
 				else if (Tipo!=OBJECT_TYPE.MALUS && Tipo!=OBJECT_TYPE.WEAPON)
 		        {
-					// Horizontal launch speed, clamped to ±ComboTime, maps to spin in the range
+					// Horizontal launch speed, clamped to ±0.2, maps to spin in the range
 					// -200 to 200 degrees per second. For example x = 0.1 gives (0.1+0.2)/0.4 =
 					// 0.75, which gives 100°/s. Objects on a rail spin at half that.
-					fi= (linearRail!=-1 ? 0.5f :1) * Mathf.Lerp (-200f,200f,(Mathf.Clamp(InitialVelocity.x,-ComboTime,ComboTime) + ComboTime)/(2*ComboTime));
+					fi= (linearRail!=-1 ? 0.5f :1) * Mathf.Lerp (-200f,200f,(Mathf.Clamp(InitialVelocity.x,-0.2f,0.2f) + 0.2f)/0.4f);
 					_transform.Rotate(0,fi*deltaTime,0);
 				}
 				else
@@ -907,7 +907,7 @@ public partial class Cuttable : MonoBehaviour
     {
 		// Each world adds 20 % to the score. For example, 10 points in world 3 gives floor(10 ×
 		// 1.6) = 16.
-		return Mathf.FloorToInt(1f * score * (1+WaveSpawner_SC.World*0.2f));
+		return Mathf.FloorToInt(WaveSpawner_SC.PointsMultiplier * score * (1+WaveSpawner_SC.World*WaveSpawner_SC.WorldPointMultiplier));
 	}
 
 	public void destroy()
@@ -1091,9 +1091,9 @@ public partial class Cuttable : MonoBehaviour
 			}
 
 			// Stronger jumps make the animation play more slowly so it lasts as long as the
-			// airtime. fi is clamped to at least ComboTreshold, so the speed never goes above 10.
-			fi= 1.4f * (InitialVelocity.y/CutTreshold);
-			_animation[name].speed= 1f/Mathf.Clamp(fi,ComboTreshold, 100);
+			// airtime. fi is clamped to at least 0.1, so the speed never goes above 10.
+			fi= 1.4f * (InitialVelocity.y/0.5f);
+			_animation[name].speed= 1f/Mathf.Clamp(fi,0.1f, 100);
 		}
 		else
 		{
@@ -1138,7 +1138,7 @@ public partial class Cuttable : MonoBehaviour
 		}
 
 		gravityTime= 0;
-		InitialVelocity=new Vector3(UnityEngine.Random.Range(-ComboTreshold,ComboTreshold), ComboTreshold*1.5f, 0);
+		InitialVelocity=new Vector3(UnityEngine.Random.Range(-0.1f,0.1f), 0.15f, 0);
 		rotationSpeed = new Vector3(0, 0, (headShotted ? 0.5f : 1f) * UnityEngine.Random.Range(-5,5));
 		Tweener.LerpCall(this, scaleDown,null, 1f, null);
 
@@ -1211,7 +1211,7 @@ public partial class Cuttable : MonoBehaviour
 		Marker.StopBlink();
 		if(WaveSpawner_SC.CurrentFX == GAMEFX.FREEZE)
             return;
-		WaveSpawner_SC.instance.AddTime(-MalusTempo*1);
+		WaveSpawner_SC.instance.AddTime(-MalusTempo*WaveSpawner_SC.TimeLossMultiplier);
 		D_DrakkarGUI.Show("GUI_Flash");
 		((DrakkarGUI)D_DrakkarGUI.Table["GUI_Flash"]).FadeOut(0.4f, true);
 	}

@@ -100,7 +100,7 @@ public class Equip
 		GunConsumables = CreateWeaponArray(GunConsumablesNum, Touch_Type.TAPHOLD);
 		GunConsumablesConfig = ReadConsumableConfig(ConfigReader.instance.GunConsumablesConfig.text, GunConsumables);
 		
-		BeamConsumables = CreateWeaponArray(8, Touch_Type.DOUBLE);
+		BeamConsumables = CreateWeaponArray(BeamConsumablesNum, Touch_Type.DOUBLE);
 		BeamConsumablesConfig = ReadConsumableConfig(ConfigReader.instance.BeamConsumablesConfig.text, BeamConsumables);
 	
 		ToolConsumables = CreateWeaponArray(ToolConsumablesNum, Touch_Type.TOOL);
@@ -158,7 +158,7 @@ public class Equip
 		Equip_SaveGame = new Equip_Save();
 		
 		CutWeapons = CreateWeaponArray(12, Touch_Type.SWIPE);
-		GunWeapons = CreateWeaponArray(GunConsumablesNum, Touch_Type.TAPHOLD);
+		GunWeapons = CreateWeaponArray(10, Touch_Type.TAPHOLD);
 		BeamWeapons = CreateWeaponArray(8, Touch_Type.DOUBLE); 
 		Tools = CreateWeaponArray(25, Touch_Type.TOOL);
 
@@ -212,7 +212,7 @@ public class Equip
 			warr[w] = new WeaponConfig();
 			warr[w].weaponRef = D_TextFiles.Int(conft[w]["<ref>"]);
             warr[w].damage = D_TextFiles.Int(conft[w]["<danno>"]);
-			warr[w].price = (int)(1f * D_TextFiles.Int(conft[w]["<prezzo>"]));
+			warr[w].price = (int)(Store_SC.PriceMultiplier * D_TextFiles.Int(conft[w]["<prezzo>"]));
 			warr[w].reload = D_TextFiles.Int(conft[w]["<caricatore>"]);
         }
 		return warr;
@@ -229,7 +229,7 @@ public class Equip
 			wconf[w] = new WeaponConfig();
 			wconf[w].weaponRef = D_TextFiles.Int(conft[w]["<ref>"]);
             wconf[w].damage = D_TextFiles.Int(conft[w]["<danno>"]);
-			wconf[w].price = (int)(1f * D_TextFiles.Int(conft[w]["<prezzo>"]));
+			wconf[w].price = (int)(Store_SC.PriceMultiplier * D_TextFiles.Int(conft[w]["<prezzo>"]));
 			wconf[w].reload = D_TextFiles.Int(conft[w]["<caricatore>"]);
 			
 			warr[w].ammo = wconf[w].reload;

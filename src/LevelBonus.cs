@@ -134,7 +134,7 @@ public class LevelBonus : MonoBehaviour
 		
 		if(WaveSpawner_SC.GameStats.LevelBonuses==null) {
 			// One counter for each world; World must be 0 to 2.
-			WaveSpawner_SC.GameStats.LevelBonuses = new int[3];
+			WaveSpawner_SC.GameStats.LevelBonuses = new int[Equip.WorldsNum];
 		}
 		++ WaveSpawner_SC.GameStats.LevelBonuses[ WaveSpawner_SC.World ];
 		

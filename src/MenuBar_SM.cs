@@ -145,7 +145,7 @@ public class MenuBar_SM
         if (connected && DrakkarInput.IsInside(mb.s_MoreGames, 1, 0))
         {
             mb.Audio.PlaySound(mb.ButtonSound);
-            PlatformUtilities.ShowWebView("http://www.publisher.example/more_games_android.php?app=MOP&pla=AND&sc=GAM");
+            PlatformUtilities.ShowWebView(MenuManager_SC.MoreGamesURL);
         }
 
         if (!connected)

@@ -8,9 +8,6 @@ public class MenuManager_SC
     /// Static, so the value stays the same across scenes.
     /// </summary>
     public static int AlternateMenu = 0;
-    /// <summary>
-    /// The same address is also written directly in the MenuBar_SM more games handler.
-    /// </summary>
     public const string MoreGamesURL = "http://www.publisher.example/more_games_android.php?app=MOP&pla=AND&sc=GAM";
 
     //references

@@ -311,7 +311,7 @@ public class MenuManager_SM : StateMachine
 	
 	void MoveInDrakkarLogo(float t)
 	{
-		mm.s_DrakkarLogo.SetScale(1 + t*EXTRA_TIME, 1 + t*EXTRA_TIME);
+		mm.s_DrakkarLogo.SetScale(1 + t*0.3f, 1 + t*0.3f);
 		mm.s_DrakkarLogo.SetColor(Color.Lerp(new Color(0.2f,0.2f,0.2f,1),Color.gray,t));
 	}
 	//------------------------------------------------

@@ -125,9 +125,9 @@ public class Report_SM : StateMachine
 	
 	void UnlockConfirm_Yes()
 	{
-		// The first time, with achievement 0 not yet earned, the player is sent to the store to
+		// The first time, with the market achievement not yet earned, the player is sent to the store to
 		// see the new item.
-		if(!Equip.Achievements[0])
+		if(!Equip.Achievements[(int)ACHIEVEMENTS.market])
 		{
 			Change_State((byte)STATES.SHOW_STORE);			
 		} else {

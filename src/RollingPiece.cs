@@ -54,7 +54,7 @@ public class RollingPiece : MonoBehaviour
 		_transform.Rotate(rotationSpeed * Time.deltaTime);
 		// Gravity pull rises linearly, by 0.5 a second, and it is all scaled by 12 when moved
 		// below.
-		velocity = InitialVelocity +  0.5f * Vector3.down * gravityTime;
+		velocity = InitialVelocity +  Cuttable.MainGravity * Vector3.down * gravityTime;
 		_transform.Translate(velocity*12f * Time.deltaTime, Space.World);
 		gravityTime += Time.deltaTime;
 	}

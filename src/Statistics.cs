@@ -26,7 +26,7 @@ public class Statistics
         MaxMultiplier = 0; CoinsGot = 0; Headshots = 0; Frags = 0;
         FreedBalloons = 0; BlownBalloons = 0; Nukes = 0;
         Bosses = 0; Partite = 0; LevelBonusesNum = 0;
-        LevelBonuses = new int[3];
+        LevelBonuses = new int[Equip.WorldsNum];
     }
 
     public void AddTo(Statistics st)

@@ -58,7 +58,7 @@ public class Trail_Maker : MonoBehaviour
         // A cut counts toward the combo only if it lands within 0.2 s of the time stamp on the
         // current swipe weapon; otherwise, when no combo is running, the stamp is restarted here
         // so the next cut is measured from this one.
-        if (((Time.realtimeSinceStartup - trails_comp[Equip.WeaponSlots[0]].time) <= 0.2f))
+        if (Time.realtimeSinceStartup - trails_comp[Equip.WeaponSlots[0]].time <= Cuttable.ComboTime)
         {
             Damaged++;
         }
@@ -78,7 +78,7 @@ public class Trail_Maker : MonoBehaviour
 
         lastTarget = cutt;
 
-        if (((Time.realtimeSinceStartup - trails_comp[Equip.WeaponSlots[0]].time) <= 0.2f))
+        if (Time.realtimeSinceStartup - trails_comp[Equip.WeaponSlots[0]].time <= Cuttable.ComboTime)
         {
             Damaged++;
         }
@@ -99,7 +99,7 @@ public class Trail_Maker : MonoBehaviour
     /// </summary>
     public static void CheckCutCombo()
     {
-        if ((Damaged > 0) && (Time.realtimeSinceStartup - trails_comp[Equip.WeaponSlots[0]].time) > 0.2f)
+        if ((Damaged > 0) && (Time.realtimeSinceStartup - trails_comp[Equip.WeaponSlots[0]].time) > Cuttable.ComboTime)
         {
             if (BonusTaken > 0)
                 GenerateBonusCombo();
@@ -262,13 +262,13 @@ public class Trail_Maker : MonoBehaviour
             // Trap slots are checked before weapon slots. A touch-down on a filled trap slot that
             // still has ammo starts a drag and uses up the touch for this frame. TrapSlots values
             // are one-based, and 0 means the slot is empty.
-            for (i = 0; i < 3; i++)
+            for (i = 0; i < WaveSpawner_SC.TrapsIconNumber; i++)
             {
                 if (Equip.TrapSlots[i] > 0)
                     if (Equip.Tools[Equip.TrapSlots[i] - 1].ammo > 0)
                     {
                         // Once 10 traps are alive, droppable traps can no longer be picked up.
-                        if (WaveSpawner_SC.AliveTraps.Count >= 10 && WaveSpawner_SC.instance.IsDroppableTrap(Equip.TrapSlots[i]))
+                        if (WaveSpawner_SC.AliveTraps.Count >= WaveSpawner_SC.Max_Traps_On_Screen && WaveSpawner_SC.instance.IsDroppableTrap(Equip.TrapSlots[i]))
                             continue;
                         if (WaveSpawner_SC.CurrentFX == GAMEFX.NONE && DrakkarInput.GetTouchDown() && DrakkarInput.IsInside(WaveSpawner_SC.instance.s_TrapSlots[i], 1.5f))
                         {
@@ -392,7 +392,7 @@ public class Trail_Maker : MonoBehaviour
             case Touch_Type.SWIPE:
                 WaveSpawner_SC.instance.s_Ammo.SetEnable(false);
                 string v;
-                // Read the value as an int, so an empty (-1) slot is never used as an index.
+                // An empty slot holds -1 and is never used as an index.
                 if (Equip.WeaponSlots[2] != -1)
                 {
                     v = Mathf.Clamp(Mathf.FloorToInt(Equip.GunWeapons[Equip.WeaponSlots[2]].ammo), 0, 10000).ToString();

@@ -197,7 +197,7 @@ public class Trap : MonoBehaviour {
 								
 								// Vampire traps heal each hit target by a third of the damage,
 								// floored, e.g. 10 damage gives 3.
-								if ( Vampire ) c.TakeHealthBonus( Mathf.FloorToInt( Damage * 0.33f ) );
+								if ( Vampire ) c.TakeHealthBonus( Mathf.FloorToInt( Damage * WaveSpawner_SC.VampireMultiplier ) );
 							
 							}
 

@@ -198,7 +198,7 @@ public class WaveSpawner_SC : State_Controller
 				// The air strike and nuke ramp time down over 0.3 s, fire their payload partway
 				// through, and then restore time. The payload delays (0.7 s and 1 s) fall before
 				// the restore calls (1.5 s and 2 s).
-				Tweener.LerpCallGUI(this,FadeOutTime,null,MultiplierDecreaseSpeed);
+				Tweener.LerpCallGUI(this,FadeOutTime,null,0.3f);
 				Tweener.LerpCallGUI(this,null,SpawnAirStrike,0.7f);
 				Tweener.LerpCallGUI(this,null,RestoreTime,1.5f);
 				Audio.AddSound(Suoni.MissileLaunch);
@@ -214,7 +214,7 @@ public class WaveSpawner_SC : State_Controller
 				CurrentFX = GAMEFX.NUKE;
 				Trail_Maker.Online=false;
 				D_DrakkarGUI.Table["GUI_Dark"].FadeIn(0.02f);
-				Tweener.LerpCallGUI(this,FadeOutTime,null,MultiplierDecreaseSpeed);
+				Tweener.LerpCallGUI(this,FadeOutTime,null,0.3f);
 				Tweener.LerpCallGUI(this,null,Nuke,1f);
 				Tweener.LerpCallGUI(this,null,RestoreTime,2f);
 				Audio.AddSound(Suoni.Nuke);
@@ -261,7 +261,7 @@ public class WaveSpawner_SC : State_Controller
 		}
 		
 		if (GetLevel().BossLevel && Boss && !Boss.shielded)
-		Boss.GetHit(Mathf.FloorToInt(Boss.BossHealth*VampireMultiplier), true);
+		Boss.GetHit(Mathf.FloorToInt(Boss.BossHealth*0.33f), true);
 		Equip.Achi_CheckNukes();
 	}
 	
@@ -347,7 +347,7 @@ public class WaveSpawner_SC : State_Controller
 		Rumbler.Play_Rumble(this,Trail_Maker.mainCameraTransform,0.4f,0.1f);
 		Audio.PlaySound(Suoni.Esplosione);
 		D_DrakkarGUI.Show("GUI_Flash");
-		(D_DrakkarGUI.Table["GUI_Flash"] as DrakkarGUI).FadeOut(WorldPointMultiplier,true);
+		(D_DrakkarGUI.Table["GUI_Flash"] as DrakkarGUI).FadeOut(0.2f,true);
 	}
 	
 	private void RestoreTime(float t)
@@ -485,11 +485,11 @@ public class WaveSpawner_SC : State_Controller
 	
 	public static LevelDetails GetLevel()
 	{
-		// Each world holds 20 levels, and TimeBonus (20) is used as that stride. The index is
+		// Each world holds 20 levels. The index is
 		// clamped to 0..19, so an out-of-range level number gives the first or last level, not an
 		// error.
 		if(instance)
-		return instance.Levels[Mathf.Clamp(Livello-World*TimeBonus,0,19)];
+		return instance.Levels[Mathf.Clamp(Livello-World*20,0,19)];
 		else return null;
 	}
 	
@@ -526,7 +526,7 @@ public class WaveSpawner_SC : State_Controller
 	{
 		// This indexing has no clamp, unlike GetLevel, so Livello has to fall inside this world's
 		// range.
-		return Mathf.FloorToInt(Levels[Livello-World*TimeBonus].PunteggioTarget*TargetScoreMultiplier);
+		return Mathf.FloorToInt(Levels[Livello-World*20].PunteggioTarget*TargetScoreMultiplier);
 	}
 	
 
@@ -611,8 +611,8 @@ public class WaveSpawner_SC : State_Controller
 		Equip.Achi_CheckLevels();
 		// The new-world flag is set only when the last level of this world is finished and the
 		// saved max level is also that world's last slot, index 19.
-		if(Livello-World*TimeBonus == Levels.Length-1 )
-		if(Equip.MaxLevel-World*TimeBonus == 19)
+		if(Livello-World*20 == Levels.Length-1 )
+		if(Equip.MaxLevel-World*20 == 19)
 		MenuManager_SC.NewWorld=true;
 		
 		Equip.Levels[Livello].score = pz;
@@ -796,8 +796,8 @@ public class WaveSpawner_SC : State_Controller
 	
 	public void ShowGameOver()
 	{
-		D_DrakkarGUI.FadeOut("!GUI_Main",MultiplierDecreaseSpeed,false);
-		D_DrakkarGUI.FadeOut("GUI_Traps",MultiplierDecreaseSpeed,true);
+		D_DrakkarGUI.FadeOut("!GUI_Main",0.3f,false);
+		D_DrakkarGUI.FadeOut("GUI_Traps",0.3f,true);
 		Trail_Maker.instance.WeaponCamera.enabled=false;
 		Trophy = -1;
 		if(GetLevel().BossLevel) Boss.audio.Stop();
@@ -820,7 +820,7 @@ public class WaveSpawner_SC : State_Controller
 	
 	public void HandleLevelCamera()
 	{
-		int l = Livello-World*TimeBonus;
+		int l = Livello-World*20;
 		switch(Levels[l].CameraSettings.CameraBehaviour)
 		{
 			case LevelCameraSettings.CameraModes.STILL:
@@ -833,7 +833,7 @@ public class WaveSpawner_SC : State_Controller
 			break;
 			case LevelCameraSettings.CameraModes.PING_PONG:
 				Trail_Maker._transform.position = Levels[l].CameraSettings.Target.position
-				+Levels[l].CameraSettings.BehaviourParameter*Vector3.left*Mathf.SmoothStep(0f,1f,Mathf.PingPong(cameraLevelTime*(WorldPointMultiplier/Levels[l].CameraSettings.BehaviourParameter),1f));
+				+Levels[l].CameraSettings.BehaviourParameter*Vector3.left*Mathf.SmoothStep(0f,1f,Mathf.PingPong(cameraLevelTime*(0.2f/Levels[l].CameraSettings.BehaviourParameter),1f));
 			break;
 		}
 		cameraLevelTime+=Time.deltaTime;
@@ -849,7 +849,7 @@ public class WaveSpawner_SC : State_Controller
 	public void HandleLevelBonuses()
 	{
 		int k;
-        int l = Livello - World*TimeBonus;
+        int l = Livello - World*20;
 		BonusCurrentTime+=DrakkarTime.DeltaTime();
 		if(BonusCurrentTime >= NextBonusTime)
 		{
@@ -954,7 +954,7 @@ public class WaveSpawner_SC : State_Controller
 	private void ShowWeaponNotice(float t)
 	{
 		v3=(D_DrakkarGUI.Table["GUI_Weapon"] as DrakkarGUI).CustomTransforms[0].localPosition;
-		v3.x = Mathf.Lerp(FATTORE_RICARICA_BULLET,0.1f,t);
+		v3.x = Mathf.Lerp(2.5f,0.1f,t);
 		(D_DrakkarGUI.Table["GUI_Weapon"] as DrakkarGUI).CustomTransforms[0].localPosition=v3;
 	}
 	
@@ -1140,7 +1140,7 @@ public class WaveSpawner_SC : State_Controller
 				{
 					foreach (LevelBonus item2 in item.Bonuses.Instances)
 					{
-						Gizmos.DrawWireSphere(item2.transform.position,MultiplierDecreaseSpeed);
+						Gizmos.DrawWireSphere(item2.transform.position,0.3f);
 					}
 				}
 			}

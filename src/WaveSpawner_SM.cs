@@ -221,7 +221,7 @@ public class WaveSpawner_SM : StateMachine
         #region GUI
         D_DrakkarGUI.SetGUI("GUI_Traps");
 
-        ws.s_TrapSlots = D_DrakkarGUI.SpriteArray("Slot_1", 3);
+        ws.s_TrapSlots = D_DrakkarGUI.SpriteArray("Slot_1", WaveSpawner_SC.TrapsIconNumber);
         ws.DragTrapBar = D_DrakkarGUI.Sprite("Release Bar");
 
         ws.s_WeaponSlots = D_DrakkarGUI.SpriteArray("SlotW_1",3);
@@ -286,7 +286,7 @@ public class WaveSpawner_SM : StateMachine
         WaveSpawner_SC.LocalGold = 0;
         ws.AddGold( 0 );
 
-        ws.Tempo				= WaveSpawner_SC.GetLevel().Tempo * 1.0f;
+        ws.Tempo				= WaveSpawner_SC.GetLevel().Tempo * WaveSpawner_SC.LevelTimeMultiplier;
         ws.GameplayStart        = true;
 
         ws.mainCamera.enabled	= true;
@@ -1071,7 +1071,7 @@ public class WaveSpawner_SM : StateMachine
 
                 ws.oldMultiplier = ws.currentMultiplier;
 
-                ws.MultiplierValue -= DrakkarTime.DeltaTime()*0.3f;
+                ws.MultiplierValue -= DrakkarTime.DeltaTime()*WaveSpawner_SC.MultiplierDecreaseSpeed;
                 // The label eases back from 1.5 to normal size, closing 15% of the gap per frame.
                 ws.MultiplierSize   = Mathf.Lerp( ws.MultiplierSize,1,15.0f*0.01f );
 
@@ -1367,11 +1367,11 @@ public class WaveSpawner_SM : StateMachine
         switch( WaveSpawner_SC.GameMode )
         {
             case GAMEMODES.STORY:
-                ws.Tempo = ws.Levels[ clampedLevel ].Tempo * 1.0f;
+                ws.Tempo = ws.Levels[ clampedLevel ].Tempo * WaveSpawner_SC.LevelTimeMultiplier;
                 break;
 
             case GAMEMODES.SURVIVAL:
-                ws.Tempo += ws.Levels[ clampedLevel ].Tempo * 1.0f;
+                ws.Tempo += ws.Levels[ clampedLevel ].Tempo * WaveSpawner_SC.LevelTimeMultiplier;
                 break;
         }
 
@@ -1881,7 +1881,7 @@ public class WaveSpawner_SM : StateMachine
                 ws.v3 = ws.SpawnPoints[p].up;
 
                 // Tilts the launch direction by up to ±10° around Z.
-                ws.mat.SetTRS( UnityEngine.Vector3.zero, Quaternion.Euler( 0,0,Random.Range( -10f,10f ) ),Vector3.one );
+                ws.mat.SetTRS( UnityEngine.Vector3.zero, Quaternion.Euler( 0,0,Random.Range( -WaveSpawner_SC.SpawnAngle,WaveSpawner_SC.SpawnAngle ) ),Vector3.one );
                 ws.v3 = ws.mat.MultiplyVector( ws.v3 );
 
                 // Remaps the uniform random value from 0..1 into a launch height of 0.3..0.4. For
