@@ -92,7 +92,7 @@ public class AchieView : MonoBehaviour
 		instance.Achi_bits = bits;
 
 		Dictionary<string, string>[] dict_complete = DrakkarText.Tables[table];
-		Dictionary<string, int> nn = new Dictionary<string, int>();
+		Dictionary<string, int> indexByName = new Dictionary<string, int>();
 
 		int len = dict_complete.Length;
 
@@ -107,12 +107,12 @@ public class AchieView : MonoBehaviour
 		// An "<id>" with no matching ACHIEVEMENTS name throws on the lookup below; a repeated id
 		// throws on Name_Index.Add.
 		for (i = 0; i < len; i++)
-			nn.Add(((ACHIEVEMENTS)i).ToString(), i);
+			indexByName.Add(((ACHIEVEMENTS)i).ToString(), i);
 		Name_Index.Clear();
 
 		for (i = 0; i < len; i++)
 		{
-			AchiLookup[i] = nn[dict_complete[i]["<id>"].ToString().Trim()];
+			AchiLookup[i] = indexByName[dict_complete[i]["<id>"].ToString().Trim()];
 			
 			Name_Index.Add(dict_complete[i]["<id>"].ToString().Trim(), i);
 		}

@@ -54,7 +54,7 @@ public class BalloonProp : MonoBehaviour
 			Munny.canBounce 		= false;
 			Munny.gravityTime 		= 0;
 			Munny.gravityDriven 	= true;
-			Munny.InitialVelocity 	=  Vector3.zero;;
+			Munny.InitialVelocity 	=  Vector3.zero;
 			Munny.headShot.enabled 	= false;
 			// Turning gravity on and the collider off lets the target fall free instead of
 			// bouncing or being hit again.

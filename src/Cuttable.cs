@@ -137,7 +137,7 @@ public partial class Cuttable : MonoBehaviour
 	private Vector3 v3;
     private Vector3 vv3;
 	private Matrix4x4 mat;
-    private Boolean inPlay;
+    private bool inPlay;
     private Transform _transf;
 
 	private bool firstTime = true;
@@ -1045,7 +1045,6 @@ public partial class Cuttable : MonoBehaviour
         WaveSpawner_SC.AliveMunny.Remove(this);
 
 		WaveSpawner_SC.instance.Audio.AddSound(WaveSpawner_SC.instance.Suoni.Frag,1);
-		DetachBalloon();
         D_MainSpawner.instance.Spawn("Frag",_transform);
 		if(WaveSpawner_SC.instance.currentMultiplier > 1)
 			WaveSpawner_SC.instance.MultiplierValue += 0.3f;

@@ -53,7 +53,7 @@ public class FacebookBinding
 	public static bool isAuthenticated()
 	{
 		if(Application.platform != RuntimePlatform.Android)
-			return false;;
+			return false;
 		
 		if( _showEditorLog )
 			Debug.Log( "Facebook Plugin: isAuthenticated()\n" );
@@ -177,10 +177,10 @@ public class FacebookBinding
 
 		// The bundle is disposed once the native call returns, so the plugin must copy whatever it
 		// needs before then.
-		using (var julieBundle = new AndroidJavaObject("android.os.Bundle"))
+		using (var bundle = new AndroidJavaObject("android.os.Bundle"))
 		{
 			//private methodPutStringBundle
-			var midBundlePutString = AndroidJNI.GetMethodID( julieBundle.GetRawClass(), "putString", "(Ljava/lang/String;Ljava/lang/String;)V" );
+			var midBundlePutString = AndroidJNI.GetMethodID( bundle.GetRawClass(), "putString", "(Ljava/lang/String;Ljava/lang/String;)V" );
 
 			// One two-slot argument array is reused for every putString call; each key and value
 			// pair overwrites both slots.
@@ -191,28 +191,28 @@ public class FacebookBinding
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "link" );
 				args[1] = new AndroidJavaObject( "java.lang.String", link );
-				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( bundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( linkName != null && linkName != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "name" );
 				args[1] = new AndroidJavaObject( "java.lang.String", linkName );
-				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( bundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( linkToImage != null && linkToImage != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "picture" );
 				args[1] = new AndroidJavaObject( "java.lang.String", linkToImage );
-				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( bundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( caption != null && caption != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "caption" );
 				args[1] = new AndroidJavaObject( "java.lang.String", caption );
-				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( bundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 
-			_facebookPlugin.Call("showPostMessageDialogWithOptions", julieBundle);
+			_facebookPlugin.Call("showPostMessageDialogWithOptions", bundle);
 		}
 	}
 
@@ -233,10 +233,10 @@ public class FacebookBinding
 		             + "linkToImage: " + objParams.linkToImage + "\n"
 		             + "caption: " + objParams.caption );
 		
-		using (var julieBundle = new AndroidJavaObject("android.os.Bundle"))
+		using (var bundle = new AndroidJavaObject("android.os.Bundle"))
 		{
 			//private methodPutStringBundle
-			var midBundlePutString = AndroidJNI.GetMethodID( julieBundle.GetRawClass(), "putString", "(Ljava/lang/String;Ljava/lang/String;)V" );
+			var midBundlePutString = AndroidJNI.GetMethodID( bundle.GetRawClass(), "putString", "(Ljava/lang/String;Ljava/lang/String;)V" );
 			
 			object[] args = new object[2];
 			// Here too message and description are never sent; only link, name, picture and
@@ -245,28 +245,28 @@ public class FacebookBinding
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "link" ); 
 				args[1] = new AndroidJavaObject( "java.lang.String", objParams.link );
-				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( bundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( objParams.linkName != null && objParams.linkName != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "name" );
 				args[1] = new AndroidJavaObject( "java.lang.String", objParams.linkName );
-				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( bundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( objParams.linkToImage != null && objParams.linkToImage != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "picture" );
 				args[1] = new AndroidJavaObject( "java.lang.String", objParams.linkToImage );
-				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( bundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			if( objParams.caption != null && objParams.caption != string.Empty )
 			{
 				args[0] = new AndroidJavaObject( "java.lang.String", "caption" );
 				args[1] = new AndroidJavaObject( "java.lang.String", objParams.caption );
-				AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+				AndroidJNI.CallVoidMethod( bundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 			}
 			
-			_facebookPlugin.Call("showPostMessageDialogWithOptions", julieBundle);
+			_facebookPlugin.Call("showPostMessageDialogWithOptions", bundle);
 		}
 	}
 	#endregion Dialog calls
@@ -282,9 +282,9 @@ public class FacebookBinding
 		if(Application.platform != RuntimePlatform.Android)
 			return;
 
-		using (var julieBundle = new AndroidJavaObject("android.os.Bundle"))
+		using (var bundle = new AndroidJavaObject("android.os.Bundle"))
 		{
-			var midBundlePutString = AndroidJNI.GetMethodID( julieBundle.GetRawClass(), "putString", "(Ljava/lang/String;Ljava/lang/String;)V" );
+			var midBundlePutString = AndroidJNI.GetMethodID( bundle.GetRawClass(), "putString", "(Ljava/lang/String;Ljava/lang/String;)V" );
 
 			object[] args = new object[2];
 			// A null dictionary sends an empty bundle. Keys and values go through putString as
@@ -295,13 +295,13 @@ public class FacebookBinding
 				{
 					args[0] = new AndroidJavaObject("java.lang.String", kv.Key);
 					args[1] = new AndroidJavaObject("java.lang.String", kv.Value);
-					AndroidJNI.CallVoidMethod( julieBundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
+					AndroidJNI.CallVoidMethod( bundle.GetRawObject(), midBundlePutString, AndroidJNIHelper.CreateJNIArgArray( args ) );
 				}
 			}
 			
 			// The result comes back asynchronously through FacebookManager.graphRequestDidSucceed
 			// or graphRequestDidFail.
-			_facebookPlugin.Call("graphRequest",graphPath,httpMethod,julieBundle);
+			_facebookPlugin.Call("graphRequest",graphPath,httpMethod,bundle);
 		}
 	}
 	#endregion

@@ -3,7 +3,7 @@ using System.Collections;
 
 public class LevelLoader : MonoBehaviour {
 	private WWW www;
-	private Object bun;
+	private Object mainMenu;
 	private bool show_progress;
 	
 	/// <summary>
@@ -25,11 +25,11 @@ public class LevelLoader : MonoBehaviour {
 			yield break;
 		}
 		
-		bun = www.assetBundle.Load("MainMenu", typeof(GameObject));
+		mainMenu = www.assetBundle.Load("MainMenu", typeof(GameObject));
 		
 		
 
-		Instantiate(bun);
+		Instantiate(mainMenu);
 	}
 
 	void OnGUI(){

@@ -320,7 +320,7 @@ public class MenuBar_SM
             string world = DrakkarText.Tables["Worlds"][0][WaveSpawner_SC.levelTags[WaveSpawner_SC.World]];
             // Each world has 20 levels, and the level is shown 1-based within its world: Livello
             // 27 in World 1 gives 27 - 20 + 1 = 8.
-            string lives = (WaveSpawner_SC.Livello - (WaveSpawner_SC.World * 20) + 1).ToString();
+            string level = (WaveSpawner_SC.Livello - (WaveSpawner_SC.World * 20) + 1).ToString();
             string trophyTag = string.Empty;
 
             // Trophy is shifted by one before the cast to match the TROPHY values.
@@ -343,9 +343,9 @@ public class MenuBar_SM
 
             // Assumes Report_SC.instance exists whenever a wave spawner does.
             if (Report_SC.instance.report_mode == REPORT_MODE.LEVEL_COMPLETE)
-                post = FacebookPostParams.BuildPost(FacebookPostType.Score, trophyTag, world, lives);
+                post = FacebookPostParams.BuildPost(FacebookPostType.Score, trophyTag, world, level);
             else
-                post = FacebookPostParams.BuildPost(FacebookPostType.Level, trophyTag, world, lives);
+                post = FacebookPostParams.BuildPost(FacebookPostType.Level, trophyTag, world, level);
         }
         else post = FacebookPostParams.BuildPost(FacebookPostType.Game);
 

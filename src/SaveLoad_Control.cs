@@ -12,10 +12,7 @@ public class Player_Save
 	
 	public Touch_Type			WeaponType;
 	public int[]				WeaponSlots;	//equipped weapons IDs
-	/// <summary>
-	/// Holds trap IDs, though its comment speaks of weapons.
-	/// </summary>
-	public int[]				TrapSlots;		//equipped weapons IDs
+	public int[]				TrapSlots;		//equipped trap IDs
 	
 	public bool					MusicLoud;			// Music Option
 	

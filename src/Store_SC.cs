@@ -282,7 +282,7 @@ public class Store_SC : State_Controller {
 			
 			// Index 1 is skipped, so five cut weapons fill the five slots and creationCard ends at
 			// 5 for the end material below.
-			for(i = 0; i < 6; i++){
+			for(i = 0; i < Equip.CutWeaponsNum; i++){
 				if(i == 1)
 					continue;
 				CutWeaponCards[creationCard] = CreateCutWeaponCard(i);
@@ -297,7 +297,7 @@ public class Store_SC : State_Controller {
 			creationCard = 0;
 			GunWeaponCards = new StoreCard[12];
 			
-			for(i = 0; i < 6; i++){
+			for(i = 0; i < Equip.GunWeaponsNum; i++){
 				
 				// Guns 0 and 1 are never listed in the store.
 				if(i <= 1)
@@ -307,7 +307,7 @@ public class Store_SC : State_Controller {
 				
 				// Each gun can be followed by any number of its own ammo cards; the total of guns
 				// plus ammo cards must fit the 12 slots allocated above or the store throws.
-				for(int z = 0; z < 10; z++){
+				for(int z = 0; z < Equip.GunConsumablesNum; z++){
 					// card still points at the gun card just created, so ammo cards are matched
 					// against that gun's weaponRef and placed straight after it in the strip.
 					if(Equip.GunConsumables[z].weaponRef == card.WeaponData.weaponRef){
@@ -346,12 +346,12 @@ public class Store_SC : State_Controller {
 			creationCard = 0;
 			BeamWeaponCards = new StoreCard[12];
 			
-			for(i = 0; i < 4; i++){
+			for(i = 0; i < Equip.BeamWeaponsNum; i++){
 			
 				BeamWeaponCards[creationCard] = CreateBeamWeaponCard(i);
 				creationCard++;
 				
-				for(int z = 0; z < 8; z++){
+				for(int z = 0; z < Equip.BeamConsumablesNum; z++){
 					if(Equip.BeamConsumables[z].weaponRef == card.WeaponData.weaponRef){
 						go = Instantiate(CardPrefab) as GameObject;
 						go.transform.parent = tr_Beam;
@@ -385,12 +385,12 @@ public class Store_SC : State_Controller {
 			creationCard = 0;
 			ToolCards = new StoreCard[25];
 			
-			for(i = 0; i < 9; i++){
+			for(i = 0; i < Equip.ToolsNum; i++){
 				
 				ToolCards[creationCard] = CreateToolCard(i);
 				creationCard++;
 				
-				for(int z = 0; z < 16; z++){
+				for(int z = 0; z < Equip.ToolConsumablesNum; z++){
 					if(Equip.ToolConsumables[z].weaponRef == card.WeaponData.weaponRef){
 						go = Instantiate(CardPrefab) as GameObject;
 						go.transform.parent = tr_Tools;
@@ -424,7 +424,7 @@ public class Store_SC : State_Controller {
 			creationCard = 0;
 			CoinCards = new StoreCard[4];
 			
-			for(i = 0; i < 4; i++){
+			for(i = 0; i < Equip.CoinsNum; i++){
 				
 				CoinCards[i] = CreateCoinCard(i);
 				creationCard++;
@@ -837,14 +837,14 @@ public class Store_SC : State_Controller {
 	/// <returns>
 	/// <c>true</c>, if player is already equipped with the current item in selected card, <c>false</c> otherwise.
 	/// </returns>
-	/// <param name='tool'>
-	/// Tool.
+	/// <param name='storeCard'>
+	/// The card.
 	/// </param>
-		public bool IsEquipped(StoreCard tool){
-			if(!tool.WeaponData.unlocked)
+		public bool IsEquipped(StoreCard storeCard){
+			if(!storeCard.WeaponData.unlocked)
 				return false;
 			
-			switch(tool.WeaponData.type){
+			switch(storeCard.WeaponData.type){
 			case Touch_Type.COIN:
 				return false;
 			case Touch_Type.TOOL:
@@ -852,14 +852,14 @@ public class Store_SC : State_Controller {
 				for(int i = 0; i < 3; i++){
 					// Trap slots are one-based, hence the minus one when comparing with the tool's
 					// weaponRef.
-					if(tool.WeaponData.weaponRef == Equip.TrapSlots[i] - 1){
+					if(storeCard.WeaponData.weaponRef == Equip.TrapSlots[i] - 1){
 						return true;
 					}
 				}
 				break;
 			default: // Any weapon
 			
-				if(Equip.WeaponSlots[(int)tool.WeaponData.type] == tool.WeaponData.weaponRef){
+				if(Equip.WeaponSlots[(int)storeCard.WeaponData.type] == storeCard.WeaponData.weaponRef){
 					return true;
 				}
 				break;

@@ -13,7 +13,7 @@ public class UFO : MonoBehaviour {
 	internal Transform _transform;
 	private Vector3 source, Destination, v3;
 	
-	private Sprite destination;
+	private Sprite destinationSprite;
 	
 	private GameObject _gameObject;
 	
@@ -40,7 +40,7 @@ public class UFO : MonoBehaviour {
 		Destination = dest;
 		// Clearing the sprite keeps a stale target from overriding the fixed point; this overload
 		// also skips the end callback, so the object stays active.
-		destination = null;
+		destinationSprite = null;
 		
 		Tweener.LerpCall( this, LerpToDestination, null, time );
 		
@@ -49,7 +49,7 @@ public class UFO : MonoBehaviour {
 	public void FlyTo ( Sprite dest, float time )	{
 		
 		source = _transform.position;
-		destination = dest;
+		destinationSprite = dest;
 		
 		Tweener.LerpCall( this, LerpToDestination, EndOfJourney, time );
 		
@@ -63,7 +63,7 @@ public class UFO : MonoBehaviour {
 		
 		// The sprite's position is re-read every step, so the flight follows the icon even if it
 		// moves.
-		if ( destination != null ) Destination = destination.GetWorldPosition( Trail_Maker.instance.orthoCamera, 11 );
+		if ( destinationSprite != null ) Destination = destinationSprite.GetWorldPosition( Trail_Maker.instance.orthoCamera, 11 );
  		
 		// X eases along the shared particle curve while Y is linear, which bends the path into an
 		// arc; Z stays where it is.

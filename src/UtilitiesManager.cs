@@ -22,7 +22,7 @@ public class UtilitiesManager : MonoBehaviour
 
 
 	
-	#region PlatfromUtitilies
+	#region PlatformUtilities
 
 	/// <summary>
 	/// The pressed button's message is passed through unchanged.

@@ -300,10 +300,6 @@ public class WaveSpawner_SM : StateMachine
         WaveSpawner_SC.AliveTraps     = new System.Collections.ArrayList(10);
         WaveSpawner_SC.AliveBonuses   = new System.Collections.ArrayList(10);
 
-        WaveSpawner_SC.AliveMunny.Clear();
-        WaveSpawner_SC.AliveTraps.Clear();
-        WaveSpawner_SC.AliveBonuses.Clear();
-
         ws.newTouchType = Equip.WeaponType;
         ws.newWeaponIndex = Equip.WeaponSlots[ (int) Equip.WeaponType ];
 
@@ -498,7 +494,6 @@ public class WaveSpawner_SM : StateMachine
         foreach( D_MainSpawner.MiniSpawner ms in ws.Characters.MunnyCutPieces ){ ms.Clear(); }
         foreach( D_MainSpawner.MiniSpawner ms in ws.Characters.NonShooters ){ ms.Clear(); }
         foreach( D_MainSpawner.MiniSpawner ms in ws.Characters.Shooters ){ ms.Clear(); }
-        foreach( D_MainSpawner.MiniSpawner ms in ws.Characters.MunnyCutPieces ){ ms.Clear(); }
 
         // The pool templates are destroyed only after their pools have been cleared.
         for( int i = 0;i < ws.Characters.NonShooters.Length;i++ )
@@ -521,7 +516,6 @@ public class WaveSpawner_SM : StateMachine
         Tutorial.Coda.Clear();
 
         ws.Boss.StopAllCoroutines();
-        Trail_Maker.instance.StopAllCoroutines();
 
         D_MainSpawner.instance.Clear();
 
@@ -737,15 +731,15 @@ public class WaveSpawner_SM : StateMachine
         ws.GameplayStart = true;
         DrakkarTime.SetPause(false);
 
-        int clampedLevel = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
+        int levelIndex = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
 
         // The level's speed drives Unity's global time scale. The wait before the first spawn is
         // scaled by the same factor.
-        Time.timeScale = ws.Levels[ clampedLevel ].Velocita;
+        Time.timeScale = ws.Levels[ levelIndex ].Velocita;
 
-        ws.innerTimer = ws.Levels[clampedLevel].AttesaSpawn*ws.Levels[ clampedLevel ].Velocita;
+        ws.innerTimer = ws.Levels[levelIndex].AttesaSpawn*ws.Levels[ levelIndex ].Velocita;
 
-        Set_Timer_ChangeState( ws.Levels[clampedLevel].AttesaSpawn*ws.Levels[ clampedLevel ].Velocita, (byte) STATES.SPAWN );
+        Set_Timer_ChangeState( ws.Levels[levelIndex].AttesaSpawn*ws.Levels[ levelIndex ].Velocita, (byte) STATES.SPAWN );
     }
 
     void Wait_StateUpdate()
@@ -797,12 +791,12 @@ public class WaveSpawner_SM : StateMachine
     {
         ws.Wave ++;
 
-        var clampedLevel = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
+        var levelIndex = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
 
         // The wave size is drawn from the level's Quantita table. A size of 1 always spawns at
         // once, 2 or 3 spawn at once or staggered on a coin flip, and larger sizes are always
         // staggered.
-        int choice = ws.Levels[ clampedLevel ].Quantita[Random.Range( 0,ws.Levels[clampedLevel].Quantita.Length )];
+        int choice = ws.Levels[ levelIndex ].Quantita[Random.Range( 0,ws.Levels[levelIndex].Quantita.Length )];
         BeginSpawn( choice );
 
         if( choice == 1 )
@@ -817,12 +811,12 @@ public class WaveSpawner_SM : StateMachine
             }
             else
             {
-                MultipleSpawn( ws.Levels[ clampedLevel ].FrequenzaSpawn );
+                MultipleSpawn( ws.Levels[ levelIndex ].FrequenzaSpawn );
             }
         }
         else
         {
-            MultipleSpawn( ws.Levels[ clampedLevel ].FrequenzaSpawn );
+            MultipleSpawn( ws.Levels[ levelIndex ].FrequenzaSpawn );
         }
     }
 
@@ -872,9 +866,9 @@ public class WaveSpawner_SM : StateMachine
         ws.GameplayStart = true;
         DrakkarTime.SetPause(false);
 
-        var clampedLevel = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
+        var levelIndex = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
 
-        Time.timeScale = ws.Levels[ clampedLevel ].Velocita;
+        Time.timeScale = ws.Levels[ levelIndex ].Velocita;
 
         ws.Wave = 0;
         ws.newWeaponWave = 0;
@@ -973,7 +967,7 @@ public class WaveSpawner_SM : StateMachine
             // An open report hides the balloon notice immediately.
             if( Report_SC.Open )
             {
-                ws.balloonNoticeAlpha    = 00;
+                ws.balloonNoticeAlpha    = 0;
             }
 
             if( ws.balloonNoticeAlpha <= 0 )
@@ -1360,18 +1354,18 @@ public class WaveSpawner_SM : StateMachine
         // Ogni nuovo livello, reimposto il numero di jack disponibile così da poter essere spawnato.
         WaveSpawner_SC.GetLevel().JackRobbery = WaveSpawner_SC.GetLevel().Jack_Robbery;
 
-        var clampedLevel = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
+        var levelIndex = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
 
         // Story mode restarts the clock for the new level, while survival mode adds the new
         // level's time to what is left.
         switch( WaveSpawner_SC.GameMode )
         {
             case GAMEMODES.STORY:
-                ws.Tempo = ws.Levels[ clampedLevel ].Tempo * WaveSpawner_SC.LevelTimeMultiplier;
+                ws.Tempo = ws.Levels[ levelIndex ].Tempo * WaveSpawner_SC.LevelTimeMultiplier;
                 break;
 
             case GAMEMODES.SURVIVAL:
-                ws.Tempo += ws.Levels[ clampedLevel ].Tempo * WaveSpawner_SC.LevelTimeMultiplier;
+                ws.Tempo += ws.Levels[ levelIndex ].Tempo * WaveSpawner_SC.LevelTimeMultiplier;
                 break;
         }
 
@@ -1393,13 +1387,13 @@ public class WaveSpawner_SM : StateMachine
     IEnumerator DelayedSpawn( float time )
     {
         int n 				= WaveSpawner_SC.Spawned;
-        var clampedLevel    = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
+        var levelIndex    = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
 
         for( int i = 0; i < n; i ++ )
         {
             // Indices 0..3 are cliff points and higher indices are balloon rails. maxSpawnPoints
             // therefore decides whether a level can use rails at all.
-            int p 				 = UnityEngine.Random.Range( 0,ws.Levels[ clampedLevel ].maxSpawnPoints );
+            int p 				 = UnityEngine.Random.Range( 0,ws.Levels[ levelIndex ].maxSpawnPoints );
             float h 			 = UnityEngine.Random.value;
 
             SpawnCuttable( ChooseSpawn(),p,h );
@@ -1415,18 +1409,18 @@ public class WaveSpawner_SM : StateMachine
     void BeginSpawn( int n )
     {
         WaveSpawner_SC.Spawned = n;
-        var clampedLevel    = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
+        var levelIndex    = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
 
         ws.spawnPlane         = 0;
-        ws.Levels[clampedLevel].BonusPerWave  = ws.Levels[clampedLevel].MaxBonusPerWave;
-        ws.Levels[clampedLevel].MalusPerWave  = ws.Levels[clampedLevel].MaxMalusPerWave;
+        ws.Levels[levelIndex].BonusPerWave  = ws.Levels[levelIndex].MaxBonusPerWave;
+        ws.Levels[levelIndex].MalusPerWave  = ws.Levels[levelIndex].MaxMalusPerWave;
     }
 
     MUNNYSPAWN  ChooseSpawn()
     {
         // Holds the candidate kinds collected below. numSpawns is how many slots are filled.
         MUNNYSPAWN[]   spawns           = new MUNNYSPAWN[13];
-        var clampedLevel                = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
+        var levelIndex                = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
 
         int numSpawns                         = 0;
 
@@ -1439,25 +1433,25 @@ public class WaveSpawner_SM : StateMachine
 
         // Once all of the level's remaining counts are used up, Init refills them so waves can
         // keep spawning.
-        if( ws.Levels[clampedLevel].Rimanenti() <= 0 )
-            ws.Levels[clampedLevel].Init();
+        if( ws.Levels[levelIndex].Rimanenti() <= 0 )
+            ws.Levels[levelIndex].Init();
 
-        if( ws.Levels[clampedLevel].NShoot > 0 )
+        if( ws.Levels[levelIndex].NShoot > 0 )
         {
             spawns[numSpawns++] = MUNNYSPAWN.NonShooter;
         }
 
-        if( ws.Levels[clampedLevel].Bonus_Coin > 0 && ws.Levels[clampedLevel].BonusPerWave > 0 )
+        if( ws.Levels[levelIndex].Bonus_Coin > 0 && ws.Levels[levelIndex].BonusPerWave > 0 )
         {
             spawns[numSpawns++] = MUNNYSPAWN.BONUS_Coin;
         }
 
-        if( ws.Levels[clampedLevel].Bonus_Health > 0 && ws.Levels[clampedLevel].BonusPerWave > 0 )
+        if( ws.Levels[levelIndex].Bonus_Health > 0 && ws.Levels[levelIndex].BonusPerWave > 0 )
         {
             spawns[numSpawns++] = MUNNYSPAWN.BONUS_Health;
         }
 
-        if( ws.Levels[clampedLevel].Bonus_Time > 0 && ws.Levels[clampedLevel].BonusPerWave > 0 )
+        if( ws.Levels[levelIndex].Bonus_Time > 0 && ws.Levels[levelIndex].BonusPerWave > 0 )
         {
             spawns[numSpawns++] = MUNNYSPAWN.BONUS_Time;
         }
@@ -1466,34 +1460,34 @@ public class WaveSpawner_SM : StateMachine
         // eligible, the counts are refilled first, so at least one candidate is offered.
         if( ws.Wave > 1 )
         {
-            if( ws.Levels[clampedLevel].Shoot > 0 )
+            if( ws.Levels[levelIndex].Shoot > 0 )
             {
-                if( ws.Levels[clampedLevel].ShootersPerWave > 0 || numSpawns == 0 )
+                if( ws.Levels[levelIndex].ShootersPerWave > 0 || numSpawns == 0 )
                 {
                     if( numSpawns == 0 )
-                        ws.Levels[clampedLevel].Init();
+                        ws.Levels[levelIndex].Init();
 
                     spawns[numSpawns++] = MUNNYSPAWN.Shooter;
                 }
             }
 
-            if( ws.Levels[clampedLevel].MalusHealth > 0 )
+            if( ws.Levels[levelIndex].MalusHealth > 0 )
             {
-                if( ws.Levels[clampedLevel].MalusPerWave > 0 || numSpawns == 0 )
+                if( ws.Levels[levelIndex].MalusPerWave > 0 || numSpawns == 0 )
                 {
                     if( numSpawns == 0 )
-                        ws.Levels[clampedLevel].Init();
+                        ws.Levels[levelIndex].Init();
 
                     spawns[numSpawns++] = MUNNYSPAWN.MALUS_Health;
                 }
             }
 
-            if( ws.Levels[clampedLevel].MalusTime > 0 )
+            if( ws.Levels[levelIndex].MalusTime > 0 )
             {
-                if( ws.Levels[clampedLevel].MalusPerWave > 0 || numSpawns == 0 )
+                if( ws.Levels[levelIndex].MalusPerWave > 0 || numSpawns == 0 )
                 {
                     if( numSpawns == 0 )
-                        ws.Levels[clampedLevel].Init();
+                        ws.Levels[levelIndex].Init();
 
                     spawns[numSpawns++] = MUNNYSPAWN.MALUS_Time;
                 }
@@ -1522,38 +1516,38 @@ public class WaveSpawner_SM : StateMachine
 
         switch( spawns[selected] )
         {
-            case MUNNYSPAWN.NonShooter: ws.Levels[clampedLevel].NShoot--;
+            case MUNNYSPAWN.NonShooter: ws.Levels[levelIndex].NShoot--;
                 break;
 
             case MUNNYSPAWN.Shooter:    
-                ws.Levels[clampedLevel].Shoot--;
-                ws.Levels[clampedLevel].ShootersPerWave --;
+                ws.Levels[levelIndex].Shoot--;
+                ws.Levels[levelIndex].ShootersPerWave --;
                 break;
 
             case MUNNYSPAWN.BONUS_Coin:
-                ws.Levels[clampedLevel].Bonus_Coin--;
-                ws.Levels[clampedLevel].BonusPerWave --;
+                ws.Levels[levelIndex].Bonus_Coin--;
+                ws.Levels[levelIndex].BonusPerWave --;
                 break;
 
             case MUNNYSPAWN.BONUS_Health:
-                ws.Levels[clampedLevel].Bonus_Health--;
-                ws.Levels[clampedLevel].BonusPerWave --;
+                ws.Levels[levelIndex].Bonus_Health--;
+                ws.Levels[levelIndex].BonusPerWave --;
                 break;
 
             case MUNNYSPAWN.BONUS_Time:
-                ws.Levels[clampedLevel].Bonus_Time--;
-                ws.Levels[clampedLevel].BonusPerWave --;
+                ws.Levels[levelIndex].Bonus_Time--;
+                ws.Levels[levelIndex].BonusPerWave --;
                 break;
 
 
             case MUNNYSPAWN.MALUS_Health:
-                ws.Levels[clampedLevel].MalusHealth--;
-                ws.Levels[clampedLevel].MalusPerWave --;
+                ws.Levels[levelIndex].MalusHealth--;
+                ws.Levels[levelIndex].MalusPerWave --;
                 break;
 
             case MUNNYSPAWN.MALUS_Time:
-                ws.Levels[clampedLevel].MalusTime--;
-                ws.Levels[clampedLevel].MalusPerWave --;
+                ws.Levels[levelIndex].MalusTime--;
+                ws.Levels[levelIndex].MalusPerWave --;
                 break;
         }
 
@@ -1563,11 +1557,11 @@ public class WaveSpawner_SM : StateMachine
     void SingleSpawn()
     {
         var n = WaveSpawner_SC.Spawned;
-        var clampedLevel    = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
+        var levelIndex    = WaveSpawner_SC.Livello - WaveSpawner_SC.World*20;
 
         for( int i = 0; i < n; i ++ )
         {
-            int p 				 = UnityEngine.Random.Range( 0,ws.Levels[clampedLevel].maxSpawnPoints );
+            int p 				 = UnityEngine.Random.Range( 0,ws.Levels[levelIndex].maxSpawnPoints );
             float h 			 = UnityEngine.Random.value;
 
             SpawnCuttable( ChooseSpawn(),p,h );
