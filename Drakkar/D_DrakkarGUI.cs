@@ -160,7 +160,7 @@ namespace Drakkar
 		/// <summary>("Slot_1", 3) gives Slot_1..Slot_3; ("Hit 00", 5) gives Hit 00..Hit 04.</summary>
 		public Drakkar.Sprite[] GetSpriteArray(string n, int count)
 		{
-			return Array(this, n, count);
+			return NumberedSprites(this, n, count);
 		}
 
 		static Drakkar.Sprite Find(D_DrakkarGUI g, string n)
@@ -168,7 +168,7 @@ namespace Drakkar
 			return g != null ? g.GetSprite(n) : new Drakkar.Sprite(n, null);
 		}
 
-		static Drakkar.Sprite[] Array(D_DrakkarGUI g, string n, int count)
+		static Drakkar.Sprite[] NumberedSprites(D_DrakkarGUI g, string n, int count)
 		{
 			int k = n.Length;
 			while (k > 0 && char.IsDigit(n[k - 1]))
@@ -191,7 +191,7 @@ namespace Drakkar
 		/// <summary>Selects the GUI the following Sprite/SpriteArray calls look in.</summary>
 		public static void SetGUI(string n) { current = Get(n); }
 		public static Drakkar.Sprite Sprite(string n) { return Find(current, n); }
-		public static Drakkar.Sprite[] SpriteArray(string n, int count) { return Array(current, n, count); }
+		public static Drakkar.Sprite[] SpriteArray(string n, int count) { return NumberedSprites(current, n, count); }
 		public static Drakkar.Sprite GetSprite(string g, string n) { return Find(Get(g), n); }
 
 		/// <summary>The first disabled sprite of a, or a[0] when all are in use.</summary>

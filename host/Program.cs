@@ -33,7 +33,6 @@ public static class Program
 	public static void Start(string scene, string saveFolder, int seed)
 	{
 		Engine.Reset();
-		Engine.QuitRequested = false;
 		Application.persistentDataPath = saveFolder;
 		UnityEngine.Random.seed = seed;
 		Scenes.Register();
@@ -44,7 +43,7 @@ public static class Program
 	static Vector2 finger, finger2;
 	static bool second;
 
-	/// <summary>Runs one typed command; returns what it printed through the console.</summary>
+	/// <summary>Runs one typed command.</summary>
 	public static void Command(string line)
 	{
 		string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);

@@ -151,11 +151,11 @@ public static partial class Scenes
 		b = Thing("Malus_Time", OBJECT_TYPE.MALUS, marker);
 		b.MalusTempo = 5;
 		Add(b.gameObject, 3);
-		for (int i = 0; i < 10; i++)
+		for (int i = 0; i < Equip.GunWeaponsNum + Equip.BeamWeaponsNum; i++)
 		{
-			b = Thing(i < 6 ? Equip.GunWeaponNames[i] : Equip.BeamWeaponNames[i - 6], OBJECT_TYPE.WEAPON, marker);
-			b.WeaponTouchType = i < 6 ? Touch_Type.TAPHOLD : Touch_Type.DOUBLE;
-			b.WeaponIndex = i < 6 ? i : i - 6;
+			b = Thing(i < Equip.GunWeaponsNum ? Equip.GunWeaponNames[i] : Equip.BeamWeaponNames[i - Equip.GunWeaponsNum], OBJECT_TYPE.WEAPON, marker);
+			b.WeaponTouchType = i < Equip.GunWeaponsNum ? Touch_Type.TAPHOLD : Touch_Type.DOUBLE;
+			b.WeaponIndex = i < Equip.GunWeaponsNum ? i : i - Equip.GunWeaponsNum;
 			Add(b.gameObject, 2);
 		}
 
@@ -180,7 +180,7 @@ public static partial class Scenes
 		Add(balloon, 8);
 
 		for (int i = 1; i < Equip.TrapNames.Length; i++)
-			Add(TrapTemplate(i), i >= 5 && i != 8 ? 2 : 10);
+			Add(TrapTemplate(i), i >= (int)Equip.TRAPS.FREEZE && i != (int)Equip.TRAPS.BOMBA_VAMPIRA ? 2 : WaveSpawner_SC.Max_Traps_On_Screen);
 		ms.Spawners = pools.ToArray();
 		return go;
 	}
@@ -210,7 +210,7 @@ public static partial class Scenes
 			case Equip.TRAPS.BOMBA_VAMPIRA: t.trapType = Trap.TrapType.SINGLE; t.damageType = DamageType.HIT; t.Damage = 40; t.Area = 0.8f; t.Vampire = true; break;
 			default:
 				t.trapType = Trap.TrapType.IMMEDIATE;
-				t.immType = i == 5 ? Trap.ImmediateTrap.FREEZE : i == 6 ? Trap.ImmediateTrap.AIR_STRIKE : i == 7 ? Trap.ImmediateTrap.SUPER_DAMAGE : Trap.ImmediateTrap.NUKE;
+				t.immType = (Equip.TRAPS)i == Equip.TRAPS.FREEZE ? Trap.ImmediateTrap.FREEZE : (Equip.TRAPS)i == Equip.TRAPS.AIR_STRIKE ? Trap.ImmediateTrap.AIR_STRIKE : (Equip.TRAPS)i == Equip.TRAPS.SUPER_DAMAGE ? Trap.ImmediateTrap.SUPER_DAMAGE : Trap.ImmediateTrap.NUKE;
 				t.ActivationFx = string.Empty;
 				break;
 		}

@@ -36,7 +36,7 @@ public static partial class Scenes
 
 	static partial void WorldScenes()
 	{
-		for (int w = 0; w < 3; w++)
+		for (int w = 0; w < Equip.WorldsNum; w++)
 		{
 			int world = w;
 			Engine.Scenes[WorldSceneNames[w]] = () => BuildWorld(world);
@@ -96,10 +96,10 @@ public static partial class Scenes
 		string[] gun = { "Cerbottana", "Fionda", "Pistola", "Shotgun", "Uzi", "Bazooka" };
 		string[] beam = { "Shock", "Plasma", "Laser", "Dark" };
 		float[] repeat = { 0.5f, 0.4f, 0.25f, 0.6f, 0.08f, 1f };
-		tm.Trails = new GameObject[6];
-		tm.Taps = new GameObject[6];
-		tm.Beams = new GameObject[4];
-		for (int i = 0; i < 6; i++)
+		tm.Trails = new GameObject[Equip.CutWeaponsNum];
+		tm.Taps = new GameObject[Equip.GunWeaponsNum];
+		tm.Beams = new GameObject[Equip.BeamWeaponsNum];
+		for (int i = 0; i < Equip.CutWeaponsNum; i++)
 		{
 			var t = Weapon("Trail " + cut[i], weapons, models.transform, DamageType.CUT, new Vector3(0.15f, 0.3f, 20));
 			t.CanFrag = i >= 3;
@@ -111,7 +111,7 @@ public static partial class Scenes
 			t.Stamp = i < 2 ? "Stamp_Dart" : i < 5 ? "Stamp_Bullet" : "Stamp_Blast";
 			tm.Taps[i] = t.gameObject;
 		}
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < Equip.BeamWeaponsNum; i++)
 		{
 			var t = Weapon("Beam " + beam[i], weapons, models.transform, i == 0 ? DamageType.HIT : DamageType.BURN, new Vector3(0.5f, 0.25f, 20));
 			t.Point2 = Go("Point2", t.transform).transform;
@@ -119,8 +119,8 @@ public static partial class Scenes
 		}
 		models.SetActiveRecursively(false);
 		var icons = Go("Trap Icons", rig.transform).transform;
-		tm.Traps3DIcons = new GameObject[9];
-		for (int i = 0; i < 9; i++)
+		tm.Traps3DIcons = new GameObject[Equip.ToolsNum];
+		for (int i = 0; i < Equip.ToolsNum; i++)
 		{
 			tm.Traps3DIcons[i] = WObj(Equip.TrapNames[i + 1] + " Icon", icons, Vector3.zero, 15);
 			WRend(tm.Traps3DIcons[i], new Vector3(0.3f, 0.3f, 0.3f), "TrapIcon");

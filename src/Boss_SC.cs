@@ -128,9 +128,7 @@ public class Boss_SC : State_Controller {
 		if(Equip.WeaponType == Touch_Type.DOUBLE && !force) {
 			
 			float d = damage*Time.deltaTime*WaveSpawner_SC.PowerMultiplier;
-			float h = currentBossHealth;
-			h -= d;
-			currentBossHealth = Mathf.FloorToInt(h);
+			currentBossHealth = Mathf.FloorToInt(currentBossHealth - d);
 					
 		} else {
 
@@ -240,9 +238,7 @@ public class Boss_SC : State_Controller {
 		if(Equip.WeaponType == Touch_Type.DOUBLE) {
 			
 			float d = damage*Time.deltaTime*WaveSpawner_SC.PowerMultiplier;
-			float h = currentCannonHealth;
-			h -= d;
-			currentCannonHealth = Mathf.FloorToInt(h);
+			currentCannonHealth = Mathf.FloorToInt(currentCannonHealth - d);
 					
 		} else {
 

@@ -38,7 +38,7 @@ public class DemoCredits : MonoBehaviour {
 		Debug.Log("FADEIN");
 		// The countdown starts only once the fade-in begins, so the delay before it counts toward
 		// nothing.
-		_useTimer = WaitForTouchTime>0f ? true : false;
+		_useTimer = WaitForTouchTime>0f;
 		DrakkarFade.Fade_In(sceneFadeTime, null, this);
 	}
 	

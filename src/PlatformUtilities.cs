@@ -17,8 +17,7 @@ public class PlatformUtilities
 			if( _manager == null )
 			{
 				GameObject go = new GameObject("UtilitiesManager");
-				go.AddComponent<UtilitiesManager>();
-				_manager = go.GetComponent<UtilitiesManager>();
+				_manager = go.AddComponent<UtilitiesManager>();
 				GameObject.DontDestroyOnLoad(go);
 			}
 			return _manager;

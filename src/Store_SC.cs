@@ -582,8 +582,7 @@ public class Store_SC : State_Controller {
 			
 			// Check if player have actually drag on scroll area, on a particular time
 			if(DrakkarInput.IsInside(s_ScrollArea, 1f)){
-				var drag = DrakkarInput.GetDrag(0).x;				
-				scrollSpeed = drag * scrollFactor;					
+				scrollSpeed = DrakkarInput.GetDrag(0).x * scrollFactor;					
 				position += new Vector3(scrollSpeed, 0, 0);
 				
 			}

@@ -25,7 +25,7 @@ public class Store_SM : StateMachine
 	
 	protected override void Setup_States()
 	{
-		// FIRST_BOOT runs once to fetch sprites and card objects; every state handler below
+		// First_Boot runs once to fetch sprites and card objects; every state handler below
 		// assumes st has been set here.
 		Set_Event((byte) SM_EVENT.INITIALIZE, First_Boot);
 		Set_Event((byte) SM_EVENT.EXTERNAL_UPDATE, External_Update);
@@ -89,7 +89,7 @@ public class Store_SM : StateMachine
 	private void First_Boot()
 	{
 		Debug.Log("Store Init");
-		// st stays null until this runs, so no state may be entered before FIRST_BOOT.
+		// st stays null until this runs, so no state may be entered before First_Boot.
 		st = sc as Store_SC;
 		Equip.Init();
 		

@@ -43,7 +43,7 @@ public class WorldTests
 	static LevelBonus Engaged() => UnityEngine.Object.FindObjectsOfType(typeof(LevelBonus)).Cast<LevelBonus>().FirstOrDefault(b => b._collider.enabled);
 
 	[Fact]
-	public void Job5_ALevelOfWorld0PlayedToItsTargetScore()
+	public void ALevelOfWorld0PlayedToItsTargetScore()
 	{
 		StartWorld();
 		// A creature launched from a cliff bounces on the floor, then leaves uncut.
@@ -90,7 +90,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job6_GunBeamSlotsAndAPickup()
+	public void GunBeamSlotsAndAPickup()
 	{
 		StartWorld();
 		Run("frames 40", "key A"); // the game's own shortcut: a pistol (150 shots), a shock beam (150) and traps
@@ -159,7 +159,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job8_BalloonsTheThiefAndALevelBonus()
+	public void BalloonsTheThiefAndALevelBonus()
 	{
 		StartWorld();
 		bool popped = false, freed = false, multiplied = false, returned = false;
@@ -282,12 +282,12 @@ public class WorldTests
 		var j = Wait(x => x.Thief);
 		Assert.Equal(5, WaveSpawner_SC.LocalGold);
 		Assert.Equal("-10", S("!GUI_Main", "Monete").text);
-		int hits = Score;
+		int score = Score;
 		SwipeAt(At(j));
 		Run("frames 4");
 		SwipeAt(At(j));
 		Run("frames 30");
-		Assert.Equal(hits + 2, Score);
+		Assert.Equal(score + 2, Score);
 		Assert.Equal(6, WaveSpawner_SC.LocalGold);
 		Assert.Equal("-9", S("!GUI_Main", "Monete").text);
 

@@ -92,20 +92,20 @@ namespace UnityEngine
 			Quaternion inv = Quaternion.Inverse(transform.rotation);
 			Vector3 pos = transform.position;
 			float a = aspect, t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			var out6 = new int[6];
+			var outside = new int[6];
 			for (int i = 0; i < 8; i++)
 			{
 				Vector3 c = b.center + Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i >> 1 & 1) * 2 - 1, (i >> 2 & 1) * 2 - 1));
 				Vector3 l = inv * (c - pos);
 				float hy = orthographic ? orthographicSize : l.z * t, hx = hy * a;
-				if (l.z < nearClipPlane) out6[0]++;
-				if (l.z > farClipPlane) out6[1]++;
-				if (l.x < -hx) out6[2]++;
-				if (l.x > hx) out6[3]++;
-				if (l.y < -hy) out6[4]++;
-				if (l.y > hy) out6[5]++;
+				if (l.z < nearClipPlane) outside[0]++;
+				if (l.z > farClipPlane) outside[1]++;
+				if (l.x < -hx) outside[2]++;
+				if (l.x > hx) outside[3]++;
+				if (l.y < -hy) outside[4]++;
+				if (l.y > hy) outside[5]++;
 			}
-			return out6.All(n => n < 8);
+			return outside.All(n => n < 8);
 		}
 
 		static RenderTexture screenImage;

@@ -548,7 +548,7 @@ namespace UnityEngine
 				return fields[t] = l.ToArray();
 			}
 
-			static bool Serialized(FieldInfo f) => !f.IsInitOnly && !f.IsNotSerialized
+			static bool Serialized(FieldInfo f) => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
 				&& (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && SerType(f.FieldType);
 
 			static bool SerType(Type t)

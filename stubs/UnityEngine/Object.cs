@@ -44,8 +44,7 @@ namespace UnityEngine
 		{
 			if ((object)a == b)
 				return true;
-			bool an = IsNull(a), bn = IsNull(b);
-			return an && bn;
+			return IsNull(a) && IsNull(b);
 		}
 
 		public static bool operator !=(Object a, Object b) => !(a == b);
