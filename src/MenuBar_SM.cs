@@ -123,10 +123,10 @@ public class MenuBar_SM
             mb.Audio.PlaySound(mb.ButtonSound);
         }
 
-        // State 2 greys the button each frame while offline; nothing here restores it.
+        // The disabled state greys the button each frame while offline; nothing here restores it.
         if (!connected)
         {
-            mb.s_Info.SetState(2);
+            mb.s_Info.SetState(Report_SC.Button_Disable);
         }
 
         if (DrakkarInput.IsInside(mb.s_Social, 1, 0))
@@ -150,7 +150,7 @@ public class MenuBar_SM
 
         if (!connected)
         {
-            mb.s_MoreGames.SetState(2);
+            mb.s_MoreGames.SetState(Report_SC.Button_Disable);
         }
     }
 

@@ -407,7 +407,7 @@ public class MenuManager_SM : StateMachine
 		}
 		if(no_internet)
 		{
-			mm.s_MoreGames.SetState(2);
+			mm.s_MoreGames.SetState(Report_SC.Button_Disable);
 		}
 		
 		if(DrakkarInput.GetBack())
