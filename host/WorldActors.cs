@@ -153,9 +153,10 @@ public static partial class Scenes
 		Add(b.gameObject, 3);
 		for (int i = 0; i < Equip.GunWeaponsNum + Equip.BeamWeaponsNum; i++)
 		{
-			b = Thing(i < Equip.GunWeaponsNum ? Equip.GunWeaponNames[i] : Equip.BeamWeaponNames[i - Equip.GunWeaponsNum], OBJECT_TYPE.WEAPON, marker);
-			b.WeaponTouchType = i < Equip.GunWeaponsNum ? Touch_Type.TAPHOLD : Touch_Type.DOUBLE;
-			b.WeaponIndex = i < Equip.GunWeaponsNum ? i : i - Equip.GunWeaponsNum;
+			bool gun = i < Equip.GunWeaponsNum;
+			b = Thing(gun ? Equip.GunWeaponNames[i] : Equip.BeamWeaponNames[i - Equip.GunWeaponsNum], OBJECT_TYPE.WEAPON, marker);
+			b.WeaponTouchType = gun ? Touch_Type.TAPHOLD : Touch_Type.DOUBLE;
+			b.WeaponIndex = gun ? i : i - Equip.GunWeaponsNum;
 			Add(b.gameObject, 2);
 		}
 
@@ -210,7 +211,13 @@ public static partial class Scenes
 			case Equip.TRAPS.BOMBA_VAMPIRA: t.trapType = Trap.TrapType.SINGLE; t.damageType = DamageType.HIT; t.Damage = 40; t.Area = 0.8f; t.Vampire = true; break;
 			default:
 				t.trapType = Trap.TrapType.IMMEDIATE;
-				t.immType = (Equip.TRAPS)i == Equip.TRAPS.FREEZE ? Trap.ImmediateTrap.FREEZE : (Equip.TRAPS)i == Equip.TRAPS.AIR_STRIKE ? Trap.ImmediateTrap.AIR_STRIKE : (Equip.TRAPS)i == Equip.TRAPS.SUPER_DAMAGE ? Trap.ImmediateTrap.SUPER_DAMAGE : Trap.ImmediateTrap.NUKE;
+				t.immType = (Equip.TRAPS)i switch
+				{
+					Equip.TRAPS.FREEZE => Trap.ImmediateTrap.FREEZE,
+					Equip.TRAPS.AIR_STRIKE => Trap.ImmediateTrap.AIR_STRIKE,
+					Equip.TRAPS.SUPER_DAMAGE => Trap.ImmediateTrap.SUPER_DAMAGE,
+					_ => Trap.ImmediateTrap.NUKE,
+				};
 				t.ActivationFx = string.Empty;
 				break;
 		}

@@ -304,7 +304,7 @@ public class WorldTests
 		var c = ((GameObject)UnityEngine.Object.Instantiate(Ws.Characters.Shooters[0].Template)).GetComponent<Cuttable>();
 		c.AttackNumber = c.MaxBounces + 2;
 		c.gameObject.SetActiveRecursively(true);
-		Assert.Equal(new bool[c.AttackNumber].Select(_ => true), Get<bool[]>(c, "attackPlan"));
+		Assert.Equal(Enumerable.Repeat(true, c.AttackNumber), Get<bool[]>(c, "attackPlan"));
 		Assert.Null(Engine.LastError);
 	}
 
